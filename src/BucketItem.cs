@@ -1,0 +1,9 @@
+using Godot;
+
+public interface BucketItem
+{
+    /// <summary>
+    /// Implementers set their own position from the given pachinko data.
+    /// </summary>
+    public void SetPositionFromBucket(PachinkoData pachinkoData);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Takes no arguments, so a listener has to read the new world state itself.
+/// </summary>
+public interface WorldChangeListener
+{
+    void OnWorldChange();
+}
