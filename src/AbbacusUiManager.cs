@@ -1,5 +1,5 @@
 using Godot;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 public partial class AbbacusUiManager : Node2D, AbbacusListener
 {
     // Constants

@@ -8,7 +8,7 @@ public class AttributeModifier
     public int scaleType;
     public double val1;
     public double val2;
-    public AttributeModifier(int attributeIndex, int comboType, int scaleType, double val1, double val2)
+    public AttributeModifier(int attributeIndex, int comboType, int scaleType, double val1, double val2 = 0)
     {
         this.attributeIndex = attributeIndex;
         this.comboType = comboType;

@@ -26,7 +26,7 @@ public partial class Autosaver : Node, LoopListener
         framesToSave--;
         if (framesToSave <= 0) {
             framesToSave = SAVE_COOLDOWN;
-            PlayerDataManager.SaveGame(forceCombo: true);
+            PlayerDataManager.SaveGame(isAutoSave: true);
         }
     }
 

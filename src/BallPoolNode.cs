@@ -1,7 +1,7 @@
 using Godot;
 using System;
 using System.Collections.Generic;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 using static BallVacuumPoolNode;
 using static Utils;
 
@@ -129,7 +129,7 @@ public partial class BallPoolNode : ObjectPoolArrayNode<DrawImplRenderingServer>
     /// Returns false while paused or before the pool for this type exists. The frame argument is
     /// not used; the ball starts on the internal clock.
     /// </summary>
-    public bool CreateBall(int type, float frame, int startOffset, bool immediateBounce)
+    public bool CreateBall(int type, float frame, int startOffset, bool immediateBounce = false)
     {
         if (paused)
         {
@@ -356,7 +356,7 @@ public partial class BallPoolNode : ObjectPoolArrayNode<DrawImplRenderingServer>
 
     public override void OnDraw(long frame, float percentage)
     {
-        if (WorldController.CURRENT_WORLD != World.PACHI)
+        if (WorldController.CURRENT_WORLD != WorldController.PACHI)
         {
             return;
         }
@@ -630,7 +630,7 @@ public partial class BallPoolNode : ObjectPoolArrayNode<DrawImplRenderingServer>
 
     private void PlayAudio(Sfx audioSfx)
     {
-        if (WorldController.CURRENT_WORLD != World.PACHI)
+        if (WorldController.CURRENT_WORLD != WorldController.PACHI)
         {
             return;
         }

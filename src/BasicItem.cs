@@ -5,7 +5,7 @@ public class BasicItem
 {
     public string desc;
     public AttributeModifier[] maybeAttributes;
-    public BasicItem(string desc, AttributeModifier[] maybeAttributes)
+    public BasicItem(string desc, params AttributeModifier[] maybeAttributes)
     {
         this.desc = desc;
         this.maybeAttributes = maybeAttributes;

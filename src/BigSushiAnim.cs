@@ -87,7 +87,7 @@ public partial class BigSushiAnim : Node2D
             }
             // Rotation starts at 45 degrees until ratio reaches 0.2, since the progress argument
             // is negative before that, then eases to zero.
-            textPivot.Rotation = Utils.easeOutBack(45 * Utils.M_PI / 180.0f, 0.0f, ratio * 1.25f - 0.25f);
+            textPivot.Rotation = Utils.easeOutBack(45 * Mathf.Pi / 180.0f, 0.0f, ratio * 1.25f - 0.25f);
             float textScale = Mathf.Max(0.0f, Utils.easeOutBack(-1.0f, 1.0f, ratio));
             if (textScale > 1.0f)
             {

@@ -41,7 +41,7 @@ public partial class Board : Node2D
         }
     }
 
-    public void Move(bool newShowState, float additionalWait)
+    public void Move(bool newShowState, float additionalWait = 0)
     {
         shouldBeShown = newShowState;
         // Showing waits 1.1 s plus the extra wait, hiding waits WAIT_DURATION plus it; each then

@@ -235,7 +235,7 @@ public partial class Bodyguard : Node2D, LevelUpListener
 				if (readyForShopToClose)
 				{
 					hasPlayedSfxAfter = true;
-					UiController.CloseShopByForce();
+					UiController.GameOverCloseShop();
 				}
 			}
 			if (introTimer > guardIntroDuration)
@@ -250,7 +250,11 @@ public partial class Bodyguard : Node2D, LevelUpListener
 				guardBounce = true;
 				// Persisting the summon lets _Ready skip the intro and title on a later load and
 				// show the guard already in place.
-				PlayerDataManager.SetBodyguardSummoned(worldIndex);
+				PlayerDataManager.MarkBodyguardSummoned(worldIndex);
+				foreach (BodyguardListener listener in bodyguardListeners)
+				{
+					listener.AfterBodyguardAnimIn();
+				}
 			}
 		}
 		// bounce

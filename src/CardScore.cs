@@ -53,7 +53,7 @@ public class CardScore
             sortedHand[i].MarkSort(i);
         }
 
-        GD.Print(String.Join(",", sortedHand));
+        GD.Print(String.Join<CardToHand>(",", sortedHand));
 
         bool isFlush = true;
         int base_suit = sortedHand[0].suit;

@@ -2,7 +2,7 @@ using Godot;
 
 public partial class ClickableHelper : Node2D
 {
-	[Export] private AudioManager.Sfx pressSound;
+	[Export] private Sfx pressSound;
 	[Export] private float BOUNCE_DURATION = 1f;
 	/// <summary>
 	/// ___LENGTH acts as "no tutorial step"; only values below it are counted on press.
@@ -74,8 +74,8 @@ public partial class ClickableHelper : Node2D
 				animating = false;
 			}
 
-			float scaleX = Utils.easeInBounce(1.28f, 1f, tick);
-			float scaleY = Utils.easeInBounce(0.8f, 1f, tick);
+			float scaleX = Utils.easeInBounce(1.28f, 1f, tick, 2.8f);
+			float scaleY = Utils.easeInBounce(0.8f, 1f, tick, 2.8f);
 			pivot.Scale = new Vector2(scaleX, scaleY);
 		}
 	}

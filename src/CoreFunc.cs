@@ -3,6 +3,7 @@ using System;
 using System.Text;
 using System.Threading.Tasks;
 using System.Net.Http;
+using HttpClient = System.Net.Http.HttpClient;
 
 
 public class CoreFunc

@@ -1,4 +1,3 @@
-using FunctionResult = FirebaseControl.FunctionResult;
 
 using Godot;
 using System;

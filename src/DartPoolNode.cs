@@ -73,7 +73,7 @@ public partial class DartPoolNode : ObjectPoolArrayNode<DrawImplRenderingServer>
 	/// </summary>
 	public void CreateDart( bool isMini, Vector2 pos, Vector2 velocity, float frame ) {
 		int typeOffset = isMini ? 1 : 0;
-		if (DartModeControl.currentMode != DartModeControl.Mode.TRIALS) {
+		if (DartModeControl.currentMode != DartModeControl.MODE_TR) {
 			// Bonus chance for minis
 			double bonusChance = 1.0;
 			if (isMini) {
@@ -212,7 +212,7 @@ public partial class DartPoolNode : ObjectPoolArrayNode<DrawImplRenderingServer>
 						);
 						float radians = Mathf.Atan2(poolData[DATA_STRIDE * i + 3] + WIGGLE_STR * gameFrames, poolData[DATA_STRIDE * i + 2]);
 						// delete dart that passed through
-						if (DartModeControl.currentMode == DartModeControl.Mode.SR) {
+						if (DartModeControl.currentMode == DartModeControl.MODE_SR) {
 							double NO_TARGET = -1;
 							var yDestination = pos.Y;
 							// Didn't hit anything if this y is past the ceiling
@@ -242,7 +242,7 @@ public partial class DartPoolNode : ObjectPoolArrayNode<DrawImplRenderingServer>
 							stuckDartPoolNode.CreateInstance(type, pos, radians);
 							poolDataArray[type].DeleteInstance(i);
 						// add score to trial mode
-						} else if (DartModeControl.currentMode == DartModeControl.Mode.TRIALS) {
+						} else if (DartModeControl.currentMode == DartModeControl.MODE_TR) {
 							double NO_TARGET = -1;
 							var yDestination = pos.Y;
 							// Didn't hit anything if this y is past the ceiling
@@ -259,7 +259,7 @@ public partial class DartPoolNode : ObjectPoolArrayNode<DrawImplRenderingServer>
 								// The bullseye is the last ring index, DARTS_BULLSEYE_COUNT − 1.
 								isBullseye = (targetHit == PlayerDataManager.GetAttribute(AttributeIndex.DARTS_BULLSEYE_COUNT) - 1);
 								if (PlayerDataManager.GetUpgradeLevel(UpgradeIndex.DartsSecretShop) > 0) {
-									goldPoolNode.SpawnGold(pos.X, pos.Y, frame, roundedScore, isBullseye, isSpecial: true);
+									goldPoolNode.SpawnGold(pos.X, pos.Y, frame, roundedScore, isBullseye, shouldActuallyBePlatinum: true);
 								} else {
 									DartModeControl.trialModeManager.QueueGold(pos.X, pos.Y, (float)dmg, isBullseye);
 								}
@@ -355,7 +355,7 @@ public partial class DartPoolNode : ObjectPoolArrayNode<DrawImplRenderingServer>
 										// ring lower. A ring 0 hit stays at exponent 0.
 										bullseyeExponent = Mathf.Pow(1.5, Math.Max(0, targetHit-1));
 									}
-									goldPoolNode.SpawnGold(pos.X, pos.Y + d, frame, (float)(dartGoldMulti * bullseyeExponent), isBullseye, isSpecial: false);
+									goldPoolNode.SpawnGold(pos.X, pos.Y + d, frame, (float)(dartGoldMulti * bullseyeExponent), isBullseye, shouldActuallyBePlatinum: false);
 								}
 								if (type == (FIRE_OFFSET+1) || type == FIRE_OFFSET) {
 									magicManager.AddMagicXp();

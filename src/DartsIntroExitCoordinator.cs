@@ -112,7 +112,7 @@ public partial class DartsIntroExitCoordinator : Node2D, BodyguardListener {
             int frame = runningAnim.Frame;
             if (frame != lastRunFrameForSfx) {
                 lastRunFrameForSfx = frame;
-                if (frame == 5) AudioManager.PlayAudioWithInfo(Sfx.EXIT_FOOTSTEP);
+                if (frame == 5) AudioManager.PlayAudioWithInfo(Sfx.EXIT_FOOTSTEP, 0);
             }
         }
 

@@ -124,7 +124,7 @@ public partial class DraggableItemManager : Node
 				draggableItemList[sourceIndex].UpdateContents(targetItemIconIndex, false);
 				draggableItemList[hoverIndex].UpdateContents(sourceItemIconIndex, true);
 
-				var sfx = draggableItemList[hoverIndex].isBagSlot ? Sfx.INVENTORY_CLICK : Sfx.PEDESTAL_CLICK;
+				var sfx = draggableItemList[hoverIndex].isBagSlot ? Sfx.GACHA_PLACE_INVENTORY : Sfx.GACHA_PLACE_PEDESTAL;
 				AudioManager.PlayAudio(sfx);
 			}
 		}

@@ -16,7 +16,7 @@ public class DrawImplRenderingServer : ObjectPoolDrawApi
 	private readonly int texHeight;
 	private readonly int defaultZ;
 
-    public DrawImplRenderingServer(int startSize, Node2D parent, Texture2D tex2d, int defaultZ)
+    public DrawImplRenderingServer(int startSize, Node2D parent, Texture2D tex2d, int defaultZ = 0)
 	{
 		texWidth = tex2d.GetWidth();
 		texHeight = tex2d.GetHeight();

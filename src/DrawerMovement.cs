@@ -26,7 +26,7 @@ public partial class DrawerMovement : Node2D
 			GumballManager.Close();
 			// Toggles open and closed.
 			Slide(!targetOpen); // 切换打开关闭
-			AudioManager.PlayAudio(targetOpen ? Sfx.DRAWER_OPEN : Sfx.DRAWER_CLOSE, 1.0f, 1);
+			AudioManager.PlayAudio(targetOpen ? Sfx.GACHA_OPEN : Sfx.GACHA_CLOSE, 1.0f, 1);
 		};
 	}
 

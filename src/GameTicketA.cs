@@ -2,7 +2,7 @@ using Godot;
 using System;
 using System.Collections.Generic;
 
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 
 [ScriptPath("res://src/Scratch/GameTicketA.cs")]
 public partial class GameTicketA : GameTicketInterface
@@ -116,7 +116,7 @@ public partial class GameTicketA : GameTicketInterface
         if(index == 0)
         {
         	JackpotFound();
-            if(ticketJackpotsFound < 3) AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_AMBROSIA : Sfx.SCRATCH_CHALICE);
+            if(ticketJackpotsFound < 3) AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_JACKPOT_1 : Sfx.SCRATCH_JACKPOT_2);
         }
         else if(index < REG_PRIZE_OFFSET)
         {
@@ -129,7 +129,7 @@ public partial class GameTicketA : GameTicketInterface
             long level = 1 + PlayerDataManager.GetUpgradeLevel(UpgradeIndex.ScratchA_MoreNum);
             // The stronger sound plays only when the prize slot reaches the MoreNum level, and
             // only once that level exceeds 2.
-            AudioManager.PlayAudio(level > 2 && index >= level ? Sfx.SCRATCH_AMAZING_SYMBOL : Sfx.SCRATCH_NEW_PRIZE );
+            AudioManager.PlayAudio(level > 2 && index >= level ? Sfx.SCRATCH_GOOD_SYMBOL : Sfx.SCRATCH_SYMBOL );
         }
         BigInteger newPoints = ScratchCalc.GetScore(TICKET_INDEX, (double)GetPrizeAmount());
         // Experience is granted only on the score gained since the last reveal.
@@ -144,22 +144,22 @@ public partial class GameTicketA : GameTicketInterface
         // The ten is added to the level first, so a level of 0 still passes 10 to the chance
         // curve.
         long count = 10 + upgradeLevel;
-        return Utils.asymptoteFunc(0.1, count);
+        return Utils.asymptoteFunc(0.1, count, 25);
     }
 
     private int GetPrizeIndex()
     {
         long[] upgrades = PlayerDataManager.GetAllUpgradeLevels();
-        int prizeMultLevel = (int)upgrades[(int)UpgradeIndex.ScratchA_MulPrize];
+        int prizeMultLevel = (int)upgrades[(int)UpgradeIndex.ScratchA_MoreMulti];
         if(prizeMultLevel > 0)
         {
-            if(Godot.GD.Randf() < GetMultiChance(upgrades[(int)UpgradeIndex.ScratchA_MulGain]))
+            if(Godot.GD.Randf() < GetMultiChance(upgrades[(int)UpgradeIndex.ScratchA_MultiLuck]))
             {
                 return MUL_PRIZE_OFFSET + Utils.TicketMultiSlotFunction(prizeMultLevel);
             }
         }
-        return REG_PRIZE_OFFSET + Utils.TicketSlotFunction(1 + (int)upgrades[(int)UpgradeIndex.ScratchA_RegPrize], 
-                                                               upgrades[(int)UpgradeIndex.ScratchA_MoreNum]);
+        return REG_PRIZE_OFFSET + Utils.TicketSlotFunction(1 + (int)upgrades[(int)UpgradeIndex.ScratchA_MoreNum], 
+                                                               upgrades[(int)UpgradeIndex.ScratchA_NumLuck]);
     }
 
     private BigInteger GetPrizeAmount()

@@ -88,7 +88,7 @@ public partial class GameTicketB : GameTicketInterface
         int xDist = Mathf.Abs(x - middle);
 
         //Jackpot
-        if (!PlayerDataManager.HasGotJackpot(TICKET_INDEX) && levels[(int)UpgradeIndex.ScratchB_Jackpot] > 0)
+        if (!PlayerDataManager.HasGotJackpot(TICKET_INDEX) && levels[(int)UpgradeIndex.ScratchJackpot] > 0)
         {
             float value = ScratchCalc.GetJackpotChance(TICKET_INDEX);
             if (GD.Randf() < value)
@@ -115,12 +115,12 @@ public partial class GameTicketB : GameTicketInterface
         //Treasure
         if (GD.Randf() < (0.5f + 0.06f * mod))
         {
-            // The treasure tier also rises with distance, then is clamped to the ScratchB_Value
+            // The treasure tier also rises with distance, then is clamped to the ScratchB_NewTreasure
             // level, so new tiers unlock one per upgrade level. For example, mod 5 gives floor(1.7
             // + up to 0.6), which is 1 or 2.
             int treasureValueIndex = Mathf.FloorToInt(0.6 * GD.Randf() + mod * 0.34f);
 
-            int max = (int)levels[(int)UpgradeIndex.ScratchB_Value];
+            int max = (int)levels[(int)UpgradeIndex.ScratchB_NewTreasure];
 
             return REWARD_START + Utils.clampI(treasureValueIndex, 0, max);
 
@@ -153,7 +153,7 @@ public partial class GameTicketB : GameTicketInterface
             JackpotFound();
             if (ticketJackpotsFound < 3)
             {
-                AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_D_JACKPOT_0 : Sfx.SCRATCH_D_JACKPOT_1);
+                AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_JACKPOT_1 : Sfx.SCRATCH_JACKPOT_2);
             }
 
         }
@@ -162,7 +162,7 @@ public partial class GameTicketB : GameTicketInterface
             int monsterIndex = chosenPrizeIndex - 1;
             //Monster
          
-            double value = GetBlockChance(levels[(int)(UpgradeIndex.ScratchB_Block_Reduction_0 + monsterIndex)]);
+            double value = GetBlockChance(levels[(int)(UpgradeIndex.ScratchB_Block1 + monsterIndex)]);
 
 
             GD.Print("Block Chance: ", value, " / 1");
@@ -197,11 +197,11 @@ public partial class GameTicketB : GameTicketInterface
             // once that upgrade is owned.
             if (treasureIndex >= levelNewTreasure && levelNewTreasure > 0)
             {
-                AudioManager.PlayAudio(Sfx.SCRATCH_B_NEW_TREASURE);
+                AudioManager.PlayAudio(Sfx.SCRATCH_GOOD_SYMBOL);
             }
             else
             {
-                AudioManager.PlayAudio(Sfx.SCRATCH_B_TREASURE);
+                AudioManager.PlayAudio(Sfx.SCRATCH_SYMBOL);
             }
         }
 

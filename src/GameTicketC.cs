@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 using Godot;
 
 public partial class GameTicketC : GameTicketInterface
@@ -175,7 +175,7 @@ public partial class GameTicketC : GameTicketInterface
                 JackpotFound();
 
                 if (ticketJackpotsFound < 3) {
-                    AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_JACKPOT_FIND1 : Sfx.SCRATCH_JACKPOT_FIND2);
+                    AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_JACKPOT_1 : Sfx.SCRATCH_JACKPOT_2);
                 }
             }          
             else if (chosenPrizeIndex >= JAIL_INDEX) {

@@ -1,10 +1,7 @@
 using Godot;
-using FortuneMill_Godot.scripts.main;
-using FortuneMill_Godot.scripts.utils;
 using System;
 using System.Collections.Generic;
 using System.Numerics;
-using FortuneMill_Godot.src.Scratch;
 
 public partial class GameTicketD : GameTicketInterface
 {
@@ -62,8 +59,8 @@ public partial class GameTicketD : GameTicketInterface
 
         // The prize slot upgrade raises the first prize index that can be rolled. The second
         // upgrade sets the odds passed to TicketSlotFunction.
-        int rareFirstIndex = 1 + (int)upgradeLevels[(int)UpgradeIndex.SCRATCH_75_prizeSlot0];
-        long rareOddsBin = upgradeLevels[(int)UpgradeIndex.SCRATCH_76_prizeSlot1];
+        int rareFirstIndex = 1 + (int)upgradeLevels[(int)UpgradeIndex.ScratchD_BigPrize];
+        long rareOddsBin = upgradeLevels[(int)UpgradeIndex.ScratchD_PrizeUp];
         int rareChosenIndex = Utils.TicketSlotFunction(rareFirstIndex, rareOddsBin);
 
         bool hasAtLeastOne = false;
@@ -77,7 +74,7 @@ public partial class GameTicketD : GameTicketInterface
         {
             // Jackpot symbols stop appearing once this ticket's jackpot has been awarded or while
             // the unlock upgrade is at zero.
-            if(!PlayerDataManager.HasGotJackpot(TICKET_INDEX) && upgradeLevels[(int)UpgradeIndex.SCRATCH_86_jackpot_unlock] > 0)
+            if(!PlayerDataManager.HasGotJackpot(TICKET_INDEX) && upgradeLevels[(int)UpgradeIndex.ScratchJackpot] > 0)
             {
                 float jackPotRoll = ScratchCalc.GetJackpotChance(TICKET_INDEX);
                 if (GD.Randf() < jackPotRoll)
@@ -89,7 +86,7 @@ public partial class GameTicketD : GameTicketInterface
             }
 
             double winRoll = PlayerDataManager.GetAttribute(AttributeIndex.SCRATCH_D_AUTOWIN_CHANCE);
-            if ((upgradeLevels[(int)UpgradeIndex.SCRATCH_73_autoWinUnlock] > 0) && GD.Randf() < winRoll)
+            if ((upgradeLevels[(int)UpgradeIndex.ScratchD_UnlockInstaWin] > 0) && GD.Randf() < winRoll)
             {
                 isAutoWin = true;
                 result[i] = 2;
@@ -131,7 +128,7 @@ public partial class GameTicketD : GameTicketInterface
         // three are reached, JackpotFound has already awarded the jackpot and no sound plays here.
         if((jackpotCountList[elementIndex] > 0) && (ticketJackpotsFound < 3))
         {
-            AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_JACKPOT3_UI_INCREASE : Sfx.SCRATCH_JACKPOT3_UI_REWARD);
+            AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_JACKPOT_1 : Sfx.SCRATCH_JACKPOT_2);
         }
 
         int index = chosenPrizeIndexList[elementIndex];
@@ -142,7 +139,7 @@ public partial class GameTicketD : GameTicketInterface
             return true;
         }
 
-        AudioManager.PlayAudio(autoWinList[elementIndex] ? Sfx.SCRATCH_REWARD_INCREASE : Sfx.SCRATCH_REWARD_LARGE);
+        AudioManager.PlayAudio(autoWinList[elementIndex] ? Sfx.SCRATCH_BLUE_INSTAWIN : Sfx.SCRATCH_GOOD_SYMBOL);
 
         // Prizes add up, and each is scaled by 250, so index 3 adds 2500.
         currentPointsBase += prizeVals[index] * 250;

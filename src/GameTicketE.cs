@@ -2,8 +2,6 @@ using Godot;
 using System;
 using System.Numerics;
 using System.Collections.Generic;
-using FortuneMill_Godot.scripts.main;
-using FortuneMill_Godot.scripts.utils;
 
 public partial class GameTicketE : GameTicketInterface
 {
@@ -57,7 +55,7 @@ public partial class GameTicketE : GameTicketInterface
             JackpotFound();
             if (ticketJackpotsFound < 3)
             {
-                AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_JACKPOT3_UI_INCREASE : Sfx.SCRATCH_JACKPOT3_UI_REWARD);
+                AudioManager.PlayAudio(ticketJackpotsFound == 1 ? Sfx.SCRATCH_JACKPOT_1 : Sfx.SCRATCH_JACKPOT_2);
             }
             return true;
         }
@@ -69,7 +67,7 @@ public partial class GameTicketE : GameTicketInterface
         currentPointsBase = Math.Max(currentPointsBase, resultBase);
 
         // A larger sound plays only when this tile beats the best prize so far.
-        AudioManager.PlayAudio(currentPointsBase > prevPointsBase ? Sfx.SCRATCH_REWARD_LARGE : Sfx.SCRATCH_REWARD_MEDIUM);
+        AudioManager.PlayAudio(currentPointsBase > prevPointsBase ? Sfx.SCRATCH_GOOD_SYMBOL : Sfx.SCRATCH_SYMBOL);
 
         BigInteger score = ScratchCalc.GetScore(TICKET_INDEX, (double)GetPrizeAmount());
         ScratchUiDisplay.instance.SetPointsAndLives(TICKET_INDEX, score, 1);
@@ -82,7 +80,7 @@ public partial class GameTicketE : GameTicketInterface
     int GetPrizeIndex()
     {
         long[] upgradeLevels = PlayerDataManager.GetAllUpgradeLevels();
-        if(!PlayerDataManager.HasGotJackpot(TICKET_INDEX) && upgradeLevels[(int)UpgradeIndex.SCRATCH_86_jackpot_unlock] > 0)
+        if(!PlayerDataManager.HasGotJackpot(TICKET_INDEX) && upgradeLevels[(int)UpgradeIndex.ScratchJackpot] > 0)
         {
             float jackPotRoll = ScratchCalc.GetJackpotChance(TICKET_INDEX);
             if (GD.Randf() < jackPotRoll)
@@ -90,8 +88,8 @@ public partial class GameTicketE : GameTicketInterface
                 return 0;
             }
         }
-        int firstIndex = 1 + (int)upgradeLevels[(int)UpgradeIndex.SCRATCH_79_prizeSlot4];
-        long oddsBin = upgradeLevels[(int)UpgradeIndex.SCRATCH_80_prizeSlot5];
+        int firstIndex = 1 + (int)upgradeLevels[(int)UpgradeIndex.ScratchE_Tiles];
+        long oddsBin = upgradeLevels[(int)UpgradeIndex.ScratchE_Luck];
         
         // Prize indexes are shifted up by one so that they never collide with the jackpot index 0.
         return (1 + Utils.TicketSlotFunction(firstIndex, oddsBin));

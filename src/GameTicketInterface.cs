@@ -1,5 +1,4 @@
 using Godot;
-using FortuneMill_Godot.scripts.utils;
 using System.Numerics;
 
 public abstract partial class GameTicketInterface : Node

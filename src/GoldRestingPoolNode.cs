@@ -47,7 +47,7 @@ public partial class GoldRestingPoolNode : ObjectPoolArrayNode<DrawImplRendering
             //we have to also award them their value of currency, instead of instantiating another gold hit, only while not in darts
 
             BigInteger finalValue = DartCalc.GetScore(mul);
-            PlayerDataManager.AddCurrency((int)CurrencyIndex.Darts, finalValue);
+            PlayerDataManager.AddCurrency(0, finalValue);
             return;
         }
         int idx = poolDataArray[index].CreateInstance(new float[] { pos.X, pos.Y, rotationRadians, mul });
@@ -100,7 +100,7 @@ public partial class GoldRestingPoolNode : ObjectPoolArrayNode<DrawImplRendering
                     if (i == poolDataArray.Length - 1)
                     {
                         BigInteger anumber = DartCalc.GetPlat(pd[DATA_STRIDE*daj+3]);
-                        PlayerDataManager.AddSecretCurrency((int)CurrencyIndex.DartsSecret, anumber);
+                        PlayerDataManager.AddSecretCurrency(0, anumber);
                         // The number spawns between 45 and 9 px above the piece, because
                         // GD.Randf() gives 0 to 1 and 36 of jitter is added to -45.
                         numberPoolNodePlat.CreateInstance(new Vector2(pd[DATA_STRIDE * daj], pd[DATA_STRIDE * daj + 1]-45+GD.Randf()*36), frame, SpriteNumberManager.StringToIndexArray(CurrencyManager.GetBigIntForDisplay(anumber) + "i"));
@@ -108,7 +108,7 @@ public partial class GoldRestingPoolNode : ObjectPoolArrayNode<DrawImplRendering
                     else
                     {
                         BigInteger anumber = DartCalc.GetScore(pd[DATA_STRIDE*daj+3]);
-                        PlayerDataManager.AddCurrency((int)CurrencyIndex.Darts, anumber);
+                        PlayerDataManager.AddCurrency(0, anumber);
                         numberPoolNode.CreateInstance(new Vector2(pd[DATA_STRIDE * daj], pd[DATA_STRIDE * daj + 1]-45+GD.Randf()*36), frame, SpriteNumberManager.StringToIndexArray(CurrencyManager.GetBigIntForDisplay(anumber)+"i"));
                     }
                     //we will almost always need an audio cue that depends on our list we hit

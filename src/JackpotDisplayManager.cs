@@ -78,4 +78,18 @@ public partial class JackpotDisplayManager : Node, LevelUpListener, JackpotListe
 	{
 		UpdateJackpotStatus();
 	}
+
+	/// <summary>
+	/// A ticket not yet unlocked shows as unknown; an unlocked one shows locked until its jackpot
+	/// is won.
+	/// </summary>
+	private void UpdateJackpotStatus()
+	{
+		long[] upgradeLevels = PlayerDataManager.GetAllUpgradeLevels();
+		for (int i = 0; i < jackpotSquareArray.Length; i++)
+		{
+			jackpotSquareArray[i].Texture = !ScratchWorld.isTicketUnlocked(i, upgradeLevels) ? unknownTicketTex
+				: PlayerDataManager.HasGotJackpot(i) ? ticketAchievedTex[i] : ticketLockedTex[i];
+		}
+	}
 }

@@ -1,5 +1,5 @@
 using Godot;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 
 public partial class MagicManager : Node2D
 {
@@ -222,7 +222,7 @@ public partial class MagicManager : Node2D
 	{
 		long level = PlayerDataManager.GetMagicUpgLevel((MagicUpgIndex)indexToUse);
 		infoboxDesc.SelfModulate = level >= 1 ? Utils.DESC_BRIGHT : Utils.DESC_DARK;
-		infoboxDesc.Text = MagicDatabase.upgradeDatabase[indexToUse].GetDescription(level);
+		infoboxDesc.Text = MagicDatabase.upgradeDatabase[indexToUse].GetDescription(level, new long[] { }, 2);
 	}
 
 	public override void _Notification(int what)

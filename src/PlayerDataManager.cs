@@ -1,4 +1,3 @@
-using FortuneMill;
 using Godot;
 using System;
 using System.Collections.Generic;

@@ -37,7 +37,7 @@ public partial class RibbonGainManager : Node, LoopListener, AttributeChangeList
         // frames after the counter resets to 0.
         if(framesForRibbonGain > FRAMES_PER_MIN) {
             framesForRibbonGain = 0;
-            PlayerDataManager.AddCurrency(currencyType.ribbons, instance.realRibbonGainPerMin);
+            PlayerDataManager.AddCurrency(3, instance.realRibbonGainPerMin);
         }
         
         // This is the bar width out of 176 pixels. For example, at frame 900 it is 176 * 900 /
@@ -70,7 +70,7 @@ public partial class RibbonGainManager : Node, LoopListener, AttributeChangeList
 
         currentBaseGainPerMin *= PlayerDataManager.GetJanitorMulti();
         //Universal multi
-        currentBaseGainPerMin *= AllCalc.GetUniversalMuli(currencyType.ribbons);
+        currentBaseGainPerMin *= AllCalc.GetUniversalMuli(3);
         // The result is rounded to a whole amount, so a per-minute gain below 0.5 pays nothing.
         realRibbonGainPerMin = new BigInteger(System.Math.Round(currentBaseGainPerMin));
 
@@ -79,7 +79,7 @@ public partial class RibbonGainManager : Node, LoopListener, AttributeChangeList
 
     public static void AddImmediateMinsOfCurrency(long mins) {
         // This pays whole minutes at the current rate without touching the bar's timer.
-        PlayerDataManager.AddCurrency(currencyType.ribbons, instance.realRibbonGainPerMin * mins);
+        PlayerDataManager.AddCurrency(3, instance.realRibbonGainPerMin * mins);
     }
 
     public void OnDraw(long frame, float part) {}

@@ -29,7 +29,7 @@ public partial class ScratchWorld : Node2D, LevelUpListener,  AbbacusListener, J
 	{
 		// This block runs only the first time the abbacus button turns visible, so it also
 		// refreshes every ticket's level display at that moment.
-		bool abbacusUnlocked = upgradeLevels[(int)UpgradeIndex.AbbacusUnlock] > 0;
+		bool abbacusUnlocked = upgradeLevels[(int)UpgradeIndex.ScratchAbbacus] > 0;
 		if (!frogAbbacusButton.Visible && abbacusUnlocked)
 		{
 			frogAbbacusButton.Visible = true;
@@ -39,7 +39,7 @@ public partial class ScratchWorld : Node2D, LevelUpListener,  AbbacusListener, J
 				UpdateTicketLevelStatus(i); // this fixes continue not loading ticket level correctly
 			}
 		}
-		if (!frogAccountantButton.Visible && upgradeLevels[(int)UpgradeIndex.AccountantUnlock] > 0)
+		if (!frogAccountantButton.Visible && upgradeLevels[(int)UpgradeIndex.ScratchAccountant] > 0)
 		{
 			frogAccountantButton.Visible = true;
 		}
@@ -84,7 +84,7 @@ public partial class ScratchWorld : Node2D, LevelUpListener,  AbbacusListener, J
 	/// unlocked.
 	/// </summary>
 	private static int[] ticketUnlockIndexArray = new int[]{
-		0, (int)UpgradeIndex.OrangeUnlock, (int)UpgradeIndex.BrownUnlock, (int)UpgradeIndex.RedUnlock, (int)UpgradeIndex.FancyUnlock
+		0, (int)UpgradeIndex.ScratchUnlockGreenTicket, (int)UpgradeIndex.ScratchUnlockPurpleTicket, (int)UpgradeIndex.ScratchUnlockBlueTicket, (int)UpgradeIndex.ScratchUnlockGreyTicket
 	};
 
 	public static bool isTicketUnlocked(int ticketIndex, long[] upgradeLevels)

@@ -39,7 +39,7 @@ public partial class SecretShopButton : Node2D, LevelUpListener
 		{
 			if (world == 0)
 			{
-                PlayerDataManager.UpdateTutCounter(TutorialCounter.TUTORIAL_DART_SECRET_SHOP);
+                PlayerDataManager.UpdateTutCounter(TutorialCounter.TUTORIAL_DART_SECRET_SHOP, 1);
                 ZenithManager.TryToClose();
             }
 			SecretShop.OpenShop(world);

@@ -32,15 +32,15 @@ public class SetCollectionCalc
     {
         if (IsSetBonusActive(SET_BONUS_ATTRIB_MAGIC))
         {
-            attributeMuls[(int)AttributeIndex.ATTRIB_MAGIC_MUL] *= 2;
+            attributeMuls[(int)AttributeIndex.DARTS_FIRE_EFFECT] *= 2;
         }
         if (IsSetBonusActive(SET_BONUS_ATTRIB_CURRENCY))
         {
-            attributeMuls[(int)AttributeIndex.ATTRIB_MAGIC_MUL] *= 2;
+            attributeMuls[(int)AttributeIndex.DARTS_PERCENT_GOLD] *= 2;
         }
         if(IsSetBonusActive(SET_BONUS_ATTRIB_RATTLING))
         {
-            attributeMuls[(int)AttributeIndex.BONUS_PACHI_MUL] *= 1.5f;
+            attributeMuls[(int)AttributeIndex.DARTS_GATTLING_GOOBER_SPEED] *= 1.5f;
         }
     }
 

@@ -1,4 +1,3 @@
-using FortuneMill;
 using Godot;
 using System;
 using System.Text.Json;
@@ -267,7 +266,7 @@ public partial class ShadowRealmManager : Node, LoopListener
 	{
 		lastFrame = frame;
 
-		if (DartModeControl.currentMode == DartModeControl.MODE_SHADOW) {
+		if (DartModeControl.currentMode == DartModeControl.MODE_SR) {
 			dpsFrames++;
 			dpsFramesUntilUpdate--;
 			if (dpsFramesUntilUpdate <= 0) {
@@ -318,7 +317,7 @@ public partial class ShadowRealmManager : Node, LoopListener
 		} else {
 			//update button ui
 			//ugh this is terrible!!!
-			if (!activationButton.Visible && DartModeControl.currentMode == DartModeControl.MODE_REGULAR && PlayerDataManager.GetUpgradeLevel(UpgradeIndex.DartsShadowRealm) > 0) {
+			if (!activationButton.Visible && DartModeControl.currentMode == DartModeControl.MODE_REG && PlayerDataManager.GetUpgradeLevel(UpgradeIndex.DartsShadowRealm) > 0) {
 				for (int i = 0; i < buttonUi.Length; i++) buttonUi[i].Show();
 			}
 

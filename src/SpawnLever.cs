@@ -38,7 +38,7 @@ public partial class SpawnLever : Node2D, LevelUpListener
         isRotating = false;
         // The angle is the state's share of a quarter turn. With max 2, state 1 gives PI/4; with
         // max 1, state 1 gives PI/2.
-        pivot.Rotation = (PI / 2) * ((float) currentLeverState / currentMaxState);
+        pivot.Rotation = (Pi / 2) * ((float) currentLeverState / currentMaxState);
         // Counter-rotates the top so it stays upright while the pivot turns.
         leverTopSprite.Rotation = -pivot.Rotation;
     }
@@ -72,15 +72,15 @@ public partial class SpawnLever : Node2D, LevelUpListener
         leverTopSprite.Texture = leverTopTex[currentLeverState];
         isRotating = true;
         startRotation = pivot.Rotation;
-        desiredRotation = (PI / 2) * ((float) currentLeverState / currentMaxState);
+        desiredRotation = (Pi / 2) * ((float) currentLeverState / currentMaxState);
         rotationTimer = 0;
     }
 
     public void OnLevelUp(long[] upgradeLevels)
     {
-        if (!Visible && upgradeLevels[(int) Upgrades.INCORRECTABLE] > 0) Visible = true;
+        if (!Visible && upgradeLevels[(int) UpgradeIndex.PachinkoAutoLever] > 0) Visible = true;
         // The currentMaxState < 2 check makes the unlock run once.
-        if (currentMaxState < 2 && upgradeLevels[(int) Upgrades.SUPER_SPAWN_MODE] > 0) UnlockSuperMode();
+        if (currentMaxState < 2 && upgradeLevels[(int) UpgradeIndex.PachinkoSuperAutoLever] > 0) UnlockSuperMode();
     }
 
     public void UnlockSuperMode() {
@@ -90,7 +90,7 @@ public partial class SpawnLever : Node2D, LevelUpListener
         if (currentLeverState != 1) return;
         isRotating = true;
         startRotation = pivot.Rotation;
-        desiredRotation = (PI / 4);
+        desiredRotation = (Pi / 4);
         rotationTimer = 0;
     }
 }

@@ -30,7 +30,7 @@ public partial class SpriteNumberControlNode : Control
         }
     }
     
-    public void UpdateValue(string newValue, int overrideFontIndex)
+    public void UpdateValue(string newValue, int overrideFontIndex = -1)
     {
         // A font change forces a relayout even when the text is unchanged.
         if (overrideFontIndex >= 0 && overrideFontIndex != fontIndex)

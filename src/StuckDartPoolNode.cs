@@ -79,7 +79,7 @@ public partial class StuckDartPoolNode: FixedObjectPoolArrayNode<DrawImplMultiMe
         framesUntilClear--;
         if(framesUntilClear < 0){
             GD.Print("Dart Clear Time");
-            if(WorldController.CURRENT_WORLD != WorldController.Worlds.ENDLESS_WORLD){
+            if(WorldController.CURRENT_WORLD != WorldController.END_GAME){
                 GD.Print("Did Clear Darts");
                 ClearAll();
             }

@@ -89,7 +89,7 @@ public partial class SushiBoardControl : Node, LevelUpListener, WorldChangeListe
 	{
 		// Leaving the bonus world while the bonus tab is open falls back to the main view without
 		// closing the wheel.
-		if(bonusVisible && WorldController.CURRENT_WORLD != GameConstants.WORLD.BONUS)
+		if(bonusVisible && WorldController.CURRENT_WORLD != WorldController.SUSHI)
 		{
 			ShowSushiInternal();
 		}

@@ -1,6 +1,6 @@
 using Godot;
 using System;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 
 public partial class TokenManager : Node
 {

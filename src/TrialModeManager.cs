@@ -33,7 +33,7 @@ public partial class TrialModeManager : Node, LoopListener
     /// Cooldown is counted in game ticks, so this is five minutes of game time: TPS ticks per
     /// second times 300 seconds.
     /// </summary>
-    const int COOLDOWN_DURATION = GameLoopManager.TPS * 5 * 60;
+    const int COOLDOWN_DURATION = UpdateCoordinatorNode.FRAMES_PER_SECOND * 5 * 60;
 
     const int THROWS_GIVEN = 9;
 
@@ -142,7 +142,7 @@ public partial class TrialModeManager : Node, LoopListener
             // lose sound and shows the old best.
             var success = tested > best;
 
-            AudioManager.PlayAudio(success ? Sfx.DARTS_TRIAL_WIN : Sfx.DARTS_TRIAL_LOSE);
+            AudioManager.PlayAudio(success ? Sfx.DARTS_TRIAL_OVER_WIN : Sfx.DARTS_TRIAL_OVER_LOSS);
             endScreenText.Text = success ? "TRIAL_TEXT_WIN" : "TRIAL_TEXT_FAIL";
             endScreenText.ForceCheck();
             endMultiDisplay.UpdateValue(NumberFormat.ThreeDigits(success ? tested : best));
@@ -214,7 +214,7 @@ public partial class TrialModeManager : Node, LoopListener
             else
             {
                 // Rounding up keeps the label from showing 0 while a partial second is still left.
-                buttonTimerLabel.Text = Mathf.CeilToInt(cooldownLeft / (float)GameLoopManager.TPS).ToString();
+                buttonTimerLabel.Text = Mathf.CeilToInt(cooldownLeft / (float)UpdateCoordinatorNode.FRAMES_PER_SECOND).ToString();
             }
         }
     }

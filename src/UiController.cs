@@ -85,7 +85,7 @@ public partial class UiController : Control, LevelUpListener
                 keepOpen = true;
                 upgradeFocusScim.Visible = true;
                 upgradeFocusPointer.Visible = true;
-                PlayerDataManager.AddCurrency(PlayerDataManager.CurrencyType.GOLD, 30_000);
+                PlayerDataManager.AddCurrency(0, 30_000);
             }
         }
         // Checked after the block above, so buying both in the same level-up opens and releases

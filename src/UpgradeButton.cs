@@ -262,10 +262,10 @@ public partial class UpgradeButton : TextureButton, LevelUpListener
       // currentLevel may already have been updated by a level-up callback during the purchase, so
       // the maxed sound can play on the purchase that reaches max.
       AudioManager.PlayAudio(myUpgradeData.maxLevel > 0 && currentLevel >= myUpgradeData.maxLevel
-        ? Sfx.UI_MAX_UPGRADES
+        ? Sfx.UI_BUY_MAX_LEVEL
         : myUpgradeData.Important
-          ? Sfx.UI_IMPORTANT_UPGRADES
-          : Sfx.UI_REG_UPGRADES_PURCHASE);
+          ? Sfx.UI_BUY_IMPORTANT
+          : Sfx.UI_BUY_REGULAR);
 
     } else {
       // A failed purchase puts the repeat rate back to the slow initial delay, so holding on an

@@ -75,7 +75,7 @@ public partial class UpgradeInfo : Control, LevelUpListener {
 		if (newLevel == currentLevel) return;
 		currentLevel = newLevel;
 
-		desc.Text = myUpgradeData.GetDescription(currentLevel, upgradeLevels);
+		desc.Text = myUpgradeData.GetDescription(currentLevel, upgradeLevels, 0);
 		desc.SelfModulate = (currentLevel >= 1)? Utils.DESC_BRIGHT : Utils.DESC_DARK;
 
 		levelValue.UpdateValue(currentLevel+"");

@@ -4,6 +4,9 @@ using Godot;
  * Global class with commonly used math functions. */
 
 public class Utils {
+	// Dice colours in the order of DiceContainer.diceType.
+	public enum DiceType { RED, BLUE, GREEN }
+
 	public static float clamp(float a, float min, float max) { 
 		if(a>max) return max;
 		if(a<min) return min;

@@ -1,6 +1,4 @@
 using Godot;
-using Achievements;
-using Items;
 
 public partial class WheelManager : Node, LevelUpListener
 {
@@ -446,7 +444,7 @@ public partial class WheelManager : Node, LevelUpListener
     private void PlayAudio(Sfx audioSfx)
     {
         //Can't have it playing all at once when spinning
-        if (timer < 0.1 || WorldController.CURRENT_WORLD != WorldType.Sushi)
+        if (timer < 0.1 || WorldController.CURRENT_WORLD != WorldController.SUSHI)
         {
             return;
         }

@@ -102,7 +102,7 @@ public partial class ZenithManager : Node2D, WorldChangeListener, LoopListener {
 		}
 
 		// Re-checked every frame because the currency can change outside this panel.
-		purchaseGemButton.Disabled = zenithMaxed || PlayerDataManager.GetCurrency(CurrencyManager.CURRENCY_TYPE.ZENITH) < currentCost;
+		purchaseGemButton.Disabled = zenithMaxed || PlayerDataManager.GetCurrency(0) < currentCost;
 	}
 
 	public void OnUpdate(long frame, float[] input) {

@@ -65,9 +65,9 @@ public partial class ZenithUpgradeInfo : Control
         // An unbought level of 0, or the reset value of -1, previews the level 1 effect.
         int level = Utils.clampI((int)currentLevel, 1, 5);
         double levelVal = attribs.Length>0?attribs[0].ComputeVal(level):-1;
-        // BASE_MUL values are shown as a full multiplier, so a computed 0.25 becomes 1.25, or 125
+        // MUL values are shown as a full multiplier, so a computed 0.25 becomes 1.25, or 125
         // for "$0%".
-        if (attribs.Length > 0 && attribs[0].comboType == ModType.BASE_MUL)
+        if (attribs.Length > 0 && attribs[0].comboType == AttributeCombinationType.MUL)
             levelVal += 1;
         // "$0%" must be replaced first, or the "$0" pass would consume its prefix and leave a raw
         // value before a stray "%".

@@ -18,7 +18,7 @@ namespace GodotPlugins.Game
         {
             try
             {
-                var resolver = new GodotDllImportResolver(godotDllHandle).OnResolveDllImport;
+                DllImportResolver resolver = new GodotDllImportResolver(godotDllHandle).OnResolveDllImport;
                 System.Runtime.InteropServices.NativeLibrary.SetDllImportResolver(typeof(GodotObject).Assembly, resolver);
 
                 NativeFuncs.Initialize(unmanagedCallbacks, unmanagedCallbacksSize);
