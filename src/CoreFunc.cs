@@ -8,7 +8,8 @@ using HttpClient = System.Net.Http.HttpClient;
 
 public class CoreFunc
 {
-    private static string BASE_FUNC_URL = "https://functions.example/";
+    // CROSSOVER_FUNC_URL points the calls at another server, such as the stand-in on this machine.
+    private static string BASE_FUNC_URL = System.Environment.GetEnvironmentVariable("CROSSOVER_FUNC_URL") ?? "https://functions.example/";
     /// <summary>
     /// One shared HttpClient serves every call rather than a new client per request.
     /// </summary>

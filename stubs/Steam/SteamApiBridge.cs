@@ -1,12 +1,12 @@
 // Stand-in for the Steam achievements bridge, which these machines can't have: the node that
-// AchievementManager exports as SteamApiBridge. The achievements set on it live in memory for
-// as long as the program runs, as they would on the player's account.
+// AchievementManager exports as SteamApiBridge. The achievements set on it live in memory, for as
+// long as the node does.
 using System.Collections.Generic;
 using Godot;
 
 public partial class SteamApiBridge : Node
 {
-    private static readonly HashSet<string> achieved = new HashSet<string>();
+    private readonly HashSet<string> achieved = new HashSet<string>();
 
     public bool GetAchievement(string name)
     {
