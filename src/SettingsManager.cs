@@ -134,8 +134,6 @@ public partial class SettingsManager : Node2D
 			SelectMusic(1);
 			hasChanges = true;
 		};
-		// False so the clamp and label run at startup without queueing a track.
-		UpdateMusic(false);
 
 		for (int i = 0; i < audioSliderArray.Length; ++i)
 		{
@@ -266,6 +264,8 @@ public partial class SettingsManager : Node2D
         confirmButtonGroup.Hide();
 
         ReadSettingsFromFile();
+        // False so the clamp and label run at startup without queueing a track.
+        UpdateMusic(false);
 
         // Below zero means no language was saved; the OS locale is matched against the codes, else
         // index 0 (English) is used.
