@@ -72,18 +72,18 @@ public partial class StorageExpansionManager : Node, LevelUpListener
         int boostCount = (int)PlayerDataManager.GetAttribute(AttributeIndex.PEDESTAL_BOOST);
         if (boostCount > 0)
         {
-            // Each point of PEDESTAL_BOOST raises the first tier whose level is below the loop
-            // index. With boost 0, super 0 and a count of 3, i=0 moves nothing, i=1 gives boost 1,
-            // and i=2 gives boost 2.
+            // Each point of PEDESTAL_BOOST raises pedestal i by one rank: the first tier that
+            // does not yet reach it grows by one. With boost 0, super 0 and a count of 2, i=0
+            // gives boost 1 and i=1 gives boost 2.
             for (int i = 0; i < boostCount; i++)
             {
-                if (boostStartIndex < i)
+                if (boostStartIndex <= i)
                     boostStartIndex++;
-                else if (superBoostStartIndex < i)
+                else if (superBoostStartIndex <= i)
                     superBoostStartIndex++;
-                else if (ultraBoostStartIndex < i)
+                else if (ultraBoostStartIndex <= i)
                     ultraBoostStartIndex++;
-                else if (maxBoostStartIndex < i)
+                else if (maxBoostStartIndex <= i)
                     maxBoostStartIndex++;
             }
         }
