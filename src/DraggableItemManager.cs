@@ -97,7 +97,7 @@ public partial class DraggableItemManager : Node
 
 	public void AttemptSelect()
 	{
-		if (hoverIndex < 0) return;
+		if (hoverIndex < 0 || draggableItemList[hoverIndex].itemIconIndex < 0) return;
 
 		draggableItemList[hoverIndex].displayIcon.Modulate = Utils.IN_USE_COLOR;
 
