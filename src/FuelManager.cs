@@ -126,9 +126,8 @@ public partial class FuelManager : Node, LoopListener
             return;
         }
         frames++;
-        // Fuel accrues on every fourth update, because the counter must exceed 3 before it resets
-        // to 0.
-        if (frames > FRAMES_TO_INC)
+        // Fuel accrues on every third update: 600 accruals a minute, one unit per 600 parts.
+        if (frames >= FRAMES_TO_INC)
         {
             frames = 0;
 
