@@ -57,7 +57,7 @@ public class KnowledgeBonusManager {
 			int sushiCuto = knowledgeAttributeForSushiIndex[Utils.clampI(i, 0, knowledgeAttributeForSushiIndex.Length - 1)];
 			AttributeIndex knowlAttribute = knowledgeAttributeArray[sushiCuto];
 			double perfMulti = attributeVals[(int)AttributeIndex.PERFECTO_MULTI] * attributeMuls[(int)AttributeIndex.PERFECTO_MULTI];
-			double power = GetKnowledgePower(i, sushiLevels[i], false, perfMulti);
+			double power = GetKnowledgePower(i, sushiLevels[i], PlayerDataManager.IsPerfecto(i), perfMulti);
 			// All combo types are 0, so every bonus currently adds to the flat value instead of
 			// multiplying.
 			if ( comboTypeArray[sushiCuto] == 1 ) {

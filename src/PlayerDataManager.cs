@@ -430,6 +430,7 @@ public class PlayerDataManager {
 
     internal static void MarkPerfecto(int activeSushiType) {
         activeData.perfecto[activeSushiType] = true;
+        RecalculateAttributes();
     }
 
     internal static bool AddSushiXp(int sushiIndex, long xp) {
