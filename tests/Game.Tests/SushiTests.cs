@@ -10,13 +10,11 @@ namespace Game.Tests;
 
 public class SushiTests : GameTest, IDisposable
 {
-    private SushiGridManager grid;
-    private FuelManager fuel;
     private GridContainer cells;
     private TextureButton useFuel, changeTier, spin, ghost, confirm;
     private TextureButton[] shakerButtons;
-    private Node2D fx;
-    private WheelManager wheel;
+    private Node2D fx, room;
+    private TextureRect[] borders;
 
     private static T Set<T>(T target, params object[] pairs)
     {
@@ -54,21 +52,27 @@ public class SushiTests : GameTest, IDisposable
     }
 
     /// <summary>The game started with the sushi room unlocked, then the room's nodes as its scene holds them.</summary>
-    private void StartRoom(bool newGame = true)
+    private void StartRoom(Action setup = null)
     {
-        if (newGame)
-        {
-            Add(new AudioManager());
-            Add(Set(new SpriteNumberManager(), "fontTexArray", Texs(40)));
-            StartGame();
-            PlayerDataManager.UnlockWorld(3);
-        }
-        var room = new Node2D();
+        var audio = new AudioManager();
+        foreach (var field in typeof(AudioManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(AudioStream[])))
+            field.SetValue(audio, new AudioStream[1]);
+        Add(audio);
+        Add(Set(new SpriteNumberManager(), "fontTexArray", Texs(40)));
+        StartGame();
+        PlayerDataManager.UnlockWorld(3);
+        setup?.Invoke();
+        BuildRoom();
+    }
+
+    private void BuildRoom()
+    {
+        room = new Node2D();
         var ribbons = Add(new RibbonGainManager(), room);
         Set(ribbons, "numberControlNode", Num(ribbons), "progressBar", Add(new Sprite2D(), ribbons));
 
-        grid = Add(new SushiGridManager(), room);
-        fuel = Add(new FuelManager(), room);
+        var grid = Add(new SushiGridManager(), room);
+        var fuel = Add(new FuelManager(), room);
         var bonus = Add(new SushiBonusManager(), room);
         var mittens = Add(new MoveMittens(), room);
         var tiers = Add(new DisplayTierButton(), room);
@@ -101,7 +105,7 @@ public class SushiTests : GameTest, IDisposable
         Set(shakers, "shakerVis", vis, "shakerButtons", shakerButtons, "shakerDisplay", vis.Select(v => Add(new Sprite2D(), v)).ToArray(),
             "shakerUseCountDisplay", vis.Select(Num).ToArray(), "sushiGridManager", grid, "greenMultiDisplay", Num(shakers));
 
-        wheel = Add(new WheelManager(), room);
+        var wheel = Add(new WheelManager(), room);
         var helper = Add(new Node2D(), wheel);
         var wheelGroup = Add(new Node2D(), wheel);
         var board = Add(new Control(), wheel);
@@ -110,7 +114,7 @@ public class SushiTests : GameTest, IDisposable
             "wheelPointer", Add(new Node2D(), wheelGroup), "prizeBoard", board, "prizeBoardConnectionPoint", Add(new Node2D(), board),
             "prizeBoardLabelList", Many<Label>(6, board), "spinButton", spin, "helper", helper, "helperButton", Add(new TextureButton(), helper),
             "boardGroup", Add(new Node2D(), wheel), "fuelManager", fuel, "shakerManager", shakers, "spinCountDisplay", Num(wheelGroup),
-            "winBorderArray", Many<TextureRect>(6, board), "closeButton", Add(new TextureButton(), wheelGroup),
+            "winBorderArray", borders = Many<TextureRect>(6, board), "closeButton", Add(new TextureButton(), wheelGroup),
             "luckyPopup", Add(new FloatUpAndFadeControl(), wheelGroup));
 
         var janitor = Add(new Node2D(), room);
@@ -132,6 +136,11 @@ public class SushiTests : GameTest, IDisposable
         var nodes = Enumerable.Range(0, SushiGridManager.TOTAL).Select(_ => new SushiGridNode()).ToArray();
         foreach (var (index, board, sushi) in squares) { nodes[index].boardType = board; nodes[index].sushiType = sushi; }
         PlayerDataManager.SaveSushiGrid(nodes);
+    }
+
+    private static void Level(params UpgradeIndex[] upgrades)
+    {
+        foreach (var upgrade in upgrades) PlayerDataManager.LevelUp((int)upgrade);
     }
 
     private static int[] Sushi() => Enumerable.Range(0, SushiGridManager.TOTAL).Select(PlayerDataManager.GetSushi).ToArray();
@@ -186,5 +195,209 @@ public class SushiTests : GameTest, IDisposable
         StandIn.Click(changeTier);
         Assert.True(StandIn.Click(useFuel));
         Assert.Equal(new[] { 0, 0 }, Sushi().Where(s => s >= 0));
+    }
+
+    [Fact]
+    public void TheMouseMergesAndMovesSushiAndTheBoardIsReadBack()
+    {
+        StartRoom(() =>
+        {
+            Level(UpgradeIndex.SushiBonusTab, UpgradeIndex.SushiKnowledgeSystem, UpgradeIndex.SushiSushiCombo);
+            SaveBoard((0, 0, 2), (1, 0, 2), (2, 0, 1), (3, 0, -1));
+        });
+        WorldController.CURRENT_WORLD = 3;
+
+        // Two tier-3 sushi make a tier 4; the one to the right, a tier 2, combos to a tier 3.
+        Drag(0, 1);
+        Assert.Equal(new[] { -1, 3, 2, -1 }, Sushi()[..4]);
+        Assert.Equal(3, PlayerDataManager.GetBestSushi());
+        Assert.Single(fx.GetChildren().OfType<BigSushiAnim>());
+        Assert.Equal(1, PlayerDataManager.GetSushiLevel(3));
+        Assert.Equal(1, PlayerDataManager.GetSushiLevel(2));
+        // Bonuses 1 to 4 (gold, money, tickets, ribbons x1.1) and the knowledge of levels 1.
+        Assert.Equal(1.1, PlayerDataManager.GetAttribute(AttributeIndex.DARTS_PERCENT_GOLD), 9);
+        Assert.Equal((1 + 0.01) * 1.1, PlayerDataManager.GetAttribute(AttributeIndex.SUSHI_BASE_MUL), 9);
+        Assert.Equal(1.01, PlayerDataManager.GetAttribute(AttributeIndex.SUSHI_FUEL_MULTI), 9);
+
+        Drag(1, 3);
+        Drag(3, 40);
+        Drag(2, 2);
+        Assert.Equal(new[] { -1, -1, 2, 3 }, Sushi()[..4]);
+
+        PlayerDataManager.SaveGame(false);
+        room.Free();
+        Add(new GameInitializer());
+        PlayerDataManager.SetDataForGame(false);
+        BuildRoom();
+        var read = cells.GetChildren().Cast<SushiGridNode>().Take(5).Select(c => (c.boardType, c.sushiType));
+        Assert.Equal(new[] { (0, -1), (0, -1), (0, 2), (0, 3), (-1, -1) }, read);
+    }
+
+    [Fact]
+    public void RibbonsArePaidEachMinuteAndSpecialSquaresGiveXpAndRedBows()
+    {
+        // Tier 4 normal (31), tier 3 double (15 x 2), tier 2 knowledge (7), tier 1 secret (3), best 4 squared.
+        StartRoom(() => SaveBoard((0, 0, 4), (1, 1, 3), (2, 2, 2), (3, 4, 1)));
+
+        Run(1790);
+        Assert.Equal(BigInteger.Zero, PlayerDataManager.GetCurrency(3));
+        Run(20);
+        Assert.Equal(new BigInteger(31 + 30 + 7 + 3 + 16), PlayerDataManager.GetCurrency(3));
+        Assert.Equal(1, PlayerDataManager.GetSushiLevel(2));
+        Assert.Equal(0, PlayerDataManager.GetSushiLevel(1));
+        Assert.Equal(2, PlayerDataManager.GetSecretCurrency(3));
+    }
+
+    [Fact]
+    public void ShakersUpgradePerfectAndPayAndReturnOnTheirTimer()
+    {
+        GD.Seed(7);
+        StartRoom(() =>
+        {
+            Level(UpgradeIndex.SushiSaltShaker, UpgradeIndex.SushiPepperShaker, UpgradeIndex.SushiMelangeShaker,
+                UpgradeIndex.SushiSaffronShaker, UpgradeIndex.SushiKnowledgeSystem);
+            SaveBoard(Enumerable.Range(0, 40).Select(i => (i, 0, 0)).Append((40, 0, 6)).ToArray());
+        });
+
+        // Melange: two minutes of 40 x 1 + 130 + 6 x 6 ribbons.
+        Assert.True(StandIn.Click(shakerButtons[2]));
+        Assert.Equal(new BigInteger(2 * 206), PlayerDataManager.GetCurrency(3));
+
+        // Salt: every sushi six tiers below the best goes up a tier, each giving 1 XP to tier 2.
+        StandIn.Click(shakerButtons[0]);
+        Assert.Equal(Enumerable.Repeat(1, 40), Sushi()[..40]);
+        Assert.Equal(4, PlayerDataManager.GetSushiLevel(1));
+        Assert.Equal(1.04, PlayerDataManager.GetAttribute(AttributeIndex.SUSHI_FUEL_MULTI), 9);
+
+        // Pepper: a perfecto tier doubles its knowledge bonus.
+        StandIn.Click(shakerButtons[1]);
+        Assert.True(PlayerDataManager.IsPerfecto(1));
+        Assert.NotEmpty(fx.GetChildren().OfType<NotifPerfecto>());
+        Assert.Equal(1.08, PlayerDataManager.GetAttribute(AttributeIndex.SUSHI_FUEL_MULTI), 9);
+
+        // Saffron: a new ribbon multiplier from 1 to 3.
+        StandIn.Click(shakerButtons[3]);
+        Assert.InRange(PlayerDataManager.GetGreenShakeMulti(), 1.01, 3);
+        Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(2, PlayerDataManager.GetShakerCount(i)));
+
+        Run(8990);
+        Assert.Equal(2, PlayerDataManager.GetShakerCount(0));
+        Run(10);
+        Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(3, PlayerDataManager.GetShakerCount(i)));
+    }
+
+    [Fact]
+    public void TheWheelSpinsToItsPrizeAndPityGivesTheTopPrize()
+    {
+        GD.Seed(3);
+        StartRoom(() =>
+        {
+            Level(UpgradeIndex.SushiWheelUnlock, UpgradeIndex.SushiSaltShaker);
+            for (int i = 0; i < 39; i++) PlayerDataManager.AddWheelPity();
+        });
+        StandIn.Click(useFuel);
+
+        BigInteger ribbons = PlayerDataManager.GetCurrency(3);
+        Assert.True(StandIn.Click(spin));
+        Assert.True(spin.Disabled);
+        Tree.ProcessFor(20, 0.034);
+        int region = Array.FindIndex(borders, b => b.Visible);
+        Assert.Equal(40, PlayerDataManager.GetWheelPity());
+        Assert.False(spin.Disabled);
+        if (region == 2) Assert.Equal(3 + 4, PlayerDataManager.GetShakerCount(0));
+        else if (region == 5) Assert.Equal(new BigInteger(10), PlayerDataManager.GetFuel());
+        else if (region < 2) Assert.True(PlayerDataManager.GetWheelWin(region));
+        else Assert.Equal(ribbons + new[] { 0, 0, 0, 3, 2 }[region], PlayerDataManager.GetCurrency(3));
+
+        // Forty spins without the top prize force it.
+        Assert.True(StandIn.Click(spin));
+        Tree.ProcessFor(20, 0.034);
+        Assert.True(borders[0].Visible);
+        Assert.True(PlayerDataManager.GetWheelWin(0));
+        Assert.Equal(2.0, PlayerDataManager.GetAttribute(AttributeIndex.DARTS_PERCENT_GOLD), 9);
+
+        Assert.Equal(0, PlayerDataManager.GetSpinCount());
+        Tree.ProcessFor(260, 0.5);
+        Assert.Equal(1, PlayerDataManager.GetSpinCount());
+        Assert.True(StandIn.Click(spin));
+    }
+
+    [Fact]
+    public void TheJanitorResetsUpgradesBoardAndFuelForHisMultiplier()
+    {
+        StartRoom(() =>
+        {
+            Level(UpgradeIndex.SushiJanitorUnlock, UpgradeIndex.SushiFuelUp1, UpgradeIndex.SushiFuelUp1, UpgradeIndex.SushiFuelUp2,
+                UpgradeIndex.SushiFuelCap1, UpgradeIndex.SushiRibbonsUp1);
+            PlayerDataManager.MaybeUpdateBestSushi(9);
+            SaveBoard((0, 0, 9), (1, 3, 5), (2, 3, 1), (3, 3, -1));
+        });
+
+        Assert.True(StandIn.Click(ghost));
+        Assert.True(StandIn.Click(confirm));
+        Assert.Equal(1.5, PlayerDataManager.GetJanitorMulti(), 9);
+        Assert.Equal(new long[] { 1, 0, 0, 1 }, new[] { UpgradeIndex.SushiFuelUp1, UpgradeIndex.SushiFuelUp2, UpgradeIndex.SushiFuelCap1,
+            UpgradeIndex.SushiRibbonsUp1 }.Select(PlayerDataManager.GetUpgradeLevel));
+        Assert.Equal(new[] { -1, 2, 0, 0 }, Sushi()[..4]);
+        Assert.Equal(BigInteger.Zero, PlayerDataManager.GetFuel());
+        Assert.False(confirm.IsVisibleInTree());
+
+        // Opened again, the same best sushi gives no higher multiplier.
+        StandIn.Click(ghost);
+        Assert.False(StandIn.Click(confirm));
+    }
+
+    [Theory]
+    [InlineData(0, AttributeIndex.DARTS_PERCENT_GOLD)]
+    [InlineData(1, AttributeIndex.SCRATCH_BASE_MUL)]
+    [InlineData(2, AttributeIndex.PACHI_BASE_MUL)]
+    [InlineData(3, AttributeIndex.SUSHI_BASE_MUL)]
+    [InlineData(4, AttributeIndex.SCRATCH_ACCOUNTANT_SPEED)]
+    [InlineData(5, AttributeIndex.DARTS_TRIAL_MODE_SCORE_MULTI)]
+    [InlineData(6, AttributeIndex.SCRATCH_B_LIVES)]
+    [InlineData(7, AttributeIndex.DICE_PROTECTION)]
+    [InlineData(8, AttributeIndex.SCRATCH_ACCOUNTANT_REWARDS)]
+    [InlineData(9, AttributeIndex.PACHI_FLAME_START_COUNT)]
+    [InlineData(10, AttributeIndex.SCRATCH_JACKPOT_MUL_CHANCE)]
+    [InlineData(11, AttributeIndex.DARTS_SECRET_MUL)]
+    [InlineData(12, AttributeIndex.BONUS_COST_REDUCTION)]
+    [InlineData(13, AttributeIndex.SCRATCH_C_LIVES)]
+    [InlineData(14, AttributeIndex.DARTS_FIRE_CHANCE, AttributeIndex.DARTS_GOLD_CHANCE, AttributeIndex.DARTS_ARCANE_CHANCE, AttributeIndex.DARTS_POISON_CHANCE)]
+    [InlineData(15, AttributeIndex.DARTS_GOLD_EFFECT)]
+    [InlineData(16, AttributeIndex.PACHI_FROZEN_START_COUNT)]
+    [InlineData(17, AttributeIndex.GACHA_BASE_MUL)]
+    [InlineData(19, AttributeIndex.DOUBLE_RIBBON_MULTI)]
+    [InlineData(20, AttributeIndex.PACHI_EMERALD_START_COUNT)]
+    [InlineData(21, AttributeIndex.PEDESTAL_BOOST)]
+    [InlineData(23, AttributeIndex.SCRATCH_SECRET_MUL)]
+    [InlineData(24, AttributeIndex.DARTS_MAGIC_DOUBLE_XP_CHANCE)]
+    [InlineData(26, AttributeIndex.FREE_SHAKER_CHANCE)]
+    [InlineData(32, AttributeIndex.SUSHI_XP_GAIN)]
+    [InlineData(34, AttributeIndex.PACHI_SECRET_MUL)]
+    [InlineData(38, AttributeIndex.PERFECTO_MULTI)]
+    [InlineData(40, AttributeIndex.DARTS_GATTLING_GOOBER_SPEED)]
+    [InlineData(42, AttributeIndex.DARTS_DMG)]
+    [InlineData(44, AttributeIndex.SUSHI_SECRET_MUL)]
+    [InlineData(47, AttributeIndex.GACHA_SECRET_MUL)]
+    public void EachSushiBonusRaisesTheAttributeItsTextNames(int entry, params AttributeIndex[] named)
+    {
+        StartGame();
+        Level(UpgradeIndex.SushiBonusTab, UpgradeIndex.DartsExperienceStudies);
+        PlayerDataManager.MaybeUpdateBestSushi(entry - 1);
+        double[] before = (double[])PlayerDataManager.attributeLevels.Clone();
+
+        PlayerDataManager.MaybeUpdateBestSushi(entry);
+        Assert.Equal(named, Enumerable.Range(0, before.Length).Where(i => PlayerDataManager.attributeLevels[i] > before[i]).Cast<AttributeIndex>());
+    }
+
+    [Theory]
+    [InlineData(new[] { -1, 0, 8 }, 0)]
+    [InlineData(new[] { 9, 13 }, 1)]
+    [InlineData(new[] { 14, 18 }, 2)]
+    [InlineData(new[] { 19, 28 }, 3)]
+    [InlineData(new[] { 29, 69 }, 4)]
+    public void TierFontsStepAtTiers10_15_20And30(int[] tiers, int offset)
+    {
+        Assert.All(tiers, tier => Assert.Equal(offset, SushiUtils.GetFontIndexOffset(tier)));
     }
 }
