@@ -563,6 +563,7 @@ public class PlayerDataManager {
         for(int i = 0; i < activeData.magicStats.Length; i++) {
             activeData.magicStats[i] = 0;
         }
+        RecalculateAttributes();
     }
 
     internal static long GetMagicPoints() {
