@@ -1,6 +1,7 @@
 // Stand-in for the Godot engine (written from its callers in this project, not from Godot's source).
 // Resources: textures (blank, with a size), images, audio streams, materials, meshes, sprite
-// frames, scenes made by a factory, themes, fonts and animations. They only keep values.
+// frames, scenes made by a factory, themes, fonts, animations and translations. They only keep
+// values.
 using System;
 using System.Collections.Generic;
 
@@ -248,6 +249,21 @@ public partial class SpriteFrames : Resource
         foreach (var (name, anim) in _animations) copy[name] = anim.Copy();
         _animations = copy;
     }
+}
+
+/// <summary>Messages of one locale, as a host adds them (TranslationServer.AddTranslation).</summary>
+public partial class Translation : Resource
+{
+    private readonly Dictionary<(string, string), string> _messages = new();
+
+    public string Locale { get; set; } = "en";
+
+    public void AddMessage(StringName srcMessage, StringName xlatedMessage, StringName context = null) =>
+        _messages[(srcMessage ?? "", context ?? "")] = xlatedMessage ?? "";
+
+    /// <summary>The translated message, or an empty StringName if there is none.</summary>
+    public StringName GetMessage(StringName srcMessage, StringName context = null) =>
+        _messages.TryGetValue((srcMessage ?? "", context ?? ""), out var text) ? text : new StringName();
 }
 
 /// <summary>A scene: Instantiate calls the factory a host gave (PackedScene.FromFactory).</summary>

@@ -1,6 +1,6 @@
 // Stand-in for the Godot engine (written from its callers in this project, not from Godot's source).
 // The engine's singletons: GD, OS, ProjectSettings (paths), DisplayServer, RenderingServer (does
-// nothing), TranslationServer (returns keys), ResourceLoader (a registry) and Geometry2D.
+// nothing), TranslationServer (returns keys or a host's translations), ResourceLoader (a registry) and Geometry2D.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -198,16 +198,37 @@ public static class RenderingServer
     public static void CanvasItemAddMultimesh(Rid item, Rid mesh, Rid texture = default) { }
 }
 
-/// <summary>No translations are shipped: Translate returns its key.</summary>
+/// <summary>
+/// No translations are shipped: Translate returns its key, unless a host added a Translation of
+/// the current locale that holds the message.
+/// </summary>
 public static class TranslationServer
 {
     private static string _locale = "en";
+    private static readonly List<Translation> _translations = new();
 
-    public static StringName Translate(StringName message, StringName context = null) => message ?? new StringName();
+    public static StringName Translate(StringName message, StringName context = null)
+    {
+        foreach (var translation in _translations)
+        {
+            if (translation.Locale != _locale) continue;
+            StringName found = translation.GetMessage(message, context);
+            if (!found.IsEmpty) return found;
+        }
+        return message ?? new StringName();
+    }
+
+    public static void AddTranslation(Translation translation) => _translations.Add(translation);
+
+    public static void RemoveTranslation(Translation translation) => _translations.Remove(translation);
 
     public static string GetLocale() => _locale;
 
-    internal static void Reset() => _locale = "en";
+    internal static void Reset()
+    {
+        _locale = "en";
+        _translations.Clear();
+    }
 
     /// <summary>Keeps the locale and sends NotificationTranslationChanged to every node in the tree.</summary>
     public static void SetLocale(string locale)
