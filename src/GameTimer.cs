@@ -2,7 +2,7 @@ using Godot;
 
 /// <summary>
 /// Counts the run's time in loop frames while the game is played, and drives lethal mode's
-/// countdown. It stops for the walk between rooms and resumes in the new room.
+/// countdown. It stops for the walk between rooms, hiding the countdown, and resumes in the new room.
 /// </summary>
 public partial class GameTimer : Node, LoopListener
 {
@@ -29,6 +29,7 @@ public partial class GameTimer : Node, LoopListener
 	public void Pause()
 	{
 		running = false;
+		if (PlayerDataManager.IsLethalMode()) lethalModeUi.FadeOut();
 	}
 
 	public void NewWorld()
