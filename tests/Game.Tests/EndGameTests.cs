@@ -85,10 +85,12 @@ public class EndGameTests : GameTest
     }
 
     /// <summary>The nodes that outlive the main scene: sound and achievements.</summary>
+    private SteamApiBridge steam;
+
     private void Autoloads()
     {
         Add(new AudioManager());
-        Add(Set(new AchievementManager(), "SteamApiBridge", Add(new SteamApiBridge())));
+        Add(Set(new AchievementManager(), "SteamApiBridge", steam = Add(new SteamApiBridge())));
     }
 
     /// <summary>The main scene's parts that the timer, the walk between rooms and lethal mode go through.</summary>
@@ -188,7 +190,7 @@ public class EndGameTests : GameTest
 
         Assert.Single(worlds[5].GetChildren());
         Assert.Equal(-1, WorldController.CURRENT_WORLD);
-        Assert.True(new SteamApiBridge().GetAchievement($"Ach{(int)Achievement.UNLOCK_THE_SIXTH_ROOM + 1}"));
+        Assert.True(steam.GetAchievement($"Ach{(int)Achievement.UNLOCK_THE_SIXTH_ROOM + 1}"));
         PlayerData main = SaveLoad.LoadMainPlayerData(), lethalSave = SaveLoad.MaybeLoadLethalModeData();
         PlayerData completed = lethal ? lethalSave : main;
         Assert.Equal(lethal ? 0 : 1, main.NGPlus);
@@ -325,7 +327,7 @@ public class EndGameTests : GameTest
         Assert.Equal(lethal ? 0 : ngPlus + 1, next.NGPlus);
         Assert.True(next.completedGame && next.isLethalMode == lethal);
         Assert.All(next.tutorialCounters, counter => Assert.Equal(lethal ? 0 : 1, counter));
-        if (ngPlus > 0) Assert.True(new SteamApiBridge().GetAchievement($"Ach{(int)Achievement.COMPLETE_NG_PLUS + 1}"));
+        if (ngPlus > 0) Assert.True(steam.GetAchievement($"Ach{(int)Achievement.COMPLETE_NG_PLUS + 1}"));
     }
 
     [Fact]
