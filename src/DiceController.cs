@@ -101,7 +101,7 @@ public partial class DiceController : Node
                 int currentIndex = GetDiceNumber(currentDice.diceType);
                 // Never show the same number twice in a row, e.g. a d6 repeating 6 wraps to 1.
                 if(currentIndex == previousPreviewNum) {
-                    currentIndex = (currentIndex + 1) % diceMax[currentDice.diceType];
+                    currentIndex = currentIndex % diceMax[currentDice.diceType] + 1;
                 }
 
                 SetDiceNumber(currentDice, currentIndex);
