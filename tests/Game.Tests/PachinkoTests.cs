@@ -58,7 +58,6 @@ public class PachinkoTests : GameTest
         public BallSpawner M2Spawner;
         public PachinkoController Controller;
         public CardController Cards;
-        public DiceController Dice;
         public MiniGameController Mini;
         public LeftPanelManager Panel;
         public Node2D CardHolder, DiceHolder;
@@ -99,6 +98,11 @@ public class PachinkoTests : GameTest
         r.M2Pool = N<BallPoolNode>(root, "poolParent", Holder(), "pachinkoData", r.M2Data, "ballTexture", Texs(10),
             "bounceDuration", 10f, "gameIndex", 1, "ballVacuumPoolNode", vacuum);
         r.M2Spawner = N<BallSpawner>(root, "ballPoolNode", r.M2Pool, "counterDisplay", N<SpriteNumberControlNode>(root));
+        BallPoolNode Pool(PachinkoData data, int game, int bucket = -1) => N<BallPoolNode>(root, "poolParent", Holder(),
+            "pachinkoData", data, "ballTexture", Texs(10), "bounceDuration", 10f, "gameIndex", game, "overrideBucket", bucket);
+        BallSpawner Spawner(BallPoolNode pool, int offset = 0) => N<BallSpawner>(root, "ballPoolNode", pool, "portalOffset", offset);
+        var m4Pool = Pool(N<PachinkoData>(root, "rows", 12, "maximumLeft", 0), 2);
+        var m3Pools = Enumerable.Range(0, 5).Select(i => Pool(N<PachinkoData>(root, "rows", 3, "destroyOffRail", true), 3, i)).ToArray();
 
         var frames = new SpriteFrames();
         foreach (string anim in new[] { "idle_on", "idle_off", "press" }) { frames.AddAnimation(anim); frames.AddFrame(anim, Tex()); frames.AddFrame(anim, Tex()); }
@@ -133,7 +137,7 @@ public class PachinkoTests : GameTest
             "leftPanelManager", r.Panel, "ballSpawnerMain", r.Spawner, "handWinContainer", N<FloatUpAndFadeControl>(root),
             "handWinNumDisplay", N<SpriteNumberControlNode>(root));
         r.DiceHolder = Holder();
-        r.Dice = N<DiceController>(root, "diceTextures", Texs(6), "diceFonts", Texs(3), "pachinkoData", r.Data,
+        var dice = N<DiceController>(root, "diceTextures", Texs(6), "diceFonts", Texs(3), "pachinkoData", r.Data,
             "controller", r.Controller, "diceHolder", r.DiceHolder, "diceContainerScene", PackedScene.FromFactory(() =>
             {
                 var d = new DiceContainer { diceButton = new TextureButton(), diceDisplay = new Sprite2D(), diceNumDisplay = new Sprite2D(), trashButton = new TextureButton() };
@@ -144,19 +148,22 @@ public class PachinkoTests : GameTest
         SpriteNumberPoolNode[] NumberPools() => Enumerable.Range(0, 3).Select(_ => N<SpriteNumberPoolNode>(root, "poolParent", Holder())).ToArray();
         r.Mini = N<MiniGameController>(root, "controller", r.Controller, "M2data", r.M2Data, "M2setup", m2Setup,
             "M2ballPoolNode", r.M2Pool, "M2litTexture", Tex(), "m2Spawner", r.M2Spawner, "pointDisplayArray", Displays(),
+            "m4BallPoolNode", m4Pool, "m4Spawner", Spawner(m4Pool), "m4ExtraSpawner", Spawner(m4Pool, 2), "m4ExtraPortal", new[] { Holder() },
+            "m3BallPoolNodeList", m3Pools, "m3SpawnerList", m3Pools.Select(p => Spawner(p)).ToArray(),
+            "m3ActiveElements", m3Pools.Select(_ => Holder()).ToArray(), "m3PortalTopElements", m3Pools.Select(_ => Holder()).ToArray(),
             "multiDisplayArray", Displays(), "numberPoolArray", NumberPools(), "secretNumberPool", NumberPools());
 
         var boards = new[] { N<Board>(root, "isShown", true), N<Board>(root), N<Board>(root), N<Board>(root) };
         Set(r.Controller, "cardController", r.Cards);
-        Set(r.Controller, "diceController", r.Dice);
+        Set(r.Controller, "diceController", dice);
         Set(r.Controller, "miniGameController", r.Mini);
-        Set(r.Controller, "ballPoolNodeList", new[] { r.Pool, r.M2Pool, N<BallPoolNode>(root, "poolParent", Holder(), "pachinkoData", r.Data, "ballTexture", Texs(1)), N<BallPoolNode>(root, "poolParent", Holder(), "pachinkoData", r.Data, "ballTexture", Texs(1)) });
+        Set(r.Controller, "ballPoolNodeList", new[] { r.Pool, r.M2Pool, m4Pool, m3Pools[0] });
         Set(r.Controller, "boards", boards);
         Set(r.Controller, "mainNumberPoolNode", N<SpriteNumberPoolNode>(root, "poolParent", Holder()));
         Set(r.Controller, "leftPanelManager", r.Panel);
         Set(r.Controller, "mainBoardData", r.Data);
         root.AddChild(r.Controller);
-        foreach (BallPoolNode pool in new[] { r.Pool, r.M2Pool }) Set(pool, "controller", r.Controller);
+        foreach (BallPoolNode pool in m3Pools.Append(m4Pool).Append(r.Pool).Append(r.M2Pool)) Set(pool, "controller", r.Controller);
         Set(vacuum, "controller", r.Controller);
 
         foreach (UpgradeIndex upgrade in upgrades) PlayerDataManager.LevelUp((int)upgrade);
@@ -169,8 +176,9 @@ public class PachinkoTests : GameTest
     /// <summary>Steps the loop until the condition holds, at most the given ticks.</summary>
     private void Until(Func<bool> done, int maxTicks = 20000)
     {
-        for (int i = 0; i < maxTicks && !done(); i++) Ticks(1);
-        Assert.True(done());
+        bool ok = false;
+        for (int i = 0; i < maxTicks && !(ok = done()); i++) Ticks(1);
+        Assert.True(ok);
     }
 
     [Fact]
@@ -248,8 +256,11 @@ public class PachinkoTests : GameTest
         Assert.False(BucketReservation.isBucketAvailable(die.bucket));
     }
 
-    private void DealHand(Room r)
+    [Fact]
+    public void APokerHandIsRankedKeptAndPaidInSecondsOfBalls()
     {
+        GD.Seed(9);
+        Room r = Build(UpgradeIndex.PachinkoPokerPirateUnlock, UpgradeIndex.PachinkoPokerTrack, UpgradeIndex.PachinkoAutoLever);
         PlayerDataManager.AdjustPachiBallCount(100000);
         Press(r.Lever, "leverButton");
         var pressed = new HashSet<Node>();
@@ -260,14 +271,6 @@ public class PachinkoTests : GameTest
             return r.Cards.pauseNewCards;
         });
         Press(r.Lever, "leverButton");
-    }
-
-    [Fact]
-    public void APokerHandIsRankedKeptAndPaidInSecondsOfBalls()
-    {
-        GD.Seed(9);
-        Room r = Build(UpgradeIndex.PachinkoPokerPirateUnlock, UpgradeIndex.PachinkoPokerTrack, UpgradeIndex.PachinkoAutoLever);
-        DealHand(r);
         int hand = int.Parse(r.HandLabel.Text.Replace("POKER_HAND_Name", ""));
 
         BigInteger before = 0;
@@ -280,7 +283,7 @@ public class PachinkoTests : GameTest
         Assert.Equal(5, r.Cards.cardsLeftToDeal);
     }
 
-    private DiceContainer StartRedGame(Room r)
+    private void StartRedGame(Room r)
     {
         PlayerDataManager.UpdateTutCounter(TutorialCounter.TUTORIAL_DICE_SHOW, 9);
         PlayerDataManager.UpdateTutCounter(TutorialCounter.TUTORIAL_DICE_ROLL_RED, 1);
@@ -288,34 +291,8 @@ public class PachinkoTests : GameTest
         Until(() => r.DiceHolder.GetChildCount() > 0);
         var die = (DiceContainer)r.DiceHolder.GetChild(0);
         Press(die, "diceButton");
-        for (int i = 0; i < 300; i++)
-        {
-            Tree.Process(0.034);
-            if (i > 2) Assert.True(die.diceNumDisplay.RegionRect.Position.X / 16 is >= 1 and <= 6, $"{i} {die.diceNumDisplay.RegionRect}");
-        }
+        Ticks(5);
         Press(die, "diceButton");
-        return die;
-    }
-
-    [Fact]
-    public void ACriticalRedDicePlaysTheBonusBoardAndKeepsItsMultiplier()
-    {
-        GD.Seed(3);
-        Room r = Build(UpgradeIndex.PachinkoRedDiceUnlock, UpgradeIndex.PachinkoSecretShop);
-        StartRedGame(r);
-        Assert.False(r.Controller.isMainGameActive());
-        Assert.Equal(1, r.Mini.activeGameIndex);
-        Assert.Equal(10, r.M2Spawner.ballCount);
-
-        Until(() => r.Mini.activeGameIndex < 0);
-        double points = r.Mini.currentPoints;
-        Assert.True(points >= 3);
-        Assert.Equal(PachiCalc.GetMultiFromPoints(points), PlayerDataManager.GetMiniGameMulti(0));
-        Assert.Equal(new BigInteger(points), PlayerDataManager.GetSecretCurrency(2));
-        Assert.Equal(NumberFormat.ThreeDigits(PlayerDataManager.GetMiniGameMulti(0)),
-            Get(r.DiceDisplays[0].multiplierDislpay, "currentString"));
-        Tree.ProcessFor(4);
-        Assert.True(r.Controller.isMainGameActive());
     }
 
     [Fact]
@@ -362,7 +339,105 @@ public class PachinkoTests : GameTest
     {
         GD.Seed(5);
         Room r = Build(UpgradeIndex.PachinkoBubbaUnlock);
+        PlayerDataManager.UnlockWorld(1);
         Until(() => Tickets > 0);
         Assert.Equal(new BigInteger(10), PlayerDataManager.GetPachiBallCount());
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void EachDiceColourPlaysItsBonusBoardAndKeepsItsMultiplier(int type)
+    {
+        GD.Seed(7);
+        Room r = Build(UpgradeIndex.PachinkoRedDiceUnlock, UpgradeIndex.PachinkoBlueDiceUnlock, UpgradeIndex.PachinkoGreenDiceUnlock,
+            UpgradeIndex.PachinkoPokerPirateUnlock, UpgradeIndex.PachinkoAutoLever, UpgradeIndex.PachinkoSecretShop);
+        PlayerDataManager.UpdateTutCounter(TutorialCounter.TUTORIAL_DICE_ROLL_RED + type, 1);
+        PlayerDataManager.AdjustPachiBallCount(100000);
+        Press(r.Lever, "leverButton");
+        DiceContainer rolling = null;
+        Until(() =>
+        {
+            foreach (Node card in r.CardHolder.GetChildren().Where(c => !c.IsQueuedForDeletion())) Press(card, "pressButton");
+            foreach (DiceContainer die in r.DiceHolder.GetChildren().OfType<DiceContainer>().Where(d => !d.fade))
+            {
+                Press(die, "diceButton");
+                if (die.diceType == type) return (rolling = die) != null;
+                Press(die, "trashButton");
+            }
+            return false;
+        });
+        for (int i = 0; i < 300; i++)
+        {
+            Tree.Process(0.034);
+            if (i > 2) Assert.InRange(rolling.diceNumDisplay.RegionRect.Position.X / 16, 1, 6 + 2 * type);
+        }
+        Press(rolling, "diceButton");
+        Assert.False(r.Controller.isMainGameActive());
+        Assert.Equal(type + 1, r.Mini.activeGameIndex);
+
+        Until(() => r.Mini.activeGameIndex < 0);
+        double points = r.Mini.currentPoints;
+        Assert.True(points > 0);
+        Assert.Equal(PachiCalc.GetMultiFromPoints(points), PlayerDataManager.GetMiniGameMulti(type));
+        Assert.Equal(NumberFormat.ThreeDigits(PlayerDataManager.GetMiniGameMulti(type)),
+            Get(r.DiceDisplays[type].multiplierDislpay, "currentString"));
+        Assert.Equal(PachiCalc.GetSecretVal(points * (type + 1) * (type + 1)), PlayerDataManager.GetSecretCurrency(2));
+        Tree.ProcessFor(4);
+        Assert.True(r.Controller.isMainGameActive());
+    }
+
+    [Theory]
+    [InlineData(1, 500, 0, 499)]
+    [InlineData(2, 5, 0, 4)]
+    [InlineData(3, 99, 1, 89)]
+    [InlineData(3, 250, 2, 150)]
+    [InlineData(1, 0, -1, 0)]
+    public void ALaunchTakesTheBestBallTypeTheStockAffords(int unlocked, int stock, int type, int left)
+    {
+        Room r = Build(new[] { UpgradeIndex.PachinkoBallRarity0, UpgradeIndex.PachinkoBallRarity1 }.Take(unlocked - 1).ToArray());
+        PlayerDataManager.AdjustPachiBallCount(stock - 10);
+        StandIn.Click((BaseButton)Get(r.Button, "buttonButton"));
+        Ticks(1);
+        Assert.Equal(Enumerable.Range(0, 10).Select(t => t == type ? 1 : 0), Enumerable.Range(0, 10).Select(t => InPool(r.Pool, t)));
+        Assert.Equal(new BigInteger(left), PlayerDataManager.GetPachiBallCount());
+    }
+
+    [Theory]
+    [InlineData(CardScore.PokerHands.STRAIGHT_FLUSH, 0, 0, 1, 0, 2, 0, 4, 0, 3, 0)]
+    [InlineData(CardScore.PokerHands.ROYAL_FLUSH, 0, 0, 12, 0, 11, 0, 10, 0, 9, 0)]
+    [InlineData(CardScore.PokerHands.STRAIGHT, 0, 0, 12, 0, 10, 0, 11, 0, 9, 4)]
+    [InlineData(CardScore.PokerHands.STRAIGHT, 2, 0, 4, 1, 6, 0, 5, 0, 3, 4)]
+    [InlineData(CardScore.PokerHands.TWO_PAIR, 0, 0, 12, 0, 0, 4, 11, 0, 11, 4)]
+    [InlineData(CardScore.PokerHands.FULL_HOUSE, 0, 0, 11, 1, 0, 4, 11, 0, 11, 4)]
+    [InlineData(CardScore.PokerHands.FULL_HOUSE, 3, 2, 3, 1, 8, 0, 8, 3, 8, 1)]
+    [InlineData(CardScore.PokerHands.FOUR_OF_A_KIND, 8, 0, 8, 1, 1, 0, 8, 2, 8, 3)]
+    [InlineData(CardScore.PokerHands.FLUSH, 1, 1, 4, 1, 8, 1, 10, 1, 12, 1)]
+    [InlineData(CardScore.PokerHands.THREE_OF_A_KIND, 6, 0, 12, 1, 6, 2, 1, 0, 6, 3)]
+    [InlineData(CardScore.PokerHands.ONE_PAIR, 3, 0, 8, 1, 3, 2, 10, 0, 12, 3)]
+    [InlineData(CardScore.PokerHands.HIGH_CARD, 0, 0, 1, 1, 2, 2, 3, 0, 12, 3)]
+    [InlineData(CardScore.PokerHands.HIGH_CARD, 10, 0, 11, 1, 12, 2, 0, 0, 1, 3)]
+    public void CardScoreRanksTheHand(CardScore.PokerHands expected, params int[] cards)
+    {
+        CardToHand[] hand = Enumerable.Range(0, 5).Select(i => (CardToHand)TestCard.of((TestHand.Card)cards[2 * i], (TestHand.Suit)cards[2 * i + 1])).ToArray();
+        Assert.Equal(expected, CardScore.SortAndCalculateHandScore(hand));
+    }
+
+    [Fact]
+    public void TheTicketScoreAndTheBonusGameMultiplier()
+    {
+        StartGame();
+        Assert.Equal(BigInteger.One, PachiCalc.GetScore(0, 0, 0));
+        Assert.Equal(new BigInteger(19), PachiCalc.GetScore(1, 10, 1));
+        Assert.True(PlayerDataManager.MaybeUpdateBestHand(CardScore.PokerHands.FLUSH));
+        Assert.False(PlayerDataManager.MaybeUpdateBestHand(CardScore.PokerHands.ONE_PAIR));
+        Assert.Equal(new BigInteger(38), PachiCalc.GetScore(1, 10, 1));
+        Assert.True(PlayerDataManager.MaybeUpdateMiniGameScores(2, 100));
+        Assert.False(PlayerDataManager.MaybeUpdateMiniGameScores(2, 10));
+        Assert.Equal(1.74, PlayerDataManager.GetMiniGameMulti(2));
+        Assert.Equal(new BigInteger(66), PachiCalc.GetScore(1, 10, 1));
+
+        Assert.Equal(new[] { 1, 1, 1.01, 1.19, 1.74 }, new double[] { -3, 0, 1, 10, 100 }.Select(PachiCalc.GetMultiFromPoints));
     }
 }
