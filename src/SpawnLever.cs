@@ -23,7 +23,7 @@ public partial class SpawnLever : Node2D, LevelUpListener
 
     public override void _Ready()
     {
-        // Hidden until an INCORRECTABLE upgrade exists; the OnLevelUp call below may show it.
+        // Hidden until the PachinkoAutoLever upgrade is owned; the OnLevelUp call below may show it.
         Visible = false;
         leverButton.Pressed += OnPress;
         PlayerDataManager.AddListener(this);
