@@ -82,9 +82,10 @@ public partial class CostReductionManager : Node, AttributeChangeListener, LoopL
     public void UpdateValues()
     {
         double globalMultiplier = 1.0;
-        // Percent attributes become factors, e.g. 20 gives 1.2.
+        // Percent attributes become factors, e.g. 20 gives 1.2; the sushi bonus is already a
+        // fraction (its text shows 0.2 as 20%), so 0.2 gives 1.2.
         double bonusReduction = PlayerDataManager.GetAttribute(AttributeIndex.BONUS_COST_REDUCTION);
-        globalMultiplier *= 1 + (bonusReduction / 100.0);
+        globalMultiplier *= 1 + bonusReduction;
 
         double ngReduction = PlayerDataManager.GetAttribute(AttributeIndex.NG_COST_REDUCTION);
         globalMultiplier *= 1 + (ngReduction / 100.0);
