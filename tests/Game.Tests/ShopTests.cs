@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Numerics;
+using BigInteger = System.Numerics.BigInteger;
 using System.Reflection;
 using Godot;
 using Xunit;
@@ -289,5 +289,250 @@ public class ShopTests : GameTest, IDisposable
 
         PlayerDataManager.AwardJackpot(4);
         Assert.Equal(new BigInteger(48), Cost(UpgradeIndex.DartsMassiveNuggets, 0));
+    }
+
+    [Fact]
+    public void TheSecretShopSellsForTheRoomsSecretCurrency()
+    {
+        StartGame();
+        Shared();
+        var items = Enumerable.Range(0, 4).Select(_ => new SecretShopItem
+        {
+            upgradeButton = new TextureButton(), nameDisplay = new Label(), descDisplay = new Label(),
+            levelDisplay = new SpriteNumberControlNode(), costDisplay = new SpriteNumberControlNode(), costIcon = new TextureRect(),
+        }).ToArray();
+        var shop = new SecretShop { Visible = false };
+        foreach (var (name, value) in new (string, object)[] { ("backgroundControl", new TextureRect()), ("shopNameDisplay", new Label()),
+            ("itemList", items), ("close", new TextureButton()), ("backgroundTexArray", Tex(5)), ("buttonRegTexArray", Tex(5)),
+            ("buttonPressTexArray", Tex(5)), ("costIcon", new TextureRect()), ("currencyDisplay", new SecretCurrencyText()) })
+        {
+            Set(shop, name, value);
+            if (value is Node node) shop.AddChild(node);
+        }
+        foreach (var item in items)
+            shop.AddChild(With(item, item.upgradeButton, item.nameDisplay, item.descDisplay, item.levelDisplay, item.costDisplay, item.costIcon));
+        Add(shop);
+        var keeper = new SecretShopButton { world = 0 };
+        Set(keeper, "animDisplay", new AnimatedSprite2D());
+        Set(keeper, "button", new TextureButton());
+        Add(With(keeper, Get<Node>(keeper, "animDisplay"), Get<Node>(keeper, "button")));
+        Assert.False(keeper.Visible);
+
+        PlayerDataManager.LevelUp((int)UpgradeIndex.DartsSecretShop);
+        PlayerDataManager.AddSecretCurrency(0, 20);
+        Assert.True(keeper.Visible);
+        Assert.True(StandIn.Click(Get<BaseButton>(keeper, "button")));
+        Assert.True(shop.Visible);
+        Assert.Equal(1, PlayerDataManager.GetTutCounter(TutorialCounter.TUTORIAL_DART_SECRET_SHOP));
+        Assert.Equal("UpgS_Name0", items[0].nameDisplay.Text);
+        Assert.Equal("15", Shown(items[0].costDisplay));
+        Assert.True(items[1].upgradeButton.Disabled);
+
+        Assert.True(StandIn.Click(items[0].upgradeButton));
+        Assert.Equal(1, PlayerDataManager.GetSecretShopLevel(0, 0));
+        Assert.Equal(new BigInteger(5), PlayerDataManager.GetSecretCurrency(0));
+        Assert.Equal(new BigInteger(0), PlayerDataManager.GetCurrency(0));
+        Assert.Equal(1, PlayerDataManager.GetAttribute(AttributeIndex.DARTS_FIRE_EFFECT));
+        Assert.Equal("21", Shown(items[0].costDisplay));
+        Assert.True(items[0].upgradeButton.Disabled);
+    }
+
+    [Fact]
+    public void TheGuardSpeaksOrOpensTheShopOnHisBribe()
+    {
+        StartGame();
+        Shared();
+        var (_, _, shop, _) = Rooms();
+        InfoPanel();
+        var guard = Add(Guard(0));
+        var bribe = Add(UpgradeNode(0, 0), shop.worldUpgrades[0]);
+        PlayerDataManager.AddCurrency(0, 999_999);
+
+        Assert.True(StandIn.Click(guard.guardButton));
+        Assert.True(guard.speechBubbleElement.Visible);
+        Assert.False(shop.Visible);
+        Tree.ProcessFor(3.1);
+        Assert.True(guard.resultIcon.Visible);
+        Assert.Same(guard.resultTex[0], guard.resultIcon.Texture);
+
+        PlayerDataManager.AddCurrency(0, 1);
+        Assert.True(StandIn.Click(guard.guardButton));
+        Assert.True(shop.Visible);
+        Assert.True(Get<Node2D>(shop, "bodyguardPointer").Visible);
+
+        PressUpgrade(bribe);
+        Assert.Equal(1, PlayerDataManager.GetUpgradeLevel(UpgradeIndex.DartsUnlockNext));
+        Assert.Equal(new BigInteger(30_000), PlayerDataManager.GetCurrency(0));
+        Assert.False(Get<Node2D>(shop, "bodyguardPointer").Visible);
+        Tree.ProcessFor(3);
+        Assert.True(PlayerDataManager.IsBodyguardSummoned(0));
+        Assert.False(shop.Visible);
+    }
+
+    [Fact]
+    public void GoingPastTheBribedGuardTravelsToTheNextRoom()
+    {
+        StartGame();
+        AudioManager audio = Shared();
+        var music = new AudioStream();
+        Set(audio, "MUSIC_PACHI", music);
+        var settings = new SettingsManager();
+        foreach (string name in new[] { "musicLeft", "musicRight" }) Set(settings, name, new TextureButton());
+        Set(settings, "musicNameLabel", new Label());
+        Field(typeof(SettingsManager), "instance").SetValue(null, settings);
+        var steam = new SteamApiBridge();
+        var achievements = new AchievementManager();
+        Set(achievements, "SteamApiBridge", steam);
+        Add(With(achievements, steam));
+        PlayerDataManager.UnlockWorld(1);
+        var (rooms, ui, _, worlds) = Rooms();
+        WorldController.ChangeWorld(WorldController.SCRATCH);
+        var timer = Add(new GameTimer());
+        timer.Begin();
+
+        var scenes = new ChangeSceneManager();
+        foreach (var (name, value) in new (string, object)[] { ("playerDarts", new PlayerDarts()), ("player", new AnimatedSprite2D()),
+            ("worldUi", ui), ("pivot", new Node2D()), ("worldArray", worlds), ("gameTimer", timer), ("bgTexArray", Tex(6)),
+            ("roomTransitionSegment", new Sprite2D { Material = new ShaderMaterial() }) })
+            Set(scenes, name, value);
+        Add(scenes);
+        var guard = Add(Guard(1));
+        var exit = new GenericExitCoordinator();
+        var run = new AnimatedSprite2D();
+        var crawl = new AnimatedSprite2D();
+        foreach (var (name, value) in new (string, object)[] { ("currentWorld", 1), ("BodyguardAndGoButton", guard),
+            ("runAnimFrames", new SpriteFrames()), ("runAnimation", run), ("exitAnim", crawl) })
+            Set(exit, name, value);
+        Add(With(exit, run, crawl));
+
+        PlayerDataManager.AddCurrency(1, 1_000_000);
+        Assert.True(PlayerDataManager.AttemptPurchaseUpgrade((int)UpgradeIndex.ScratchUnlockNext));
+        Assert.True(StandIn.Click(guard.goButton));
+        Assert.False(ui.Visible);
+        long frames = PlayerDataManager.GetTimer();
+        Ticks(30);
+        Assert.Equal(frames, PlayerDataManager.GetTimer());
+
+        run.EmitSignal("animation_finished");
+        Assert.True(crawl.Visible);
+        crawl.EmitSignal("animation_finished");
+        Tree.ProcessFor(8);
+        Assert.Equal(2, PlayerDataManager.GetUnlockedWorlds());
+        Assert.Equal(WorldController.PACHI, WorldController.CURRENT_WORLD);
+        Assert.True(worlds[2].Visible);
+        Assert.False(worlds[1].Visible);
+        Assert.True(ui.Visible);
+        Assert.Same(music, Get<AudioStreamPlayer>(audio, "musicPlayer").Stream);
+        Assert.True(steam.GetAchievement("Ach" + ((int)Achievement.UNLOCK_PACHI + 1)));
+        Assert.True(steam.GetAchievement("Ach" + ((int)Achievement.UNLOCK_SCRATCH + 1)));
+        frames = PlayerDataManager.GetTimer();
+        Ticks(30);
+        Assert.Equal(frames + 30, PlayerDataManager.GetTimer());
+    }
+
+    private ZenithManager Zenith()
+    {
+        var info = new ZenithUpgradeInfo
+        {
+            title = new MaxLengthLabel(), desc = new Label(), maxedElement = new Control(), levelElement = new Control(), levelValue = new SpriteNumberControlNode(),
+            divElement = new Control(), maxLevelValue = new SpriteNumberControlNode(), costElement = new Control(), costValue = new SpriteNumberControlNode(),
+        };
+        Add(With(info, info.title, info.desc, info.maxedElement, info.levelElement, info.levelValue, info.divElement, info.maxLevelValue, info.costElement, info.costValue));
+        var zenith = new ZenithManager();
+        var buttons = Enumerable.Range(0, 21).Select(_ =>
+        {
+            var b = new ZenithUpgButton { icon = new Sprite2D(), gemContainer = new Sprite2D(), corePivot = new Node2D(), gemPivot = new Node2D() };
+            Set(b, "gemDisplay", new Sprite2D());
+            return With(b, b.icon, b.gemContainer, b.corePivot, b.gemPivot, Get<Node>(b, "gemDisplay"));
+        }).ToArray();
+        var magic = new MagicManager();
+        Set(magic, "tutorialPointer", new Node2D { Visible = false });
+        Set(magic, "buttonGroupToHide", new Control());
+        foreach (var (name, value) in new (string, object)[] { ("gemCountDisplay", new SpriteNumberControlNode()), ("costDisplay", new SpriteNumberControlNode()),
+            ("purchaseGemButton", new TextureButton()), ("resetButton", new TextureButton()), ("resetButtonLabel", new Label()),
+            ("resetCooldownLabel", new Label()), ("upgButtonArray", buttons), ("upgIcons", Tex(40)), ("upgLocks", Tex(2)), ("gemTex", Tex(6)), ("magicManager", magic) })
+        {
+            Set(zenith, name, value);
+            if (value is Node node and not MagicManager) zenith.AddChild(node);
+        }
+        return Add(With(zenith, With(new Control(), buttons)));
+    }
+
+    [Fact]
+    public void ZenithGemsBuyUpgradesUntilTheResetAndItsCooldown()
+    {
+        StartGame();
+        Shared();
+        var early = Zenith();
+        Tree.Process(0.034);
+        Assert.False(GodotObject.IsInstanceValid(early));
+
+        PlayerDataManager.CompleteGame();
+        PlayerDataManager.SetDataForGame(false);
+        var zenith = Zenith();
+        var guy = new ZenithFortuneGuy();
+        Set(guy, "button", new TextureButton());
+        Set(guy, "zenithUi", zenith);
+        Add(With(guy, Get<Node>(guy, "button")));
+        var buy = Get<BaseButton>(zenith, "purchaseGemButton");
+        var reset = Get<BaseButton>(zenith, "resetButton");
+        var buttons = Get<ZenithUpgButton[]>(zenith, "upgButtonArray");
+        Assert.True(StandIn.Click(Get<BaseButton>(guy, "button")));
+        Assert.True(zenith.Visible);
+        Assert.True(buttons[20].Disabled);
+
+        Assert.True(StandIn.Click(buy));
+        Assert.Equal(1, PlayerDataManager.GetZenithGemCount());
+        Assert.Equal("1i", Shown(Get<SpriteNumberControlNode>(zenith, "gemCountDisplay")));
+        Assert.Equal("1,000", Shown(Get<SpriteNumberControlNode>(zenith, "costDisplay")));
+        Tree.Process(0.034);
+        Assert.True(buy.Disabled);
+
+        Assert.True(StandIn.Click(buttons[0]));
+        Assert.True(StandIn.Click(buttons[1]));
+        Assert.Equal(1, PlayerDataManager.GetZenithUpgradeLevel(0));
+        Assert.Equal(0, PlayerDataManager.GetZenithUpgradeLevel(1));
+        Assert.Equal(0, PlayerDataManager.GetZenithGemCount());
+        Assert.Equal(2, PlayerDataManager.GetAttribute(AttributeIndex.DARTS_TO_THROW));
+
+        Assert.True(StandIn.Click(reset));
+        Assert.Equal(0, PlayerDataManager.GetZenithUpgradeLevel(0));
+        Assert.Equal(1, PlayerDataManager.GetZenithGemCount());
+        Assert.Equal(1, PlayerDataManager.GetAttribute(AttributeIndex.DARTS_TO_THROW));
+        Assert.True(reset.Disabled);
+        Ticks(99 * 30 - 1);
+        Assert.True(reset.Disabled);
+        Ticks(1);
+        Assert.False(reset.Disabled);
+        Assert.Equal(0, PlayerDataManager.GetZenithCooldown());
+    }
+
+    [Fact]
+    public void PressingAHelperPetCountsItsTutorialAndLaunchesAHeart()
+    {
+        StartGame();
+        Shared();
+        var hint = new TutorialPointer();
+        Set(hint, "tutorialCounter", TutorialCounter.TUTORIAL_COMPANION_DARTS_A);
+        Set(hint, "REVEAL_ON_UPGRADE_INDEX", UpgradeIndex.DartsGattlingGoober);
+        Add(hint);
+        var pet = new ClickableHelper();
+        var pivot = new Node2D();
+        foreach (var (name, value) in new (string, object)[] { ("TUTORIAL_COUNTER", TutorialCounter.TUTORIAL_COMPANION_DARTS_A),
+            ("button", new TextureButton()), ("pivot", pivot), ("heartToLaunchScene", PackedScene.FromFactory(() => new HelperHeart())) })
+            Set(pet, name, value);
+        Add(With(pet, pivot, Get<Node>(pet, "button")));
+        Assert.False(hint.Visible);
+
+        PlayerDataManager.LevelUp((int)UpgradeIndex.DartsGattlingGoober);
+        Assert.True(hint.Visible);
+        Assert.True(StandIn.Click(Get<BaseButton>(pet, "button")));
+        Assert.Equal(1, PlayerDataManager.GetTutCounter(TutorialCounter.TUTORIAL_COMPANION_DARTS_A));
+        Assert.Single(pet.GetChildren().OfType<HelperHeart>());
+        Tree.Process(0.034);
+        Assert.False(GodotObject.IsInstanceValid(hint));
+        Assert.NotEqual(Vector2.One, pivot.Scale);
+        Tree.ProcessFor(1.1);
+        Assert.Equal(Vector2.One, pivot.Scale);
     }
 }
