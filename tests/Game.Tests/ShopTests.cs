@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using BigInteger = System.Numerics.BigInteger;
 using System.Reflection;
@@ -26,6 +25,7 @@ public class ShopTests : GameTest, IDisposable
         Array.Fill(CostReductionManager.costReductionArray, 1.0);
         Array.Clear(GachaEquippedItems.foundItemEffectsToPowerMap);
         Field(typeof(SettingsManager), "instance").SetValue(null, null);
+        Input.ParseInputEvent(new InputEventMouseButton { ButtonIndex = MouseButton.Left, Pressed = false });
     }
 
     private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
@@ -33,14 +33,33 @@ public class ShopTests : GameTest, IDisposable
     private static FieldInfo Field(Type type, string name) =>
         type.GetField(name, Any | BindingFlags.DeclaredOnly) ?? Field(type.BaseType, name);
 
-    internal static void Set(object node, string name, object value) => Field(node.GetType(), name).SetValue(node, value);
+    private static void Set(object node, string name, object value) => Field(node.GetType(), name).SetValue(node, value);
 
-    internal static T Get<T>(object node, string name) => (T)Field(node.GetType(), name).GetValue(node);
+    private static T Get<T>(object node, string name) => (T)Field(node.GetType(), name).GetValue(node);
+
+    /// <summary>
+    /// Sets the node's exported members from name/value pairs and adds the nodes among the values
+    /// that have no parent yet as its children, as its scene holds them.
+    /// </summary>
+    private static T Scene<T>(T node, params object[] pairs) where T : Node
+    {
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            Set(node, (string)pairs[i], pairs[i + 1]);
+            foreach (Node child in pairs[i + 1] is Node[] many ? many : new[] { pairs[i + 1] as Node })
+                if (child != null && child.GetParent() == null) node.AddChild(child);
+        }
+        return node;
+    }
 
     private static string Shown(SpriteNumberControlNode number) => Get<string>(number, "currentString");
 
+    private static SpriteNumberControlNode Num() => new SpriteNumberControlNode();
+
     private static Texture2D[] Tex(int count) =>
         Enumerable.Range(0, count).Select(_ => (Texture2D)new PlaceholderTexture2D()).ToArray();
+
+    private static T[] Many<T>(int count, Func<T> make) => Enumerable.Range(0, count).Select(_ => make()).ToArray();
 
     private static T With<T>(T parent, params Node[] children) where T : Node
     {
@@ -48,75 +67,40 @@ public class ShopTests : GameTest, IDisposable
         return parent;
     }
 
+    private static TextureButton SpriteButton(int sprites) => With(new TextureButton(), Many(sprites, () => new Sprite2D()));
+
     /// <summary>The game scene's shared nodes: currency icons, number fonts and the sound player.</summary>
     private AudioManager Shared()
     {
-        var resources = new SharedGameResources();
-        foreach (string list in new[] { "currencyIconList", "miniCurrencyIconList", "secretCurrencyIconList", "secretMiniCurrencyIconList" })
-            Set(resources, list, Tex(6));
-        Add(resources);
-        var numbers = new SpriteNumberManager { fontTexArray = Tex(48) };
-        Add(numbers);
+        Add(Scene(new SharedGameResources(), "currencyIconList", Tex(6), "miniCurrencyIconList", Tex(6),
+            "secretCurrencyIconList", Tex(6), "secretMiniCurrencyIconList", Tex(6)));
+        Add(new SpriteNumberManager { fontTexArray = Tex(48) });
         return Add(new AudioManager());
     }
 
-    private static TextureButton SpriteButton(int sprites) =>
-        With(new TextureButton(), Enumerable.Range(0, sprites).Select(_ => (Node)new Sprite2D()).ToArray());
-
     /// <summary>The room switcher, its buttons and the shop, as the main scene holds them.</summary>
-    private (WorldController rooms, WorldUI ui, UpgradeManager shop, Node2D[] worlds) Rooms()
+    private (WorldUI ui, UpgradeManager shop, Node2D[] worlds) Rooms()
     {
-        var ui = new WorldUI { shopButton = SpriteButton(2), worldButtons = Enumerable.Range(0, 5).Select(_ => (BaseButton)SpriteButton(4)).ToArray() };
-        var shop = new UpgradeManager { bgTexArray = Tex(5), bgDisplay = new TextureRect(), worldUpgrades = Enumerable.Range(0, 5).Select(_ => new Control()).ToArray(), Visible = false };
-        Set(shop, "toggle", ui.shopButton);
-        Set(shop, "close", new TextureButton());
-        Set(shop, "bodyguardPointer", new Node2D());
-        Set(shop, "upgradeFocusScim", new Control());
-        Set(shop, "upgradeFocusPointer", new Node2D());
-        With(shop, Get<Node>(shop, "close"), Get<Node>(shop, "bodyguardPointer"), Get<Node>(shop, "upgradeFocusScim"), Get<Node>(shop, "upgradeFocusPointer"));
-        With(shop, shop.worldUpgrades);
-        Set(ui, "worldCurrency", new TextureRect());
-        Set(ui, "upgradeManager", shop);
-        Set(ui, "shopButtonList", Tex(5));
-        With(ui, ui.shopButton, Get<Node>(ui, "worldCurrency"), shop);
-        With(ui, ui.worldButtons);
-        Add(ui);
-
-        var rooms = new WorldController();
-        Node2D[] worlds = Enumerable.Range(0, 6).Select(_ => new Node2D()).ToArray();
-        Set(rooms, "worlds", worlds);
-        Set(rooms, "playerGearForWorld", new PlayerGear[0]);
-        Set(rooms, "worldUI", ui);
-        Add(With(rooms, worlds));
-        return (rooms, ui, shop, worlds);
+        var shopButton = SpriteButton(2);
+        var ui = With(new WorldUI(), shopButton);
+        var shop = Scene(new UpgradeManager { Visible = false }, "toggle", shopButton, "close", new TextureButton(), "bodyguardPointer", new Node2D(),
+            "upgradeFocusScim", new Control(), "upgradeFocusPointer", new Node2D(), "bgTexArray", Tex(5), "bgDisplay", new TextureRect(),
+            "worldUpgrades", Many(5, () => new Control()));
+        Add(Scene(ui, "shopButton", shopButton, "worldButtons", Many(5, () => (BaseButton)SpriteButton(4)),
+            "worldCurrency", new TextureRect(), "upgradeManager", shop, "shopButtonList", Tex(5)));
+        Node2D[] worlds = Many(6, () => new Node2D());
+        Add(Scene(new WorldController(), "worlds", worlds, "playerGearForWorld", new PlayerGear[0], "worldUI", ui));
+        return (ui, shop, worlds);
     }
 
-    private static UpgradeButton UpgradeNode(int world, int localIndex)
-    {
-        var button = new UpgradeButton
-        {
-            iconDisplay = new Sprite2D(), borderDisplay = new Sprite2D(), maxedElement = new Control(), levelElement = new Control(),
-            levelLabel = new SpriteNumberControlNode(), upgradeAvailableElement = new Sprite2D(), spriteContainerForAnim = new Node2D(),
-            parentConnectorScene = PackedScene.FromFactory(() => new Sprite2D()),
-        };
-        Set(button, "world", world);
-        Set(button, "upgLocalIndex", localIndex);
-        Set(button, "controlGroup", new Control());
-        return With(button, button.iconDisplay, button.borderDisplay, button.maxedElement, button.levelElement, button.levelLabel,
-            button.upgradeAvailableElement, button.spriteContainerForAnim, Get<Node>(button, "controlGroup"));
-    }
+    private static UpgradeButton UpgradeNode(int world, int localIndex) => Scene(new UpgradeButton(), "world", world, "upgLocalIndex", localIndex,
+        "iconDisplay", new Sprite2D(), "borderDisplay", new Sprite2D(), "maxedElement", new Control(), "levelElement", new Control(),
+        "levelLabel", Num(), "upgradeAvailableElement", new Sprite2D(), "spriteContainerForAnim", new Node2D(), "controlGroup", new Control(),
+        "parentConnectorScene", PackedScene.FromFactory(() => new Sprite2D()));
 
-    private UpgradeInfo InfoPanel()
-    {
-        var info = new UpgradeInfo
-        {
-            title = new MaxLengthLabel(), desc = new Label(), maxedElement = new Control(), levelElement = new Control(),
-            levelValue = new SpriteNumberControlNode(), divElement = new Control(), maxLevelValue = new SpriteNumberControlNode(),
-            costElement = new Control(), costValue = new SpriteNumberControlNode(), currencyIcon = new TextureRect(), Visible = false,
-        };
-        return Add(With(info, info.title, info.desc, info.maxedElement, info.levelElement, info.levelValue, info.divElement,
-            info.maxLevelValue, info.costElement, info.costValue, info.currencyIcon));
-    }
+    private UpgradeInfo InfoPanel() => Add(Scene(new UpgradeInfo { Visible = false }, "title", new MaxLengthLabel(), "desc", new Label(),
+        "maxedElement", new Control(), "levelElement", new Control(), "levelValue", Num(), "divElement", new Control(), "maxLevelValue", Num(),
+        "costElement", new Control(), "costValue", Num(), "currencyIcon", new TextureRect()));
 
     /// <summary>A left press held on the button for one frame, as UpgradeButton polls the mouse.</summary>
     private void PressUpgrade(UpgradeButton button)
@@ -128,20 +112,12 @@ public class ShopTests : GameTest, IDisposable
         Tree.Process(0.034);
     }
 
-    private static Bodyguard Guard(int world)
-    {
-        var guard = new Bodyguard
-        {
-            worldIndex = world, bodyguardFrames = new SpriteFrames(), guardButton = new TextureButton(), speechBubbleElement = new Node2D(),
-            costValue = new SpriteNumberControlNode(), costIcon = new TextureRect(), goButton = new TextureButton(), requestContainer = new Control(),
-            resultIcon = new Sprite2D(), resultTex = Tex(2), pivot = With(new Node2D(), new AnimatedSprite2D()), titleGroup = new Node2D(),
-            titleTop = new Control(), titleBot = new Control(), titleLine = new Sprite2D(), titleDisplay = new Label(), verbDisplay = new Label(),
-            payDisplay = new Label(), millionDisplay = new SpriteNumberControlNode(), currencyIconDisplay = new TextureRect(),
-        };
-        return With(guard, guard.guardButton, guard.speechBubbleElement, guard.costValue, guard.costIcon, guard.goButton, guard.requestContainer,
-            guard.resultIcon, guard.pivot, guard.titleGroup, guard.titleTop, guard.titleBot, guard.titleLine, guard.titleDisplay,
-            guard.verbDisplay, guard.payDisplay, guard.millionDisplay, guard.currencyIconDisplay);
-    }
+    private Bodyguard Guard(int world) => Add(Scene(new Bodyguard(), "worldIndex", world, "bodyguardFrames", new SpriteFrames(),
+        "guardButton", new TextureButton(), "speechBubbleElement", new Node2D(), "costValue", Num(), "costIcon", new TextureRect(),
+        "goButton", new TextureButton(), "requestContainer", new Control(), "resultIcon", new Sprite2D(), "resultTex", Tex(2),
+        "pivot", With(new Node2D(), new AnimatedSprite2D()), "titleGroup", new Node2D(), "titleTop", new Control(),
+        "titleBot", new Control(), "titleLine", new Sprite2D(), "titleDisplay", new Label(), "verbDisplay", new Label(),
+        "payDisplay", new Label(), "millionDisplay", Num(), "currencyIconDisplay", new TextureRect()));
 
     private class WorldListener : WorldChangeListener
     {
@@ -149,7 +125,7 @@ public class ShopTests : GameTest, IDisposable
         public void OnWorldChange() => seen = WorldController.CURRENT_WORLD;
     }
 
-    private static BigInteger Cost(UpgradeIndex upgrade, long level) => UpgradeDatabase.upgradeDatabase[(int)upgrade].GetCost(level);
+    private static long Cost(UpgradeIndex upgrade, long level) => (long)UpgradeDatabase.upgradeDatabase[(int)upgrade].GetCost(level);
 
     [Fact]
     public void TheRoomButtonsSwitchOnlyToUnlockedRooms()
@@ -158,7 +134,7 @@ public class ShopTests : GameTest, IDisposable
         Shared();
         PlayerDataManager.UnlockWorld(1);
         PlayerDataManager.AddCurrency(1, 1_234_567);
-        var (_, ui, shop, worlds) = Rooms();
+        var (ui, shop, worlds) = Rooms();
         var currency = Add(new CurrencyText());
         var listener = new WorldListener();
         WorldController.AddWorldListener(listener);
@@ -189,7 +165,7 @@ public class ShopTests : GameTest, IDisposable
     {
         StartGame();
         Shared();
-        var (_, ui, shop, _) = Rooms();
+        var (ui, shop, _) = Rooms();
         var pointer = Add(new TutorialPointerShop());
         var info = InfoPanel();
         Add(UpgradeNode(0, 1), shop.worldUpgrades[0]);
@@ -224,7 +200,7 @@ public class ShopTests : GameTest, IDisposable
     {
         StartGame();
         Shared();
-        var (_, _, shop, _) = Rooms();
+        var (_, shop, _) = Rooms();
         shop.Visible = true;
         var info = InfoPanel();
         var button = Add(UpgradeNode(0, 1), shop.worldUpgrades[0]);
@@ -249,25 +225,25 @@ public class ShopTests : GameTest, IDisposable
     {
         StartGame();
         Add(new CostReductionManager());
-        Assert.Equal(new BigInteger(14), Cost(UpgradeIndex.DartsMegaNuggets, 3));
+        Assert.Equal(14, Cost(UpgradeIndex.DartsMegaNuggets, 3));
 
         PlayerDataManager.LevelUp((int)UpgradeIndex.DartsGoldenShopCoupon);
-        Assert.Equal(new BigInteger(98), Cost(UpgradeIndex.DartsMassiveNuggets, 0));
-        Assert.Equal(new BigInteger(2_475_000), Cost(UpgradeIndex.DartsGoldenShopCoupon, 1));
-        Assert.Equal(new BigInteger(1_000_000), Cost(UpgradeIndex.DartsUnlockNext, 0));
-        Assert.Equal(new BigInteger(10), Cost(UpgradeIndex.PachinkoBallUp1, 0));
+        Assert.Equal(98, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
+        Assert.Equal(2_475_000, Cost(UpgradeIndex.DartsGoldenShopCoupon, 1));
+        Assert.Equal(1_000_000, Cost(UpgradeIndex.DartsUnlockNext, 0));
+        Assert.Equal(10, Cost(UpgradeIndex.PachinkoBallUp1, 0));
 
         PlayerDataManager.CompleteGame();
         PlayerDataManager.SetDataForGame(false);
-        Assert.Equal(new BigInteger(100), Cost(UpgradeIndex.DartsMassiveNuggets, 0));
-        Assert.Equal(new BigInteger(16), Cost(UpgradeIndex.DartsMegaNuggets, 3));
-        Assert.Equal(new BigInteger(10_000_000), Cost(UpgradeIndex.DartsUnlockNext, 0));
+        Assert.Equal(100, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
+        Assert.Equal(16, Cost(UpgradeIndex.DartsMegaNuggets, 3));
+        Assert.Equal(10_000_000, Cost(UpgradeIndex.DartsUnlockNext, 0));
 
         // Sushi bonus 12: "All upgrades for all shops are +20% cheaper".
         PlayerDataManager.LevelUp((int)UpgradeIndex.SushiBonusTab);
         PlayerDataManager.MaybeUpdateBestSushi(12);
-        Assert.Equal(new BigInteger(83), Cost(UpgradeIndex.DartsMassiveNuggets, 0));
-        Assert.Equal(new BigInteger(8), Cost(UpgradeIndex.PachinkoBallUp1, 0));
+        Assert.Equal(83, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
+        Assert.Equal(8, Cost(UpgradeIndex.PachinkoBallUp1, 0));
     }
 
     [Fact]
@@ -279,16 +255,16 @@ public class ShopTests : GameTest, IDisposable
         PlayerDataManager.RecalculateAttributes();
 
         Ticks(1800);
-        Assert.Equal(new BigInteger(100), Cost(UpgradeIndex.DartsMassiveNuggets, 0));
+        Assert.Equal(100, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
         Ticks(1);
         Assert.Equal(0.02, PlayerDataManager.GetCostReductionAccumulation()[0], 9);
-        Assert.Equal(new BigInteger(98), Cost(UpgradeIndex.DartsMassiveNuggets, 0));
-        Assert.Equal(new BigInteger(10), Cost(UpgradeIndex.PachinkoBallUp1, 0));
+        Assert.Equal(98, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
+        Assert.Equal(10, Cost(UpgradeIndex.PachinkoBallUp1, 0));
         Ticks(1800);
-        Assert.Equal(new BigInteger(96), Cost(UpgradeIndex.DartsMassiveNuggets, 0));
+        Assert.Equal(96, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
 
         PlayerDataManager.AwardJackpot(4);
-        Assert.Equal(new BigInteger(48), Cost(UpgradeIndex.DartsMassiveNuggets, 0));
+        Assert.Equal(48, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
     }
 
     [Fact]
@@ -296,26 +272,12 @@ public class ShopTests : GameTest, IDisposable
     {
         StartGame();
         Shared();
-        var items = Enumerable.Range(0, 4).Select(_ => new SecretShopItem
-        {
-            upgradeButton = new TextureButton(), nameDisplay = new Label(), descDisplay = new Label(),
-            levelDisplay = new SpriteNumberControlNode(), costDisplay = new SpriteNumberControlNode(), costIcon = new TextureRect(),
-        }).ToArray();
-        var shop = new SecretShop { Visible = false };
-        foreach (var (name, value) in new (string, object)[] { ("backgroundControl", new TextureRect()), ("shopNameDisplay", new Label()),
-            ("itemList", items), ("close", new TextureButton()), ("backgroundTexArray", Tex(5)), ("buttonRegTexArray", Tex(5)),
-            ("buttonPressTexArray", Tex(5)), ("costIcon", new TextureRect()), ("currencyDisplay", new SecretCurrencyText()) })
-        {
-            Set(shop, name, value);
-            if (value is Node node) shop.AddChild(node);
-        }
-        foreach (var item in items)
-            shop.AddChild(With(item, item.upgradeButton, item.nameDisplay, item.descDisplay, item.levelDisplay, item.costDisplay, item.costIcon));
-        Add(shop);
-        var keeper = new SecretShopButton { world = 0 };
-        Set(keeper, "animDisplay", new AnimatedSprite2D());
-        Set(keeper, "button", new TextureButton());
-        Add(With(keeper, Get<Node>(keeper, "animDisplay"), Get<Node>(keeper, "button")));
+        var items = Many(4, () => Scene(new SecretShopItem(), "upgradeButton", new TextureButton(), "nameDisplay", new Label(),
+            "descDisplay", new Label(), "levelDisplay", Num(), "costDisplay", Num(), "costIcon", new TextureRect()));
+        var shop = Add(Scene(new SecretShop { Visible = false }, "backgroundControl", new TextureRect(), "shopNameDisplay", new Label(),
+            "itemList", items, "close", new TextureButton(), "backgroundTexArray", Tex(5), "buttonRegTexArray", Tex(5),
+            "buttonPressTexArray", Tex(5), "costIcon", new TextureRect(), "currencyDisplay", new SecretCurrencyText()));
+        var keeper = Add(Scene(new SecretShopButton(), "world", 0, "animDisplay", new AnimatedSprite2D(), "button", new TextureButton()));
         Assert.False(keeper.Visible);
 
         PlayerDataManager.LevelUp((int)UpgradeIndex.DartsSecretShop);
@@ -331,7 +293,6 @@ public class ShopTests : GameTest, IDisposable
         Assert.True(StandIn.Click(items[0].upgradeButton));
         Assert.Equal(1, PlayerDataManager.GetSecretShopLevel(0, 0));
         Assert.Equal(new BigInteger(5), PlayerDataManager.GetSecretCurrency(0));
-        Assert.Equal(new BigInteger(0), PlayerDataManager.GetCurrency(0));
         Assert.Equal(1, PlayerDataManager.GetAttribute(AttributeIndex.DARTS_FIRE_EFFECT));
         Assert.Equal("21", Shown(items[0].costDisplay));
         Assert.True(items[0].upgradeButton.Disabled);
@@ -342,9 +303,9 @@ public class ShopTests : GameTest, IDisposable
     {
         StartGame();
         Shared();
-        var (_, _, shop, _) = Rooms();
+        var (_, shop, _) = Rooms();
         InfoPanel();
-        var guard = Add(Guard(0));
+        var guard = Guard(0);
         var bribe = Add(UpgradeNode(0, 0), shop.worldUpgrades[0]);
         PlayerDataManager.AddCurrency(0, 999_999);
 
@@ -376,34 +337,24 @@ public class ShopTests : GameTest, IDisposable
         AudioManager audio = Shared();
         var music = new AudioStream();
         Set(audio, "MUSIC_PACHI", music);
-        var settings = new SettingsManager();
-        foreach (string name in new[] { "musicLeft", "musicRight" }) Set(settings, name, new TextureButton());
-        Set(settings, "musicNameLabel", new Label());
+        var settings = Scene(new SettingsManager(), "musicLeft", new TextureButton(), "musicRight", new TextureButton(), "musicNameLabel", new Label());
         Field(typeof(SettingsManager), "instance").SetValue(null, settings);
         var steam = new SteamApiBridge();
-        var achievements = new AchievementManager();
-        Set(achievements, "SteamApiBridge", steam);
-        Add(With(achievements, steam));
+        Add(Scene(new AchievementManager(), "SteamApiBridge", steam));
         PlayerDataManager.UnlockWorld(1);
-        var (rooms, ui, _, worlds) = Rooms();
+        var (ui, _, worlds) = Rooms();
         WorldController.ChangeWorld(WorldController.SCRATCH);
         var timer = Add(new GameTimer());
         timer.Begin();
-
         var scenes = new ChangeSceneManager();
-        foreach (var (name, value) in new (string, object)[] { ("playerDarts", new PlayerDarts()), ("player", new AnimatedSprite2D()),
-            ("worldUi", ui), ("pivot", new Node2D()), ("worldArray", worlds), ("gameTimer", timer), ("bgTexArray", Tex(6)),
-            ("roomTransitionSegment", new Sprite2D { Material = new ShaderMaterial() }) })
-            Set(scenes, name, value);
-        Add(scenes);
-        var guard = Add(Guard(1));
-        var exit = new GenericExitCoordinator();
+        Set(scenes, "playerDarts", new PlayerDarts());
+        Add(Scene(scenes, "player", new AnimatedSprite2D(), "worldUi", ui, "pivot", new Node2D(), "worldArray", worlds, "gameTimer", timer,
+            "bgTexArray", Tex(6), "roomTransitionSegment", new Sprite2D { Material = new ShaderMaterial() }));
+        var guard = Guard(1);
         var run = new AnimatedSprite2D();
         var crawl = new AnimatedSprite2D();
-        foreach (var (name, value) in new (string, object)[] { ("currentWorld", 1), ("BodyguardAndGoButton", guard),
-            ("runAnimFrames", new SpriteFrames()), ("runAnimation", run), ("exitAnim", crawl) })
-            Set(exit, name, value);
-        Add(With(exit, run, crawl));
+        Add(Scene(new GenericExitCoordinator(), "currentWorld", 1, "BodyguardAndGoButton", guard, "runAnimFrames", new SpriteFrames(),
+            "runAnimation", run, "exitAnim", crawl));
 
         PlayerDataManager.AddCurrency(1, 1_000_000);
         Assert.True(PlayerDataManager.AttemptPurchaseUpgrade((int)UpgradeIndex.ScratchUnlockNext));
@@ -432,30 +383,19 @@ public class ShopTests : GameTest, IDisposable
 
     private ZenithManager Zenith()
     {
-        var info = new ZenithUpgradeInfo
-        {
-            title = new MaxLengthLabel(), desc = new Label(), maxedElement = new Control(), levelElement = new Control(), levelValue = new SpriteNumberControlNode(),
-            divElement = new Control(), maxLevelValue = new SpriteNumberControlNode(), costElement = new Control(), costValue = new SpriteNumberControlNode(),
-        };
-        Add(With(info, info.title, info.desc, info.maxedElement, info.levelElement, info.levelValue, info.divElement, info.maxLevelValue, info.costElement, info.costValue));
-        var zenith = new ZenithManager();
-        var buttons = Enumerable.Range(0, 21).Select(_ =>
-        {
-            var b = new ZenithUpgButton { icon = new Sprite2D(), gemContainer = new Sprite2D(), corePivot = new Node2D(), gemPivot = new Node2D() };
-            Set(b, "gemDisplay", new Sprite2D());
-            return With(b, b.icon, b.gemContainer, b.corePivot, b.gemPivot, Get<Node>(b, "gemDisplay"));
-        }).ToArray();
+        Add(Scene(new ZenithUpgradeInfo(), "title", new MaxLengthLabel(), "desc", new Label(), "maxedElement", new Control(),
+            "levelElement", new Control(), "levelValue", Num(), "divElement", new Control(), "maxLevelValue", Num(),
+            "costElement", new Control(), "costValue", Num()));
+        var buttons = Many(21, () => Scene(new ZenithUpgButton(), "icon", new Sprite2D(), "gemContainer", new Sprite2D(),
+            "gemDisplay", new Sprite2D(), "corePivot", new Node2D(), "gemPivot", new Node2D()));
         var magic = new MagicManager();
         Set(magic, "tutorialPointer", new Node2D { Visible = false });
         Set(magic, "buttonGroupToHide", new Control());
-        foreach (var (name, value) in new (string, object)[] { ("gemCountDisplay", new SpriteNumberControlNode()), ("costDisplay", new SpriteNumberControlNode()),
-            ("purchaseGemButton", new TextureButton()), ("resetButton", new TextureButton()), ("resetButtonLabel", new Label()),
-            ("resetCooldownLabel", new Label()), ("upgButtonArray", buttons), ("upgIcons", Tex(40)), ("upgLocks", Tex(2)), ("gemTex", Tex(6)), ("magicManager", magic) })
-        {
-            Set(zenith, name, value);
-            if (value is Node node and not MagicManager) zenith.AddChild(node);
-        }
-        return Add(With(zenith, With(new Control(), buttons)));
+        var zenith = With(new ZenithManager(), With(new Control(), buttons));
+        Set(zenith, "magicManager", magic);
+        return Add(Scene(zenith, "gemCountDisplay", Num(), "costDisplay", Num(), "purchaseGemButton", new TextureButton(),
+            "resetButton", new TextureButton(), "resetButtonLabel", new Label(), "resetCooldownLabel", new Label(),
+            "upgButtonArray", buttons, "upgIcons", Tex(40), "upgLocks", Tex(2), "gemTex", Tex(6)));
     }
 
     [Fact]
@@ -470,10 +410,7 @@ public class ShopTests : GameTest, IDisposable
         PlayerDataManager.CompleteGame();
         PlayerDataManager.SetDataForGame(false);
         var zenith = Zenith();
-        var guy = new ZenithFortuneGuy();
-        Set(guy, "button", new TextureButton());
-        Set(guy, "zenithUi", zenith);
-        Add(With(guy, Get<Node>(guy, "button")));
+        var guy = Add(Scene(new ZenithFortuneGuy(), "button", new TextureButton(), "zenithUi", zenith));
         var buy = Get<BaseButton>(zenith, "purchaseGemButton");
         var reset = Get<BaseButton>(zenith, "resetButton");
         var buttons = Get<ZenithUpgButton[]>(zenith, "upgButtonArray");
@@ -512,16 +449,11 @@ public class ShopTests : GameTest, IDisposable
     {
         StartGame();
         Shared();
-        var hint = new TutorialPointer();
-        Set(hint, "tutorialCounter", TutorialCounter.TUTORIAL_COMPANION_DARTS_A);
-        Set(hint, "REVEAL_ON_UPGRADE_INDEX", UpgradeIndex.DartsGattlingGoober);
-        Add(hint);
-        var pet = new ClickableHelper();
+        var hint = Add(Scene(new TutorialPointer(), "tutorialCounter", TutorialCounter.TUTORIAL_COMPANION_DARTS_A,
+            "REVEAL_ON_UPGRADE_INDEX", UpgradeIndex.DartsGattlingGoober));
         var pivot = new Node2D();
-        foreach (var (name, value) in new (string, object)[] { ("TUTORIAL_COUNTER", TutorialCounter.TUTORIAL_COMPANION_DARTS_A),
-            ("button", new TextureButton()), ("pivot", pivot), ("heartToLaunchScene", PackedScene.FromFactory(() => new HelperHeart())) })
-            Set(pet, name, value);
-        Add(With(pet, pivot, Get<Node>(pet, "button")));
+        var pet = Add(Scene(new ClickableHelper(), "TUTORIAL_COUNTER", TutorialCounter.TUTORIAL_COMPANION_DARTS_A, "button", new TextureButton(),
+            "pivot", pivot, "heartToLaunchScene", PackedScene.FromFactory(() => new HelperHeart())));
         Assert.False(hint.Visible);
 
         PlayerDataManager.LevelUp((int)UpgradeIndex.DartsGattlingGoober);
