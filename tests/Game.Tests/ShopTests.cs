@@ -158,6 +158,10 @@ public class ShopTests : GameTest, IDisposable
         Assert.True(StandIn.Click(ui.worldButtons[1]));
         Assert.False(shop.Visible);
         Assert.Equal(WorldController.SCRATCH, WorldController.CURRENT_WORLD);
+
+        Assert.True(StandIn.Click(ui.worldButtons[0]));
+        Assert.Equal(WorldController.DARTS, WorldController.CURRENT_WORLD);
+        Assert.Equal(1, PlayerDataManager.GetTutCounter(TutorialCounter.TUTORIAL_BACK_TO_DARTS));
     }
 
     [Fact]
