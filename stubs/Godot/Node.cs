@@ -88,10 +88,12 @@ public partial class Node : GodotObject
 
     private StringName UniqueChildName(string name, Node except)
     {
-        bool Taken(string n) => _children.Exists(c => c != except && c.Name == n);
-        if (!Taken(name)) return name;
+        // One pass over the siblings' names, so adding many like-named children stays fast.
+        var taken = new HashSet<string>();
+        foreach (var c in _children) if (c != except) taken.Add(c.Name);
+        if (!taken.Contains(name)) return name;
         int i = 2;
-        while (Taken(name + i)) i++;
+        while (taken.Contains(name + i)) i++;
         return name + i;
     }
 
