@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Numerics;
-using System.Reflection;
 using Godot;
 using Xunit;
 using Vector2 = Godot.Vector2;
@@ -24,18 +23,7 @@ public class DartsTests : GameTest, IDisposable
     Control restedMarks;
     Node2D room;
 
-    static void Set(object node, string field, object value)
-    {
-        for (Type t = node.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(node, value); return; }
-        }
-        throw new MissingFieldException(node.GetType().Name, field);
-    }
-
     static Texture2D Tex(float w = 16, float h = 16) => new PlaceholderTexture2D { Size = new Vector2(w, h) };
-    static Texture2D[] Texs(int n) => Enumerable.Range(0, n).Select(_ => Tex()).ToArray();
     /// <summary>A node of the scene; only those that act or are clicked go into the tree (a parent given).</summary>
     T N<T>(Node parent = null) where T : Node, new() => parent == null ? new T() : Add(new T(), parent);
     T[] Ns<T>(int n, Node parent = null) where T : Node, new() => Enumerable.Range(0, n).Select(_ => N<T>(parent)).ToArray();
@@ -53,7 +41,7 @@ public class DartsTests : GameTest, IDisposable
 
     T Pool<T>(T pool, int textures) where T : Node
     {
-        if (textures > 0) Set(pool, "itemTexture", Texs(textures));
+        if (textures > 0) Set(pool, "itemTexture", Textures(textures, 16));
         Set(pool, "poolParent", room);
         return Add(pool, room);
     }
@@ -64,7 +52,7 @@ public class DartsTests : GameTest, IDisposable
     {
         StartGame();
         GD.Seed(7);
-        Add(new SpriteNumberManager { fontTexArray = Texs(48) });
+        Add(new SpriteNumberManager { fontTexArray = Textures(48, 16) });
         Add(new AudioManager());
         room = Add(new Node2D());
         var numbers = Enumerable.Range(0, 4).Select(_ => Pool(new SpriteNumberPoolNode(), 0)).ToArray();
@@ -83,7 +71,7 @@ public class DartsTests : GameTest, IDisposable
 
         var bottle = new DartBottle();
         shards = N<Node2D>();
-        Set(bottle, "bottleTexArray", Texs(6));
+        Set(bottle, "bottleTexArray", Textures(6, 16));
         Set(bottle, "bottle", N<Sprite2D>());
         Set(bottle, "shardContainer", shards);
         Add(bottle, room);
@@ -159,7 +147,7 @@ public class DartsTests : GameTest, IDisposable
         {
             activationButton = N<TextureButton>(room), buttonUiMuliLabel = Number(), buttonTimerUi = Ns<Control>(1),
             buttonTimerLabel = N<Label>(), trialModeUi = N<Control>(), endUi = N<Control>(room), throwsLeftContainer = N<HBoxContainer>(),
-            throwsLeftReadyTextures = Texs(10), throwsLeftEmptyTextures = Texs(10), currentScoreDisplay = N<Label>(),
+            throwsLeftReadyTextures = Textures(10, 16), throwsLeftEmptyTextures = Textures(10, 16), currentScoreDisplay = N<Label>(),
             currentBestDisplay = N<Label>(), endScreenFinalScore = N<Label>(), endScreenText = N<MaxLengthLabel>(),
             endMultiDisplay = Number(), stuckDartPoolNode = stuck, dartPoolNode = dartPool, goldFallingPoolNode = gold,
         };
@@ -173,7 +161,7 @@ public class DartsTests : GameTest, IDisposable
         PackedScene sprite = PackedScene.FromFactory(() => new Sprite2D());
         foreach (var (field, value) in new (string, object)[]
         {
-            ("blockTexArray", Texs(3)), ("divTexArray", new[] { Tex(4, 2), Tex(4, 2) }),
+            ("blockTexArray", Textures(3, 16)), ("divTexArray", new[] { Tex(4, 2), Tex(4, 2) }),
             ("targetContainer", Add(new Sprite2D { Texture = Tex(25, 200) }, boardNode)), ("targetContainerNodeReal", boardNode),
             ("dartBoardScene", sprite), ("dartDividerScene", sprite), ("dartPoolNode", dartPool),
             ("stuckDartPool", stuck), ("modeButtonGroup", N<Control>()),
@@ -200,7 +188,7 @@ public class DartsTests : GameTest, IDisposable
         Add(darts, room);
         Add(new DartTexDB
         {
-            dartTexArray = Texs(100), dartArmArray = Texs(10), dartPoolNode = dartPool, stuckDartPoolNode = stuck,
+            dartTexArray = Textures(100, 16), dartArmArray = Textures(10, 16), dartPoolNode = dartPool, stuckDartPoolNode = stuck,
             fadingDartPoolNode = fading, fallingDartPoolNode = falling, trialModeManager = trial,
         }, room);
 

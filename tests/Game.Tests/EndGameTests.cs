@@ -19,19 +19,6 @@ public class EndGameTests : GameTest
     private EndEnemy enemy;
     private PlayerController hero;
 
-    private static T Set<T>(T target, params object[] pairs)
-    {
-        for (int i = 0; i < pairs.Length; i += 2)
-        {
-            Type type = target.GetType();
-            while (type.GetField((string)pairs[i], Fields) == null) type = type.BaseType;
-            type.GetField((string)pairs[i], Fields)!.SetValue(target, pairs[i + 1]);
-        }
-        return target;
-    }
-
-    private static T Get<T>(object target, string name) => (T)target.GetType().GetField(name, Fields)!.GetValue(target);
-
     /// <summary>
     /// Gives every [Export] field still unset a plain value, as the scene's plain parts: nodes become
     /// its children, and the game's own node types are made one level deep.
@@ -59,8 +46,6 @@ public class EndGameTests : GameTest
         if (made is Node node) owner.AddChild(Fill(node, false));
         return made;
     }
-
-    private static Texture2D[] Textures(int count) => Enumerable.Range(0, count).Select(_ => (Texture2D)new PlaceholderTexture2D()).ToArray();
 
     private static T With<T>(T node, params Node[] children) where T : Node
     {

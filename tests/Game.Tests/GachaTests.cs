@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using BigInteger = System.Numerics.BigInteger;
 using Godot;
 using Xunit;
@@ -29,18 +28,6 @@ public class GachaTests : GameTest, IDisposable
         GD.Randomize();
     }
 
-    private static T Set<T>(T node, string field, object value)
-    {
-        for (Type t = node.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f == null) continue;
-            f.SetValue(node, value);
-            return node;
-        }
-        throw new ArgumentException(field);
-    }
-
     private static T Make<T>(Node parent, params (string Field, object Value)[] fields) where T : Node, new()
     {
         T node = new T();
@@ -48,9 +35,6 @@ public class GachaTests : GameTest, IDisposable
         parent?.AddChild(node);
         return node;
     }
-
-    private static Texture2D[] Tex(int count) =>
-        Enumerable.Range(0, count).Select(_ => (Texture2D)new PlaceholderTexture2D()).ToArray();
 
     private static T[] Many<T>(int count, Func<T> make) => Enumerable.Range(0, count).Select(_ => make()).ToArray();
 
@@ -96,11 +80,11 @@ public class GachaTests : GameTest, IDisposable
         var r = new Room();
         Node n = r.Node;
         Make<AudioManager>(n);
-        Make<SpriteNumberManager>(n, ("fontTexArray", Tex(48)));
-        Make<SharedGameResources>(n, ("currencyIconList", Tex(6)), ("secretCurrencyIconList", Tex(6)));
-        r.Items = Make<GachaItemManager>(n, ("mysteryIcon", Tex(1)[0]), ("iconList", Tex(81)),
+        Make<SpriteNumberManager>(n, ("fontTexArray", Textures(48)));
+        Make<SharedGameResources>(n, ("currencyIconList", Textures(6)), ("secretCurrencyIconList", Textures(6)));
+        r.Items = Make<GachaItemManager>(n, ("mysteryIcon", Textures(1)[0]), ("iconList", Textures(81)),
             ("itemSetSizeList", new[] { 8, 14, 9, 12, 11, 10, 11, 6 }));
-        var info = Make<ItemInfoDisplay>(n, ("textureArray", Tex(6)));
+        var info = Make<ItemInfoDisplay>(n, ("textureArray", Textures(6)));
         Set(info, "titleControl", Make<Control>(info));
         Set(info, "titleDisplay", Make<MaxLengthLabel>(info));
         Set(info, "subtitleDisplay", Make<Label>(info));
@@ -116,7 +100,7 @@ public class GachaTests : GameTest, IDisposable
 
         r.Drag = Make<DraggableItemManager>(n);
         Set(r.Drag, "movingDisplay", Make<Sprite2D>(r.Drag));
-        var rack = Make<PedestalRack>(n, ("pedestalTextures", Tex(5)));
+        var rack = Make<PedestalRack>(n, ("pedestalTextures", Textures(5)));
         r.Pedestals = Many(5, () => Slot(rack, false));
         Set(rack, "pedestalObjectList", r.Pedestals);
         Set(rack, "pedestalDisplayList", Many(5, () => Make<Sprite2D>(rack)));
@@ -133,7 +117,7 @@ public class GachaTests : GameTest, IDisposable
         }
         var odds = Make<OddsManager>(n, ("gridContainer", Make<GridContainer>(r.OddsContainer)), ("itemGroupArray", r.Odds),
             ("extraItems", extras), ("extraItemShowElements", new[] { Make<Control>(r.OddsContainer) }),
-            ("oddsBg", Make<TextureRect>(r.OddsContainer)), ("oddsBackgroundTexArray", Tex(8)));
+            ("oddsBg", Make<TextureRect>(r.OddsContainer)), ("oddsBackgroundTexArray", Textures(8)));
 
         r.Drawer = new DrawerMovement { DURATION = 0.4, Position = new Vector2(300, 0) };
         r.Drawer.knob = Make<TextureButton>(r.Drawer);
@@ -173,8 +157,8 @@ public class GachaTests : GameTest, IDisposable
         r.GumballBuy = Make<TextureButton>(r.GumballContainer);
         Make<GumballManager>(n, ("gumballContainer", r.GumballContainer), ("gumballNodeList", r.GumballNodes),
             ("descriptionBox", Make<TextureRect>(descParent)), ("descriptionLabel", r.GumballText = Make<Label>(descParent)),
-            ("purchaseButton", r.GumballBuy), ("emptyGumballTex", Tex(1)[0]), ("gumballTexArray", Tex(8)),
-            ("descriptionTexArray", Tex(8)), ("gumballStartPos", Make<Node2D>(r.GumballContainer)),
+            ("purchaseButton", r.GumballBuy), ("emptyGumballTex", Textures(1)[0]), ("gumballTexArray", Textures(8)),
+            ("descriptionTexArray", Textures(8)), ("gumballStartPos", Make<Node2D>(r.GumballContainer)),
             ("gumballMidpointPos", Make<Node2D>(r.GumballContainer)), ("setCollectionManager", collection),
             ("oddsContainer", r.OddsContainer), ("drawer", r.Drawer), ("purchaseButtonUi", Make<Control>(r.GumballContainer)));
         r.Goose = new GumballGoose();
@@ -183,8 +167,8 @@ public class GachaTests : GameTest, IDisposable
 
         var sets = new SetManager
         {
-            machineBaseTexList = r.MachineBaseTex = Tex(8), machineGlassTexList = Tex(8), machineCoverTexList = Tex(8),
-            machineSpinnerTexList = Tex(8), capsuleTexList = Tex(8), oddsManager = odds,
+            machineBaseTexList = r.MachineBaseTex = Textures(8), machineGlassTexList = Textures(8), machineCoverTexList = Textures(8),
+            machineSpinnerTexList = Textures(8), capsuleTexList = Textures(8), oddsManager = odds,
         };
         Node machine = sets;
         sets.machineBase = r.MachineBase = Make<Sprite2D>(machine);
@@ -234,7 +218,7 @@ public class GachaTests : GameTest, IDisposable
 
     private static Node GainAnim()
     {
-        var anim = Make<BigGachaAnim>(null, ("regularTexArray", Tex(5)), ("secretTexArray", Tex(5)));
+        var anim = Make<BigGachaAnim>(null, ("regularTexArray", Textures(5)), ("secretTexArray", Textures(5)));
         Set(anim, "particleEmitters", new[] { Make<GpuParticles2D>(anim) });
         Set(anim, "textPivot", Make<Node2D>(anim));
         Set(anim, "plusDisplay", Make<TextureRect>(anim));

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Godot;
 using Xunit;
 
@@ -54,6 +56,30 @@ public abstract class GameTest : IDisposable
     }
 
     protected string UserPath(string name) => Path.Combine(UserDir, name);
+
+    /// <summary>The named field (instance or static, of any access) of the type or of its nearest base that has it.</summary>
+    protected static FieldInfo Field(Type type, string name)
+    {
+        for (Type t = type; t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return f;
+        }
+        throw new MissingFieldException(type.Name, name);
+    }
+
+    /// <summary>Sets the target's fields, as its [Export] members, from name/value pairs.</summary>
+    protected static T Set<T>(T target, params object[] namesAndValues)
+    {
+        for (int i = 0; i < namesAndValues.Length; i += 2) Field(target.GetType(), (string)namesAndValues[i]).SetValue(target, namesAndValues[i + 1]);
+        return target;
+    }
+
+    protected static T Get<T>(object target, string name) => (T)Field(target.GetType(), name).GetValue(target);
+
+    /// <summary>Blank textures, size x size px (1 x 1, a placeholder's own size, by default).</summary>
+    protected static Texture2D[] Textures(int count, int size = 1) =>
+        Enumerable.Range(0, count).Select(_ => (Texture2D)new PlaceholderTexture2D { Size = new Vector2(size, size) }).ToArray();
 
     public void Dispose()
     {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Numerics;
 using System.Reflection;
 using Godot;
@@ -55,20 +54,8 @@ public class MenuTests : GameTest, IDisposable
         MainMenuManager.ON_MAIN_MENU = true;
         MainMenuManager.ENTERING_GAME = false;
         IntroManager.INTRO_MODE = false;
-        typeof(SettingsManager).GetField("currentMusic", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        Field(typeof(SettingsManager), "currentMusic").SetValue(null, 0);
     }
-
-    static FieldInfo Field(Type type, string name)
-    {
-        for (; type != null; type = type.BaseType)
-        {
-            FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-        throw new ArgumentException(name);
-    }
-
-    static T Get<T>(object node, string name) => (T)Field(node.GetType(), name).GetValue(node);
 
     /// <summary>
     /// Sets the named [Export] members, gives each other node member a plain engine node, and
@@ -76,7 +63,7 @@ public class MenuTests : GameTest, IDisposable
     /// </summary>
     static T Build<T>(T node, params object[] members) where T : Node
     {
-        for (int i = 0; i < members.Length; i += 2) Field(node.GetType(), (string)members[i]).SetValue(node, members[i + 1]);
+        Set(node, members);
         for (Type t = node.GetType(); t.Namespace != "Godot"; t = t.BaseType)
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -90,8 +77,6 @@ public class MenuTests : GameTest, IDisposable
         }
         return node;
     }
-
-    static Texture2D[] Tex(int count) => Enumerable.Range(0, count).Select(_ => (Texture2D)new PlaceholderTexture2D()).ToArray();
 
     static T In<T>(Node parent, T child) where T : Node
     {
@@ -124,7 +109,7 @@ public class MenuTests : GameTest, IDisposable
         for (int i = 0; i < 3; i++) menuButtons[i] = In(In(menuRoot, new Sprite2D()), new BaseButton());
         Add(Build(new MainMenuManager(), "boss", boss, "bigModePivot", bigModePivot, "menuWorld", menuWorld,
             "mainMenuButton", menuButtons, "primaryGameModeTitle", primaryTitle = new Label(), "lethalModeLock", lethalLock = new Control(),
-            "boardTexArray", Tex(3), "boardLitTexArray", Tex(3), "titleCardTex", Tex(4),
+            "boardTexArray", Textures(3), "boardLitTexArray", Textures(3), "titleCardTex", Textures(4),
             "crossoverWindow", Build(new CrossoverManager()), "loadingSpinner", Build(new LoadingScreen()),
             "chainController", Build(new ChainController(), "menuRootNode", menuRoot, "chainGroupArray", new ChainGroup[0],
                 "boardArray", new Sprite2D[0], "boardButtons", new BaseButton[0]),
@@ -160,14 +145,14 @@ public class MenuTests : GameTest, IDisposable
     Node BuildGame()
     {
         game = new Node2D();
-        game.AddChild(Build(new SharedGameResources(), "currencyIconList", Tex(5)));
-        game.AddChild(Build(new SpriteNumberManager(), "fontTexArray", Tex(30)));
+        game.AddChild(Build(new SharedGameResources(), "currencyIconList", Textures(5)));
+        game.AddChild(Build(new SpriteNumberManager(), "fontTexArray", Textures(30)));
         GameTimer timer = In(game, new GameTimer());
         playerDarts = Build(new PlayerDarts());
         game.AddChild(Build(new IntroManager(), "playerDarts", playerDarts, "gameTimer", timer));
         var guardPivot = new Node2D();
         guardPivot.AddChild(new AnimatedSprite2D());
-        guard = Build(new Bodyguard(), "pivot", guardPivot, "resultTex", Tex(2),
+        guard = Build(new Bodyguard(), "pivot", guardPivot, "resultTex", Textures(2),
             "costValue", new SpriteNumberControlNode(), "millionDisplay", new SpriteNumberControlNode());
         game.AddChild(coordinator = Build(new DartsIntroExitCoordinator(), "BodyguardAndGoButton", guard));
         return game;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
-using System.Reflection;
 using Godot;
 using Xunit;
 using Vector2 = Godot.Vector2;
@@ -11,38 +10,17 @@ namespace Game.Tests;
 
 public class PachinkoTests : GameTest
 {
-    private static void Set(object node, string field, object value)
-    {
-        for (Type t = node.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null) { f.SetValue(node, value); return; }
-        }
-        throw new ArgumentException(field);
-    }
-
-    private static object Get(object node, string field)
-    {
-        for (Type t = node.GetType(); ; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null) return f.GetValue(node);
-        }
-    }
-
     /// <summary>A node of the scene with its [Export] members, under its parent.</summary>
     private static T N<T>(Node parent, params object[] exports) where T : Node, new()
     {
-        var node = new T();
-        for (int i = 0; i < exports.Length; i += 2) Set(node, (string)exports[i], exports[i + 1]);
+        var node = Set(new T(), exports);
         parent?.AddChild(node);
         return node;
     }
 
     private static Texture2D Tex(int size = 16) => new PlaceholderTexture2D { Size = new Vector2(size, size) };
-    private static Texture2D[] Texs(int n) => Enumerable.Range(0, n).Select(_ => Tex()).ToArray();
 
-    private static int InPool(BallPoolNode pool, int type = 0) => ((ObjectPool[])Get(pool, "poolDataArray"))[type].count;
+    private static int InPool(BallPoolNode pool, int type = 0) => Get<ObjectPool[]>(pool, "poolDataArray")[type].count;
 
     private static BigInteger Tickets => PlayerDataManager.GetCurrency(2);
 
@@ -77,7 +55,7 @@ public class PachinkoTests : GameTest
     private Room Build(params UpgradeIndex[] upgrades)
     {
         Add(new AudioManager());
-        Add(N<SpriteNumberManager>(null, "fontTexArray", Texs(48)));
+        Add(N<SpriteNumberManager>(null, "fontTexArray", Textures(48, 16)));
         StartGame();
         PlayerDataManager.UnlockWorld(2);
         var r = new Room();
@@ -85,21 +63,21 @@ public class PachinkoTests : GameTest
         Node2D Holder() => N<Node2D>(root);
 
         r.Data = N<PachinkoData>(root);
-        r.Pins = N<PachinkoPinManager>(root, "pinTexArray", Texs(20), "pinLvUpArray", Texs(20), "levelUpContainer", Holder());
+        r.Pins = N<PachinkoPinManager>(root, "pinTexArray", Textures(20, 16), "pinLvUpArray", Textures(20, 16), "levelUpContainer", Holder());
         var setup = N<PachinkoSetup>(root, "isMainBoard", true, "data", r.Data, "pinManager", r.Pins, "pinTex", Tex(),
-            "bucketMainTex", Texs(6), "bucketSideTex", Texs(2), "bucketContainer", Holder());
-        r.Pool = N<BallPoolNode>(root, "poolParent", Holder(), "pachinkoData", r.Data, "ballTexture", Texs(10),
+            "bucketMainTex", Textures(6, 16), "bucketSideTex", Textures(2, 16), "bucketContainer", Holder());
+        r.Pool = N<BallPoolNode>(root, "poolParent", Holder(), "pachinkoData", r.Data, "ballTexture", Textures(10, 16),
             "bounceDuration", 10f, "pinManager", r.Pins);
 
         r.M2Data = N<PachinkoData>(root);
         var m2Setup = N<PachinkoSetup>(root, "bucketReduction", 2, "data", r.M2Data, "pinTex", Tex(),
-            "bucketMainTex", Texs(6), "bucketSideTex", Texs(2), "bucketContainer", Holder());
-        var vacuum = N<BallVacuumPoolNode>(root, "poolParent", Holder(), "gameIndex", 1, "ballTexture", Texs(10));
-        r.M2Pool = N<BallPoolNode>(root, "poolParent", Holder(), "pachinkoData", r.M2Data, "ballTexture", Texs(10),
+            "bucketMainTex", Textures(6, 16), "bucketSideTex", Textures(2, 16), "bucketContainer", Holder());
+        var vacuum = N<BallVacuumPoolNode>(root, "poolParent", Holder(), "gameIndex", 1, "ballTexture", Textures(10, 16));
+        r.M2Pool = N<BallPoolNode>(root, "poolParent", Holder(), "pachinkoData", r.M2Data, "ballTexture", Textures(10, 16),
             "bounceDuration", 10f, "gameIndex", 1, "ballVacuumPoolNode", vacuum);
         r.M2Spawner = N<BallSpawner>(root, "ballPoolNode", r.M2Pool, "counterDisplay", N<SpriteNumberControlNode>(root));
         BallPoolNode Pool(PachinkoData data, int game, int bucket = -1) => N<BallPoolNode>(root, "poolParent", Holder(),
-            "pachinkoData", data, "ballTexture", Texs(10), "bounceDuration", 10f, "gameIndex", game, "overrideBucket", bucket);
+            "pachinkoData", data, "ballTexture", Textures(10, 16), "bounceDuration", 10f, "gameIndex", game, "overrideBucket", bucket);
         BallSpawner Spawner(BallPoolNode pool, int offset = 0) => N<BallSpawner>(root, "ballPoolNode", pool, "portalOffset", offset);
         var m4Pool = Pool(N<PachinkoData>(root, "rows", 12, "maximumLeft", 0), 2);
         var m3Pools = Enumerable.Range(0, 5).Select(i => Pool(N<PachinkoData>(root, "rows", 3, "destroyOffRail", true), 3, i)).ToArray();
@@ -108,8 +86,8 @@ public class PachinkoTests : GameTest
         foreach (string anim in new[] { "idle_on", "idle_off", "press" }) { frames.AddAnimation(anim); frames.AddFrame(anim, Tex()); frames.AddFrame(anim, Tex()); }
         frames.SetAnimationLoop("press", false);
         r.Button = N<SpawnButton>(root, "buttonDisplay", N<AnimatedSprite2D>(root), "buttonButton", N<TextureButton>(root));
-        ((AnimatedSprite2D)Get(r.Button, "buttonDisplay")).SpriteFrames = frames;
-        r.Lever = N<SpawnLever>(root, "leverTopTex", Texs(3), "pivot", Holder(), "leverTopSprite", N<Sprite2D>(root),
+        Get<AnimatedSprite2D>(r.Button, "buttonDisplay").SpriteFrames = frames;
+        r.Lever = N<SpawnLever>(root, "leverTopTex", Textures(3, 16), "pivot", Holder(), "leverTopSprite", N<Sprite2D>(root),
             "leverButton", N<TextureButton>(root));
         r.PortalDisplays = new[] { Holder(), Holder() };
         r.Portal = N<PortalMoveManager>(root, "portalButton", N<TextureButton>(root), "portalMoveVis", Holder(),
@@ -131,13 +109,13 @@ public class PachinkoTests : GameTest
         r.Panel = N<LeftPanelManager>(root, "diceDisplay", r.DiceDisplays, "cardDisplay", PanelDisplay(root),
             "cardDisplayHandLabel", r.BestHandLabel = N<Label>(root));
         r.CardHolder = Holder();
-        r.Cards = N<CardController>(root, "cardBacks", Texs(2), "cardFronts", Texs(52), "cardHolder", r.CardHolder,
+        r.Cards = N<CardController>(root, "cardBacks", Textures(2, 16), "cardFronts", Textures(52, 16), "cardHolder", r.CardHolder,
             "handHolder", Holder(), "pachinkoData", r.Data, "handLabel", r.HandLabel = N<Label>(root),
             "movingCardScene", PackedScene.FromFactory(() => N<CardToHand>(null, "cardFront", new Sprite2D(), "cardBack", new Sprite2D())),
             "leftPanelManager", r.Panel, "ballSpawnerMain", r.Spawner, "handWinContainer", N<FloatUpAndFadeControl>(root),
             "handWinNumDisplay", N<SpriteNumberControlNode>(root));
         r.DiceHolder = Holder();
-        var dice = N<DiceController>(root, "diceTextures", Texs(6), "diceFonts", Texs(3), "pachinkoData", r.Data,
+        var dice = N<DiceController>(root, "diceTextures", Textures(6, 16), "diceFonts", Textures(3, 16), "pachinkoData", r.Data,
             "controller", r.Controller, "diceHolder", r.DiceHolder, "diceContainerScene", PackedScene.FromFactory(() =>
             {
                 var d = new DiceContainer { diceButton = new TextureButton(), diceDisplay = new Sprite2D(), diceNumDisplay = new Sprite2D(), trashButton = new TextureButton() };
@@ -187,28 +165,28 @@ public class PachinkoTests : GameTest
         Room r = Build();
         Assert.False(r.Lever.Visible);
 
-        StandIn.Click((BaseButton)Get(r.Button, "buttonButton"));
+        StandIn.Click(Get<BaseButton>(r.Button, "buttonButton"));
         Ticks(1);
         Assert.Equal(1, InPool(r.Pool));
         Assert.Equal(new BigInteger(9), PlayerDataManager.GetPachiBallCount());
 
         PlayerDataManager.LevelUp((int)UpgradeIndex.PachinkoAutoLever);
         Assert.True(r.Lever.Visible);
-        StandIn.Click((BaseButton)Get(r.Lever, "leverButton"));
+        StandIn.Click(Get<BaseButton>(r.Lever, "leverButton"));
         Ticks(16);
         Assert.Equal(new BigInteger(8), PlayerDataManager.GetPachiBallCount());
 
         PlayerDataManager.LevelUp((int)UpgradeIndex.PachinkoSuperAutoLever);
-        StandIn.Click((BaseButton)Get(r.Lever, "leverButton"));
+        StandIn.Click(Get<BaseButton>(r.Lever, "leverButton"));
         Assert.Equal(2, PlayerDataManager.GetLeverState());
         Ticks(7);
         Assert.Equal(new BigInteger(7), PlayerDataManager.GetPachiBallCount());
 
-        var display = (AnimatedSprite2D)Get(r.Button, "buttonDisplay");
+        var display = Get<AnimatedSprite2D>(r.Button, "buttonDisplay");
         Until(() => PlayerDataManager.GetPachiBallCount() == 0 && display.Animation == "idle_off");
-        StandIn.Click((BaseButton)Get(r.Lever, "leverButton"));
+        StandIn.Click(Get<BaseButton>(r.Lever, "leverButton"));
         Assert.Equal(0, PlayerDataManager.GetLeverState());
-        StandIn.Click((BaseButton)Get(r.Button, "buttonButton"));
+        StandIn.Click(Get<BaseButton>(r.Button, "buttonButton"));
         Assert.False(r.Button.pressed);
         Until(() => PlayerDataManager.GetPachiBallCount() == 1);
         Assert.Equal("idle_on", display.Animation.ToString());
@@ -221,7 +199,7 @@ public class PachinkoTests : GameTest
         Room r = Build(UpgradeIndex.PachinkoAutoLever, UpgradeIndex.PachinkoSuperAutoLever);
         Assert.True(r.Lever.Visible);
         Assert.Equal(1, r.Lever.currentLeverState);
-        Assert.Equal(Mathf.Pi / 4, ((Node2D)Get(r.Lever, "pivot")).Rotation, 5);
+        Assert.Equal(Mathf.Pi / 4, Get<Node2D>(r.Lever, "pivot").Rotation, 5);
         Ticks(16);
         Assert.Equal(new BigInteger(9), PlayerDataManager.GetPachiBallCount());
         Press(r.Lever, "leverButton");
@@ -229,9 +207,9 @@ public class PachinkoTests : GameTest
         Assert.Equal(new BigInteger(8), PlayerDataManager.GetPachiBallCount());
     }
 
-    private static PlayerData Saved => (PlayerData)typeof(PlayerDataManager).GetField("activeData", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+    private static PlayerData Saved => (PlayerData)Field(typeof(PlayerDataManager), "activeData").GetValue(null);
 
-    private static void Press(Node owner, string button) => Assert.True(StandIn.Click((BaseButton)Get(owner, button)));
+    private static void Press(Node owner, string button) => Assert.True(StandIn.Click(Get<BaseButton>(owner, button)));
 
     [Fact]
     public void ALandedBallLevelsItsPinsPaysTicketsAndSpawnsADie()
@@ -277,7 +255,7 @@ public class PachinkoTests : GameTest
         Until(() => { if (r.Cards.pauseNewCards) before = PlayerDataManager.GetPachiBallCount(); return !r.Cards.pauseNewCards; });
         BigInteger gain = new((int)(CardScore.handAwardSeconds[hand] / 15));
         Assert.Equal(before + gain, PlayerDataManager.GetPachiBallCount());
-        Assert.Equal(CurrencyManager.GetBigIntForDisplay(gain), Get(Get(r.Cards, "handWinNumDisplay"), "currentString"));
+        Assert.Equal(CurrencyManager.GetBigIntForDisplay(gain), Get<string>(Get<SpriteNumberControlNode>(r.Cards, "handWinNumDisplay"), "currentString"));
         Assert.Equal(hand, PlayerDataManager.GetBestHand());
         Assert.Equal(r.HandLabel.Text, r.BestHandLabel.Text);
         Assert.Equal(5, r.Cards.cardsLeftToDeal);
@@ -317,7 +295,7 @@ public class PachinkoTests : GameTest
     public void DraggingThePortalMovesWhereBallsDrop()
     {
         Room r = Build(UpgradeIndex.PachinkoPegLvlUnlock, UpgradeIndex.PachinkoPortalMove);
-        var portalButton = (BaseButton)Get(r.Portal, "portalButton");
+        var portalButton = Get<BaseButton>(r.Portal, "portalButton");
         portalButton.ButtonPressed = true;
         Tree.Process(0.001);
         Tree.Root.WarpMouse(new Vector2(r.Data.spacingWidth * 3, 0));
@@ -382,7 +360,7 @@ public class PachinkoTests : GameTest
         Assert.True(points > 0);
         Assert.Equal(PachiCalc.GetMultiFromPoints(points), PlayerDataManager.GetMiniGameMulti(type));
         Assert.Equal(NumberFormat.ThreeDigits(PlayerDataManager.GetMiniGameMulti(type)),
-            Get(r.DiceDisplays[type].multiplierDislpay, "currentString"));
+            Get<string>(r.DiceDisplays[type].multiplierDislpay, "currentString"));
         Assert.Equal(PachiCalc.GetSecretVal(points * (type + 1) * (type + 1)), PlayerDataManager.GetSecretCurrency(2));
         Tree.ProcessFor(4);
         Assert.True(r.Controller.isMainGameActive());
@@ -398,7 +376,7 @@ public class PachinkoTests : GameTest
     {
         Room r = Build(new[] { UpgradeIndex.PachinkoBallRarity0, UpgradeIndex.PachinkoBallRarity1 }.Take(unlocked - 1).ToArray());
         PlayerDataManager.AdjustPachiBallCount(stock - 10);
-        StandIn.Click((BaseButton)Get(r.Button, "buttonButton"));
+        StandIn.Click(Get<BaseButton>(r.Button, "buttonButton"));
         Ticks(1);
         Assert.Equal(Enumerable.Range(0, 10).Select(t => t == type ? 1 : 0), Enumerable.Range(0, 10).Select(t => InPool(r.Pool, t)));
         Assert.Equal(new BigInteger(left), PlayerDataManager.GetPachiBallCount());

@@ -25,11 +25,11 @@ public class ScratchTests : GameTest, IDisposable
     }
 
     /// <summary>Sets the given [Export] fields, then gives every other unset one a plain value or node.</summary>
-    private static T Set<T>(T node, params object[] pairs) where T : Node => Wire(node, pairs, 0);
+    private static T Fill<T>(T node, params object[] pairs) where T : Node => Wire(node, pairs, 0);
 
     private static T Wire<T>(T node, object[] pairs, int depth) where T : Node
     {
-        for (int i = 0; i < pairs.Length; i += 2) Field(node.GetType(), (string)pairs[i]).SetValue(node, pairs[i + 1]);
+        Set(node, pairs);
         for (Type t = node.GetType(); depth < 4 && t != typeof(Node); t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (f.IsDefined(typeof(ExportAttribute)) && f.GetValue(node) == null) f.SetValue(node, Make(f.FieldType, node, depth));
@@ -57,11 +57,6 @@ public class ScratchTests : GameTest, IDisposable
         return made;
     }
 
-    private static FieldInfo Field(Type t, string name) =>
-        t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? Field(t.BaseType, name);
-
-    private static object Get(object o, string name) => Field(o.GetType(), name).GetValue(o);
-
     private static PackedScene Scene(Func<Node> make) => PackedScene.FromFactory(make);
 
     /// <summary>A ticket scene: the game mode, its controller (groups, mask viewport) and the ticket's rules.</summary>
@@ -73,24 +68,24 @@ public class ScratchTests : GameTest, IDisposable
         var hidden = new CanvasGroup { Material = new ShaderMaterial() };
         hidden.AddChild(new Sprite2D());
         var background = new NinePatchRect { Material = new ShaderMaterial() };
-        var mask = Set(new ScratchActiveElementsDraw());
-        var brush = Set(new ScratchBrushDraw());
+        var mask = Fill(new ScratchActiveElementsDraw());
+        var brush = Fill(new ScratchBrushDraw());
         var prev = new Sprite2D();
         foreach (Node n in new Node[] { mask, prev, brush }) viewport.AddChild(n);
         foreach (Node n in new Node[] { background, hidden, viewport }) controller.AddChild(n);
-        Set(controller, "subViewport", viewport, "activeElementsMask", mask, "drawMask", brush, "prevDraw", prev,
+        Fill(controller, "subViewport", viewport, "activeElementsMask", mask, "drawMask", brush, "prevDraw", prev,
             "background", background, "hiddenGroup", hidden, "scratchGameMode", mode);
         GameTicketInterface ticket = type switch
         {
             0 => new GameTicketA(),
-            1 => Set(new GameTicketB(), "hitPopupScene", Scene(() => Set(new HitPopup())), "blockPopupScene", Scene(() => new Node2D())),
-            2 => Set(new GameTicketC(), "hitPopupScene", Scene(() => Set(new HitPopup())), "blockPopupScene", Scene(() => new Node2D())),
+            1 => Fill(new GameTicketB(), "hitPopupScene", Scene(() => Fill(new HitPopup())), "blockPopupScene", Scene(() => new Node2D())),
+            2 => Fill(new GameTicketC(), "hitPopupScene", Scene(() => Fill(new HitPopup())), "blockPopupScene", Scene(() => new Node2D())),
             3 => new GameTicketD(),
             _ => new GameTicketE(),
         };
         mode.AddChild(controller);
-        mode.AddChild(Set(ticket));
-        return Set(mode, "ticketType", type, "scratchController", controller, "gameTicket", ticket, "TILE_SIZE", 64,
+        mode.AddChild(Fill(ticket));
+        return Fill(mode, "ticketType", type, "scratchController", controller, "gameTicket", ticket, "TILE_SIZE", 64,
             "MARGIN_TOP", 40, "MARGIN_SIDE", 20, "MARGIN_BOTTOM", 20, "uniqueRowShapes", type == 2, "multiTile", type == 3,
             "activateAll", type == 4, "regElement", type == 3 ? new Texture2D[] { new PlaceholderTexture2D { Size = new Vector2(60, 290) } } : null);
     }
@@ -100,11 +95,11 @@ public class ScratchTests : GameTest, IDisposable
     {
         StartGame();
         foreach (UpgradeIndex upgrade in upgrades) PlayerDataManager.LevelUp((int)upgrade);
-        Add(Set(new SpriteNumberManager()));
-        Add(Set(new AudioManager()));
+        Add(Fill(new SpriteNumberManager()));
+        Add(Fill(new AudioManager()));
         Add(new SlowCurrencyAdder());
         Add(new TicketCompleteManager());
-        Add(Set(new ScratchUiDisplay()));
+        Add(Fill(new ScratchUiDisplay()));
         world = new ScratchWorld();
         ticketContainer = new Node2D();
         ticketButtons = new BaseButton[5];
@@ -112,17 +107,17 @@ public class ScratchTests : GameTest, IDisposable
         for (int i = 0; i < 5; i++)
         {
             world.AddChild(ticketButtons[i] = new TextureButton());
-            world.AddChild(displays[i] = Set(new ScratchTicketButtonDisplay(), "ticketIndex", i, "parentButton", ticketButtons[i],
+            world.AddChild(displays[i] = Fill(new ScratchTicketButtonDisplay(), "ticketIndex", i, "parentButton", ticketButtons[i],
                 "levelUpScene", Scene(() => new ScratchLevelUpFx())));
         }
-        var accountant = Set(new AccountantUiManager());
-        var abacus = Set(new AbbacusUiManager());
+        var accountant = Fill(new AccountantUiManager());
+        var abacus = Fill(new AbbacusUiManager());
         foreach (Node n in new Node[] { ticketContainer, accountant, abacus }) world.AddChild(n);
         var ticketScenes = Enumerable.Range(0, 5).Select(i => Scene(() => TicketScene(i))).ToArray();
-        Add(Set(world, "ticketButtons", ticketButtons, "ticketButtonDisplays", displays, "ticketContainer", ticketContainer,
+        Add(Fill(world, "ticketButtons", ticketButtons, "ticketButtonDisplays", displays, "ticketContainer", ticketContainer,
             "ticketScenes", ticketScenes, "frogAccountantUi", accountant, "frogAbbacusUi", abacus,
-            "miniCurrencyScene", Scene(() => Set(new MiniCurrencyPopup())), "bigWinScene", Scene(() => Set(new BigWinAnim())),
-            "jackpotWinScene", Scene(() => Set(new JackpotAnim()))));
+            "miniCurrencyScene", Scene(() => Fill(new MiniCurrencyPopup())), "bigWinScene", Scene(() => Fill(new BigWinAnim())),
+            "jackpotWinScene", Scene(() => Fill(new JackpotAnim()))));
     }
 
     private void Press(Vector2 at)
@@ -136,7 +131,7 @@ public class ScratchTests : GameTest, IDisposable
     {
         Tree.ProcessFor(0.1);
         var tiles = controller.remainingElementPosList.Concat(controller.notVisibleElementPosList)
-            .Concat((List<ScratchController.ElementData>)Get(controller, "currentElement"))
+            .Concat(Get<List<ScratchController.ElementData>>(controller, "currentElement"))
             .Where(e => e != null).Where(e => e != null).Select(e => e.centers.ToList()).ToList();
         for (int pass = 0; pass < 10 && !controller.gameOver; pass++)
             foreach (List<Vector2> spots in tiles)
@@ -177,7 +172,7 @@ public class ScratchTests : GameTest, IDisposable
         GD.Seed(3);
         OpenRoom(UpgradeIndex.ScratchSecretFrogShop);
         StandIn.Click(ticketButtons[0]);
-        int gold = ((List<bool>)Get(ticketContainer.GetChild(0), "goldBackingList")).Count(g => g);
+        int gold = Get<List<bool>>(ticketContainer.GetChild(0), "goldBackingList").Count(g => g);
         ScratchTicket();
 
         Assert.NotEqual(0, gold);
@@ -191,7 +186,7 @@ public class ScratchTests : GameTest, IDisposable
         var adjustor = new ScratchAdjustor();
         var slider = new HSlider();
         adjustor.AddChild(slider);
-        Add(Set(adjustor, "slider", slider));
+        Add(Fill(adjustor, "slider", slider));
         Assert.Equal(100 * ScratchAdjustor.DEFAULT_SIZE_VAL, slider.Value, 6);
         StandIn.Click(ticketButtons[0]);
         Tree.ProcessFor(0.1);
@@ -234,17 +229,17 @@ public class ScratchTests : GameTest, IDisposable
     public void ThreeJackpotSymbolsWinTheTicketsJackpot()
     {
         OpenRoom(UpgradeIndex.ScratchJackpot);
-        var display = Add(Set(new JackpotDisplayManager()));
-        var squares = (JackpotDisplaySquare[])Get(display, "jackpotSquareArray");
-        Assert.Same(((Texture2D[])Get(display, "ticketLockedTex"))[0], squares[0].Texture);
-        Assert.Same(Get(display, "unknownTicketTex"), squares[1].Texture);
+        var display = Add(Fill(new JackpotDisplayManager()));
+        var squares = Get<JackpotDisplaySquare[]>(display, "jackpotSquareArray");
+        Assert.Same(Get<Texture2D[]>(display, "ticketLockedTex")[0], squares[0].Texture);
+        Assert.Same(Get<Texture2D>(display, "unknownTicketTex"), squares[1].Texture);
         PlayerDataManager.UpdateTutCounter(TutorialCounter.TUTORIAL_JACKPOT, 11);
 
         StandIn.Click(ticketButtons[0]);
         ScratchTicket();
 
         Assert.True(PlayerDataManager.HasGotJackpot(0));
-        Assert.Same(((Texture2D[])Get(display, "ticketAchievedTex"))[0], squares[0].Texture);
+        Assert.Same(Get<Texture2D[]>(display, "ticketAchievedTex")[0], squares[0].Texture);
         Assert.Single(ticketContainer.GetChildren().OfType<JackpotAnim>());
         Assert.Equal(12, PlayerDataManager.GetTutCounter(TutorialCounter.TUTORIAL_JACKPOT));
     }
@@ -253,20 +248,20 @@ public class ScratchTests : GameTest, IDisposable
     public void TheScratchRoomsJackpotListenersAnswerTheirOwnTickets()
     {
         OpenRoom(UpgradeIndex.ScratchAccountant);
-        var accountant = (AccountantUiManager)Get(world, "frogAccountantUi");
+        var accountant = Get<AccountantUiManager>(world, "frogAccountantUi");
         var goldFrames = new SpriteFrames();
-        var checker = Add(Set(new ScratchJackpotChecker(), "accountantUiManager", accountant, "frogAccountantGoldAnim", goldFrames));
-        var frog = (AnimatedSprite2D)Get(checker, "frogAccountant");
+        var checker = Add(Fill(new ScratchJackpotChecker(), "accountantUiManager", accountant, "frogAccountantGoldAnim", goldFrames));
+        var frog = Get<AnimatedSprite2D>(checker, "frogAccountant");
         Add(new CostReductionManager());
         PlayerDataManager.MaybeUpdateBestTicketWin(0, 100);
 
         PlayerDataManager.AwardJackpot(0);
         Assert.NotSame(goldFrames, frog.SpriteFrames);
         Assert.Equal(1.0, CostReductionManager.costReductionArray[1]);
-        Assert.Equal(BigInteger.One, Get(accountant, "distributionMoney"));
+        Assert.Equal(BigInteger.One, Get<BigInteger>(accountant, "distributionMoney"));
         PlayerDataManager.AwardJackpot(1);
         Assert.Same(goldFrames, frog.SpriteFrames);
-        Assert.Equal(new BigInteger(2), Get(accountant, "distributionMoney"));
+        Assert.Equal(new BigInteger(2), Get<BigInteger>(accountant, "distributionMoney"));
         PlayerDataManager.AwardJackpot(4);
         Assert.All(CostReductionManager.costReductionArray, c => Assert.Equal(0.5, c));
     }
@@ -275,7 +270,7 @@ public class ScratchTests : GameTest, IDisposable
     public void TheAccountantPaysAShareOfTheUnlockedTicketsBestWins()
     {
         OpenRoom(UpgradeIndex.ScratchAccountant);
-        Assert.True(((CanvasItem)Get(world, "frogAccountantButton")).Visible);
+        Assert.True(Get<CanvasItem>(world, "frogAccountantButton").Visible);
         PlayerDataManager.MaybeUpdateBestTicketWin(0, 25000);
         PlayerDataManager.MaybeUpdateBestTicketWin(2, 1000000);
 
@@ -292,12 +287,12 @@ public class ScratchTests : GameTest, IDisposable
         var toggleUi = new AutoScratchToggleUi();
         var toggle = new TextureButton();
         toggleUi.AddChild(toggle);
-        Add(Set(toggleUi, "toggleButton", toggle));
-        Add(Set(new AutoScratch(), "ticketButtonDisplays", displays, "rewardPopupScene", Scene(() =>
+        Add(Fill(toggleUi, "toggleButton", toggle));
+        Add(Fill(new AutoScratch(), "ticketButtonDisplays", displays, "rewardPopupScene", Scene(() =>
         {
             var popup = new FloatUpAndFadeControl();
             popup.AddChild(new TextureRect());
-            popup.AddChild(Set(new SpriteNumberControlNode()));
+            popup.AddChild(Fill(new SpriteNumberControlNode()));
             return popup;
         })));
         PlayerDataManager.MaybeUpdateBestTicketWin(0, 1000);
@@ -324,11 +319,11 @@ public class ScratchTests : GameTest, IDisposable
         Assert.Equal(BigInteger.Zero, PlayerDataManager.GetTicketXp(0));
 
         PlayerDataManager.LevelUp((int)UpgradeIndex.ScratchAbbacus);
-        Assert.True(((CanvasItem)Get(world, "frogAbbacusButton")).Visible);
+        Assert.True(Get<CanvasItem>(world, "frogAbbacusButton").Visible);
         TicketCompleteManager.instance.MaybeAddExp(0, 10000 + 17500 + 5);
         Assert.Equal(2, PlayerDataManager.GetTicketLevel(0));
         Assert.Equal(new BigInteger(5), PlayerDataManager.GetTicketXp(0));
-        Assert.Equal(2, ((Node)Get(displays[0], "levelUpFxContainer")).GetChildCount());
+        Assert.Equal(2, Get<Node>(displays[0], "levelUpFxContainer").GetChildCount());
         Assert.Equal(new BigInteger(30625), TicketCompleteManager.GetRequiredExp(0, 2));
     }
 

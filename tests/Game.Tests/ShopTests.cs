@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using BigInteger = System.Numerics.BigInteger;
-using System.Reflection;
 using Godot;
 using Xunit;
 
@@ -28,15 +27,6 @@ public class ShopTests : GameTest, IDisposable
         Input.ParseInputEvent(new InputEventMouseButton { ButtonIndex = MouseButton.Left, Pressed = false });
     }
 
-    private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-    private static FieldInfo Field(Type type, string name) =>
-        type.GetField(name, Any | BindingFlags.DeclaredOnly) ?? Field(type.BaseType, name);
-
-    private static void Set(object node, string name, object value) => Field(node.GetType(), name).SetValue(node, value);
-
-    private static T Get<T>(object node, string name) => (T)Field(node.GetType(), name).GetValue(node);
-
     /// <summary>
     /// Sets the node's exported members from name/value pairs and adds the nodes among the values
     /// that have no parent yet as its children, as its scene holds them.
@@ -56,9 +46,6 @@ public class ShopTests : GameTest, IDisposable
 
     private static SpriteNumberControlNode Num() => new SpriteNumberControlNode();
 
-    private static Texture2D[] Tex(int count) =>
-        Enumerable.Range(0, count).Select(_ => (Texture2D)new PlaceholderTexture2D()).ToArray();
-
     private static T[] Many<T>(int count, Func<T> make) => Enumerable.Range(0, count).Select(_ => make()).ToArray();
 
     private static T With<T>(T parent, params Node[] children) where T : Node
@@ -72,9 +59,9 @@ public class ShopTests : GameTest, IDisposable
     /// <summary>The game scene's shared nodes: currency icons, number fonts and the sound player.</summary>
     private AudioManager Shared()
     {
-        Add(Scene(new SharedGameResources(), "currencyIconList", Tex(6), "miniCurrencyIconList", Tex(6),
-            "secretCurrencyIconList", Tex(6), "secretMiniCurrencyIconList", Tex(6)));
-        Add(new SpriteNumberManager { fontTexArray = Tex(48) });
+        Add(Scene(new SharedGameResources(), "currencyIconList", Textures(6), "miniCurrencyIconList", Textures(6),
+            "secretCurrencyIconList", Textures(6), "secretMiniCurrencyIconList", Textures(6)));
+        Add(new SpriteNumberManager { fontTexArray = Textures(48) });
         return Add(new AudioManager());
     }
 
@@ -84,10 +71,10 @@ public class ShopTests : GameTest, IDisposable
         var shopButton = SpriteButton(2);
         var ui = With(new WorldUI(), shopButton);
         var shop = Scene(new UpgradeManager { Visible = false }, "toggle", shopButton, "close", new TextureButton(), "bodyguardPointer", new Node2D(),
-            "upgradeFocusScim", new Control(), "upgradeFocusPointer", new Node2D(), "bgTexArray", Tex(5), "bgDisplay", new TextureRect(),
+            "upgradeFocusScim", new Control(), "upgradeFocusPointer", new Node2D(), "bgTexArray", Textures(5), "bgDisplay", new TextureRect(),
             "worldUpgrades", Many(5, () => new Control()));
         Add(Scene(ui, "shopButton", shopButton, "worldButtons", Many(5, () => (BaseButton)SpriteButton(4)),
-            "worldCurrency", new TextureRect(), "upgradeManager", shop, "shopButtonList", Tex(5)));
+            "worldCurrency", new TextureRect(), "upgradeManager", shop, "shopButtonList", Textures(5)));
         Node2D[] worlds = Many(6, () => new Node2D());
         Add(Scene(new WorldController(), "worlds", worlds, "playerGearForWorld", new PlayerGear[0], "worldUI", ui));
         return (ui, shop, worlds);
@@ -114,7 +101,7 @@ public class ShopTests : GameTest, IDisposable
 
     private Bodyguard Guard(int world) => Add(Scene(new Bodyguard(), "worldIndex", world, "bodyguardFrames", new SpriteFrames(),
         "guardButton", new TextureButton(), "speechBubbleElement", new Node2D(), "costValue", Num(), "costIcon", new TextureRect(),
-        "goButton", new TextureButton(), "requestContainer", new Control(), "resultIcon", new Sprite2D(), "resultTex", Tex(2),
+        "goButton", new TextureButton(), "requestContainer", new Control(), "resultIcon", new Sprite2D(), "resultTex", Textures(2),
         "pivot", With(new Node2D(), new AnimatedSprite2D()), "titleGroup", new Node2D(), "titleTop", new Control(),
         "titleBot", new Control(), "titleLine", new Sprite2D(), "titleDisplay", new Label(), "verbDisplay", new Label(),
         "payDisplay", new Label(), "millionDisplay", Num(), "currencyIconDisplay", new TextureRect()));
@@ -279,8 +266,8 @@ public class ShopTests : GameTest, IDisposable
         var items = Many(4, () => Scene(new SecretShopItem(), "upgradeButton", new TextureButton(), "nameDisplay", new Label(),
             "descDisplay", new Label(), "levelDisplay", Num(), "costDisplay", Num(), "costIcon", new TextureRect()));
         var shop = Add(Scene(new SecretShop { Visible = false }, "backgroundControl", new TextureRect(), "shopNameDisplay", new Label(),
-            "itemList", items, "close", new TextureButton(), "backgroundTexArray", Tex(5), "buttonRegTexArray", Tex(5),
-            "buttonPressTexArray", Tex(5), "costIcon", new TextureRect(), "currencyDisplay", new SecretCurrencyText()));
+            "itemList", items, "close", new TextureButton(), "backgroundTexArray", Textures(5), "buttonRegTexArray", Textures(5),
+            "buttonPressTexArray", Textures(5), "costIcon", new TextureRect(), "currencyDisplay", new SecretCurrencyText()));
         var keeper = Add(Scene(new SecretShopButton(), "world", 0, "animDisplay", new AnimatedSprite2D(), "button", new TextureButton()));
         Assert.False(keeper.Visible);
 
@@ -353,7 +340,7 @@ public class ShopTests : GameTest, IDisposable
         var scenes = new ChangeSceneManager();
         Set(scenes, "playerDarts", new PlayerDarts());
         Add(Scene(scenes, "player", new AnimatedSprite2D(), "worldUi", ui, "pivot", new Node2D(), "worldArray", worlds, "gameTimer", timer,
-            "bgTexArray", Tex(6), "roomTransitionSegment", new Sprite2D { Material = new ShaderMaterial() }));
+            "bgTexArray", Textures(6), "roomTransitionSegment", new Sprite2D { Material = new ShaderMaterial() }));
         var guard = Guard(1);
         var run = new AnimatedSprite2D();
         var crawl = new AnimatedSprite2D();
@@ -399,7 +386,7 @@ public class ShopTests : GameTest, IDisposable
         Set(zenith, "magicManager", magic);
         return Add(Scene(zenith, "gemCountDisplay", Num(), "costDisplay", Num(), "purchaseGemButton", new TextureButton(),
             "resetButton", new TextureButton(), "resetButtonLabel", new Label(), "resetCooldownLabel", new Label(),
-            "upgButtonArray", buttons, "upgIcons", Tex(40), "upgLocks", Tex(2), "gemTex", Tex(6)));
+            "upgButtonArray", buttons, "upgIcons", Textures(40), "upgLocks", Textures(2), "gemTex", Textures(6)));
     }
 
     [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using Godot;
 using Xunit;
 
@@ -26,9 +25,6 @@ public class SteamTests : GameTest
         probe.Stop();
         return port;
     }
-
-    private static void Set(object node, string field, object value) =>
-        node.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(node, value);
 
     private static string Ach(Achievement achievement) => "Ach" + ((int)achievement + 1);
 

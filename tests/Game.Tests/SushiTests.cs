@@ -16,19 +16,6 @@ public class SushiTests : GameTest, IDisposable
     private Node2D fx, room;
     private TextureRect[] borders;
 
-    private static T Set<T>(T target, params object[] pairs)
-    {
-        for (int i = 0; i < pairs.Length; i += 2)
-        {
-            Type type = target.GetType();
-            FieldInfo field = null;
-            while (field == null) { field = type.GetField((string)pairs[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); type = type.BaseType; }
-            field.SetValue(target, pairs[i + 1]);
-        }
-        return target;
-    }
-
-    private static Texture2D[] Texs(int n) => Enumerable.Range(0, n).Select(_ => (Texture2D)new PlaceholderTexture2D()).ToArray();
     private SpriteNumberControlNode Num(Node parent) => Add(new SpriteNumberControlNode(), parent);
     private T[] Many<T>(int n, Node parent) where T : Node, new() => Enumerable.Range(0, n).Select(_ => Add(new T(), parent)).ToArray();
 
@@ -58,7 +45,7 @@ public class SushiTests : GameTest, IDisposable
         foreach (var field in typeof(AudioManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(AudioStream[])))
             field.SetValue(audio, new AudioStream[1]);
         Add(audio);
-        Add(Set(new SpriteNumberManager(), "fontTexArray", Texs(40)));
+        Add(Set(new SpriteNumberManager(), "fontTexArray", Textures(40)));
         StartGame();
         PlayerDataManager.UnlockWorld(3);
         setup?.Invoke();
@@ -81,7 +68,7 @@ public class SushiTests : GameTest, IDisposable
         var moving = Add(new Sprite2D(), room);
         var pools = Many<SpriteNumberPoolNode>(2, room);
         foreach (var pool in pools) Set(pool, "poolParent", Add(new Node2D(), room));
-        Set(grid, "nodeParent", cells, "sushiGridNodeScene", PackedScene.FromFactory(Cell), "gridTex", Texs(5), "sushiTex", Texs(70),
+        Set(grid, "nodeParent", cells, "sushiGridNodeScene", PackedScene.FromFactory(Cell), "gridTex", Textures(5), "sushiTex", Textures(70),
             "movingDisplay", moving, "movingDisplaySushi", Add(new Sprite2D(), moving), "movingDisplaySushiFont", Num(moving),
             "ribbonGainManager", ribbons, "sushiBonusManager", bonus, "fuelManager", fuel, "boardFxContainer", fx,
             "perfectoScene", PackedScene.FromFactory(() => new NotifPerfecto()), "nopeScene", PackedScene.FromFactory(() => new NotifNope()),
@@ -92,7 +79,7 @@ public class SushiTests : GameTest, IDisposable
         changeTier = Add(new TextureButton(), fuel);
         Set(fuel, "currentFuelDisplay", Num(fuel), "maxFuelDisplay", Num(fuel), "progressBar", Add(new Sprite2D(), fuel),
             "changeSushiButton", changeTier, "sushiButtonDisplay", Add(new Sprite2D(), fuel), "sushiButtonTierValDisplay", Num(fuel),
-            "useFuelButton", useFuel, "fuelButtonGoldSet", Texs(4), "sushiGridManager", grid,
+            "useFuelButton", useFuel, "fuelButtonGoldSet", Textures(4), "sushiGridManager", grid,
             "fullButtonTex", new PlaceholderTexture2D(), "pressButtonTex", new PlaceholderTexture2D());
         Set(bonus, "nodeParent", Add(new GridContainer(), bonus), "sushiBonusNodeScene", PackedScene.FromFactory(BonusCell),
             "sushiGridManager", grid, "bonusFxContainer", Add(new Node2D(), bonus));
