@@ -94,7 +94,6 @@ public struct Vector2 : IEquatable<Vector2>
     public static Vector2 One => new(1, 1);
     public static Vector2 Up => new(0, -1);
     public static Vector2 Down => new(0, 1);
-    public static Vector2 Left => new(-1, 0);
     public static Vector2 Right => new(1, 0);
 
     public static Vector2 FromAngle(float angle) => new(MathF.Cos(angle), MathF.Sin(angle));
@@ -148,7 +147,6 @@ public struct Vector2I : IEquatable<Vector2I>
     }
 
     public static Vector2I Zero => new(0, 0);
-    public static Vector2I One => new(1, 1);
     public static Vector2I Up => new(0, -1);
     public static Vector2I Down => new(0, 1);
     public static Vector2I Left => new(-1, 0);

@@ -146,12 +146,6 @@ public partial class RenderingServerInstance : GodotObject
 {
     internal RenderingServerInstance() { }
 
-    public event Action FramePreDraw
-    {
-        add => AddSignalHandler("frame_pre_draw", value);
-        remove => RemoveSignalHandler("frame_pre_draw", value);
-    }
-
     public event Action FramePostDraw
     {
         add => AddSignalHandler("frame_post_draw", value);
