@@ -240,10 +240,7 @@ public partial class Bodyguard : Node2D, LevelUpListener
 			}
 			if (introTimer > guardIntroDuration)
 			{
-				if (!hasPurchasedUpgrade)
-					goButton.Show();
-				else
-					goButton.Hide();
+				goButton.Show();
 				guardButton.Position = new Vector2(guardButton.Position.X, (startY  + distanceY));
 				guardIntro = false;
 				// bounce
@@ -467,6 +464,9 @@ public partial class Bodyguard : Node2D, LevelUpListener
 			hasPurchasedUpgrade = true;
 			// The shop is closed from _Process at the halfway point of the guard intro, not here.
 			readyForShopToClose = true;
+			// Bought while no rise runs: nothing else would show go.
+			if (!guardIntro)
+				goButton.Show();
 		}
 	}
 

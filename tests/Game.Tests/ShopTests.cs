@@ -101,7 +101,7 @@ public class ShopTests : GameTest, IDisposable
 
     private Bodyguard Guard(int world) => Add(Scene(new Bodyguard(), "worldIndex", world, "bodyguardFrames", new SpriteFrames(),
         "guardButton", new TextureButton(), "speechBubbleElement", new Node2D(), "costValue", Num(), "costIcon", new TextureRect(),
-        "goButton", new TextureButton(), "requestContainer", new Control(), "resultIcon", new Sprite2D(), "resultTex", Textures(2),
+        "goButton", new TextureButton { Visible = false }, "requestContainer", new Control(), "resultIcon", new Sprite2D(), "resultTex", Textures(2),
         "pivot", With(new Node2D(), new AnimatedSprite2D()), "titleGroup", new Node2D(), "titleTop", new Control(),
         "titleBot", new Control(), "titleLine", new Sprite2D(), "titleDisplay", new Label(), "verbDisplay", new Label(),
         "payDisplay", new Label(), "millionDisplay", Num(), "currencyIconDisplay", new TextureRect()));
@@ -313,12 +313,14 @@ public class ShopTests : GameTest, IDisposable
         Assert.True(Get<Node2D>(shop, "bodyguardPointer").Visible);
 
         PressUpgrade(bribe);
+        Assert.True(guard.goButton.Visible);
         Assert.Equal(1, PlayerDataManager.GetUpgradeLevel(UpgradeIndex.DartsUnlockNext));
         Assert.Equal(new BigInteger(30_000), PlayerDataManager.GetCurrency(0));
         Assert.False(Get<Node2D>(shop, "bodyguardPointer").Visible);
         Tree.ProcessFor(3);
         Assert.True(PlayerDataManager.IsBodyguardSummoned(0));
         Assert.False(shop.Visible);
+        Assert.True(guard.goButton.Visible);
     }
 
     [Fact]
