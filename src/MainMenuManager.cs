@@ -466,6 +466,7 @@ public partial class MainMenuManager : Node
 			DartModeControl.Clear();
 			SetManager.Clear();
 			BucketReservation.Clear();
+			WorldController.CURRENT_WORLD = -1;
 		}
 	}
 

@@ -286,6 +286,7 @@ public class MenuTests : GameTest, IDisposable
         Node2D firstGame = game;
         SetManager.CURRENT_SET = 3;
         DartModeControl.currentMode = DartModeControl.MODE_SR;
+        WorldController.CURRENT_WORLD = WorldController.DARTS;
         PlayerDataManager.AddCurrency(0, 1234);
 
         if (fromTheEndRoom)
@@ -309,6 +310,7 @@ public class MenuTests : GameTest, IDisposable
         Assert.False(GodotObject.IsInstanceValid(firstGame));
         Assert.Equal(0, SetManager.CURRENT_SET);
         Assert.Equal(DartModeControl.MODE_REG, DartModeControl.currentMode);
+        Assert.Equal(-1, WorldController.CURRENT_WORLD);
         Assert.True(MainMenuManager.ON_MAIN_MENU);
         Assert.Same(bigModePivot, boss.GetParent());
 
