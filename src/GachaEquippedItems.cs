@@ -1,3 +1,5 @@
+using System.Linq;
+
 public class GachaEquippedItems
 {
     static double[] prevFoundItemEffectsToPowerMap = new double[ItemDatabase.itemList.Length];
@@ -67,9 +69,10 @@ public class GachaEquippedItems
 
         // Counts slots, not distinct items.
         GachaOwnedIems.TotalCount = itemCount;
+        var prevCompleteSets = (bool[])GachaOwnedIems.allCompleteSets.Clone();
         GachaOwnedIems.UpdateCompletedSets();
 
-        var changed = false;
+        var changed = !prevCompleteSets.SequenceEqual(GachaOwnedIems.allCompleteSets);
         for (var i = 0; i < foundItemEffectsToPowerMap.Length; i++)
         {
             if (prevFoundItemEffectsToPowerMap[i] != foundItemEffectsToPowerMap[i])

@@ -517,6 +517,30 @@ public class GachaTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void ACapsuleThatCompletesASetGivesItsBonusAtOnce()
+    {
+        Add(new GameInitializer());
+        SaveItems(Enumerable.Range(0, 13).SelectMany(slot => new[] { slot, 9 + slot }).ToArray());
+        StartGame();
+        PlayerDataManager.AddTokens(40);
+        PlayerDataManager.AttemptPurchaseMagicUpgrade(0);
+        foreach (UpgradeIndex upgrade in new[] { UpgradeIndex.GachaSet2, UpgradeIndex.GachaTrashGoose })
+            PlayerDataManager.LevelUp((int)upgrade);
+        for (int i = 0; i < 6; i++) PlayerDataManager.LevelUp((int)UpgradeIndex.GachaInventoryUp);
+        Room r = BuildRoom();
+        Assert.True(StandIn.Click(r.Right));
+        GD.Seed(3);
+
+        while (Pull(r) != 8) Assert.True(StandIn.Click(r.Trash));
+        Assert.Equal(1.0, Attr(AttributeIndex.DARTS_FIRE_EFFECT));
+        Assert.True(StandIn.Click(r.Accept));
+        Tree.ProcessFor(1.4, 0.05);
+
+        Assert.Equal(8, r.Bag(13).itemIconIndex);
+        Assert.Equal(2.0, Attr(AttributeIndex.DARTS_FIRE_EFFECT));
+    }
+
+    [Fact]
     public void ItemEffectsApplyTheirPowerToEveryAttributeTheyName()
     {
         StartGame();
