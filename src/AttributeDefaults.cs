@@ -68,8 +68,8 @@ public static class AttributeDefaults
         1,          // GACHA_QUARTER_GEN: token bar fill rate; "+5% faster"
         0,          // GACHA_RARE: gumball rarity level; 0 always gives gumball 0
         0,          // GACHA_SLOT_BONUS: bonus, no modifier or reader
-        0,          // GACHA_ACTIVE_BONUS: "+$0% higher bonuses" for pedestal items, no reader
-        0,          // GACHA_PASSIVE_BONUS: "+$0% higher bonuses" for passive items, no reader
+        0,          // GACHA_ACTIVE_BONUS: "+$0% higher bonuses" for pedestal items, power x (1 + v)
+        0,          // GACHA_PASSIVE_BONUS: "+$0% higher bonuses" for passive items, power x (1 + v)
         4,          // PACHI_ROWS: peg rows; MAX_PACHI_ROWS 16 = 4 + 12 Bigger Machine levels
         0,          // PACHI_COST_REDUCTION: percent bonus, 1 + v/100
         1,          // PACHI_SECRET_MUL: multiplied into turbo tickets; "+5%"
@@ -112,7 +112,7 @@ public static class AttributeDefaults
         0,          // FREE_SHAKER_CHANCE: chance, 0 is never free
         1,          // PERFECTO_CHANCE_MUL: multiplied into the perfecto chance; "$0x higher"
         0,          // DICE_PROTECTION: flag, > 0 removes rolling a 1
-        0,          // BONUS_COST_REDUCTION: percent bonus, 1 + v/100
+        0,          // BONUS_COST_REDUCTION: fraction, 1 + v
         2,          // DOUBLE_RIBBON_MULTI: blue slots "generate 2x Ribbons"
         2,          // PERFECTO_MULTI: perfecto doubles the Knowledge bonus; the sushi bonus says "3x instead of just 2x"
         0,          // PEDESTAL_BOOST: extra pedestal ranks, used when > 0

@@ -18,6 +18,7 @@ public class GachaItemEffect
 
     public void applyAttributes(double power, double itemMul, double[] attributeVals, double[] attributeMuls)
     {
+        power *= itemMul;
         for (var i = 0; i < attributeList.Length; i++)
         {
             var attributeMod = attributeList[i];

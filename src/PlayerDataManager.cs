@@ -162,14 +162,6 @@ public class PlayerDataManager {
                 );
         }
 
-        for (int i = 0; i < ItemDatabase.itemList.Length; i++) {
-            double itemEffectPower = GachaEquippedItems.foundItemEffectsToPowerMap[i];
-            // Items with zero power are skipped, so unfound items contribute nothing.
-            if (itemEffectPower > 0) {
-                ItemDatabase.itemList[i].applyAttributes(itemEffectPower, 1, attributeLevels, multipliers);
-            }
-        }
-
         for (int i = 0; i < 9; i++) {
             MagicDatabase.upgradeDatabase[i].applyAttributes(
                 activeData.magicStats[i],
@@ -184,6 +176,22 @@ public class PlayerDataManager {
                 attributeLevels,
                 multipliers
                 );
+        }
+
+        // The "higher bonuses" of the items and the secret shop are summed first, so every item
+        // that they raise sees them, whatever its place in the list.
+        double[] bonusLevels = (double[])attributeLevels.Clone();
+        for (int i = 0; i < ItemDatabase.itemList.Length; i++) {
+            ItemDatabase.itemList[i].applyAttributes(GachaEquippedItems.foundItemEffectsToPowerMap[i], 1, bonusLevels, new double[multipliers.Length]);
+        }
+
+        for (int i = 0; i < ItemDatabase.itemList.Length; i++) {
+            double itemEffectPower = GachaEquippedItems.foundItemEffectsToPowerMap[i];
+            // Items with zero power are skipped, so unfound items contribute nothing.
+            if (itemEffectPower > 0) {
+                AttributeIndex bonus = ItemDatabase.itemList[i].isPassive ? AttributeIndex.GACHA_PASSIVE_BONUS : AttributeIndex.GACHA_ACTIVE_BONUS;
+                ItemDatabase.itemList[i].applyAttributes(itemEffectPower, 1 + bonusLevels[(int)bonus], attributeLevels, multipliers);
+            }
         }
 
         if (GetUpgradeLevel(UpgradeIndex.SushiBonusTab) > 0) {

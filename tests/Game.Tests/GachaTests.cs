@@ -479,6 +479,18 @@ public class GachaTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void APedestalItemRaisesTheBonusesOfThePassivesInTheBag()
+    {
+        Add(new GameInitializer());
+        SaveItems(64, 79, 0, 10, 1, 12, 2, 17);
+        StartGame();
+        PlayerDataManager.LevelUp((int)UpgradeIndex.GachaPedestalsUp);
+        BuildRoom();
+
+        Assert.Equal(1.275 * 1.55 * 1.165, Attr(AttributeIndex.DARTS_PERCENT_GOLD), 9);
+    }
+
+    [Fact]
     public void TrashValueFollowsSetRarityItemsAndUpgrades()
     {
         StartGame();
