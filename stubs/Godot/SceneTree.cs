@@ -24,7 +24,7 @@ public partial class SceneTree : MainLoop
     /// (Engine.GetMainLoop() and SceneTree.Current return it). Like a new start of the engine, it
     /// clears what the run before left: queued deferred calls and frees, the Input state and
     /// InputMap additions, the hovered control, the RenderingServer's connections, the window
-    /// mode, the locale ("en"), added translations and OS.ShellOpenedUris. It keeps ResourceLoader
+    /// mode (read back from the override file), the locale ("en"), added translations and OS.ShellOpenedUris. It keeps ResourceLoader
     /// registrations and the user:// folder.
     /// </summary>
     public SceneTree()

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Godot;
 
@@ -139,7 +140,19 @@ public static class DisplayServer
 
     public static void WindowSetMode(WindowMode mode, int windowId = 0) => _modes[windowId] = mode;
 
-    internal static void Reset() => _modes.Clear();
+    /// <summary>
+    /// A new start: the window is windowed unless project.godot names an override file
+    /// (config/project_settings_override) whose display section holds window/size/mode.
+    /// </summary>
+    internal static void Reset()
+    {
+        _modes.Clear();
+        string project = ProjectSettings.GlobalizePath("res://project.godot");
+        var match = Regex.Match(File.Exists(project) ? File.ReadAllText(project) : "", "config/project_settings_override=\"([^\"]*)\"");
+        var config = new ConfigFile();
+        if (match.Success && config.Load(match.Groups[1].Value) == Error.Ok && config.HasSectionKey("display", "window/size/mode"))
+            _modes[0] = (WindowMode)(int)config.GetValue("display", "window/size/mode");
+    }
 }
 
 public partial class RenderingServerInstance : GodotObject

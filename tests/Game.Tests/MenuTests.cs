@@ -337,6 +337,10 @@ public class MenuTests : GameTest, IDisposable
         config.Load("user://window_override.cfg");
         Assert.Equal((int)DisplayServer.WindowMode.Windowed, (int)config.GetValue("display", "window/size/mode"));
         Assert.False(StandIn.Click(Get<BaseButton>(settings, "windowButton")));
+
+        Assert.True(StandIn.Click(Get<BaseButton>(settings, "fullscreenButton")));
+        new SceneTree();
+        Assert.Equal(DisplayServer.WindowMode.Fullscreen, DisplayServer.WindowGetMode());
     }
 
     [Theory]
