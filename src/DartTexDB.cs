@@ -64,7 +64,7 @@ public partial class DartTexDB : Node, LevelUpListener{
         PlayerDarts.UpdateArmTexture(dartArmArray[currentFlight]);
         trialModeManager.UpdateTextureIndex(upgradeLevel);
         // Outside stuck mode, darts already stuck would keep the old artwork, so they are cleared.
-        if (DartModeControl.currentMode != DartModeControl.MODE_TR){
+        if (DartModeControl.currentMode != DartModeControl.MODE_REG){
             stuckDartPoolNode.ClearAll();
         }
     }

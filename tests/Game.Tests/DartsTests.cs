@@ -14,6 +14,7 @@ public class DartsTests : GameTest, IDisposable
     PlayerDarts darts;
     Node2D boardNode;
     GoldRestingPoolNode resting;
+    StuckDartPoolNode stuck;
     MagicManager magic;
     GooberWizard wizard;
     TextureButton ribbonPress;
@@ -58,7 +59,7 @@ public class DartsTests : GameTest, IDisposable
         var numbers = Enumerable.Range(0, 4).Select(_ => Pool(new SpriteNumberPoolNode(), 0)).ToArray();
         var falling = Pool(new FallingDartPoolNode(), 10);
         var fading = Pool(new FadingDartPoolNode(), 10);
-        var stuck = new StuckDartPoolNode();
+        stuck = new StuckDartPoolNode();
         Set(stuck, "fallingDartPoolNode", falling);
         Pool(stuck, 10);
         resting = new GoldRestingPoolNode { numberPoolNode = numbers[0], numberPoolNodePlat = numbers[1] };
@@ -249,6 +250,8 @@ public class DartsTests : GameTest, IDisposable
         Assert.True(resting.HasGoldOnGround());
         Assert.Equal(0, PlayerDataManager.GetBottle());
         Assert.Equal(BigInteger.Zero, PlayerDataManager.GetCurrency(0));
+        Level(UpgradeIndex.DartsFlightsOfFancy);
+        Assert.Equal(1, Get<FixedObjectPool[]>(stuck, "poolDataArray").Sum(pool => pool.count));
     }
 
     static void Level(UpgradeIndex upgrade, int times = 1)
