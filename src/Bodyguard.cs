@@ -248,9 +248,9 @@ public partial class Bodyguard : Node2D, LevelUpListener
 				// Persisting the summon lets _Ready skip the intro and title on a later load and
 				// show the guard already in place.
 				PlayerDataManager.MarkBodyguardSummoned(worldIndex);
-				foreach (BodyguardListener listener in bodyguardListeners)
+				for (int k = 0; k < bodyguardListeners.Count; k++)
 				{
-					listener.AfterBodyguardAnimIn();
+					bodyguardListeners[k].AfterBodyguardAnimIn();
 				}
 			}
 		}

@@ -8,7 +8,7 @@ using HttpClient = System.Net.Http.HttpClient;
 
 public class CoreFunc
 {
-    // CROSSOVER_FUNC_URL points the calls at another server, such as the stand-in on this machine.
+    // CROSSOVER_FUNC_URL points the calls at another server.
     private static string BASE_FUNC_URL = System.Environment.GetEnvironmentVariable("CROSSOVER_FUNC_URL") ?? "https://functions.example/";
     /// <summary>
     /// One shared HttpClient serves every call rather than a new client per request.

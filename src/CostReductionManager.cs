@@ -82,8 +82,7 @@ public partial class CostReductionManager : Node, AttributeChangeListener, LoopL
     public void UpdateValues()
     {
         double globalMultiplier = 1.0;
-        // Percent attributes become factors, e.g. 20 gives 1.2; the sushi bonus is already a
-        // fraction (its text shows 0.2 as 20%), so 0.2 gives 1.2.
+        // The sushi bonus is a fraction (its text shows 0.2 as 20%), so 0.2 gives 1.2.
         double bonusReduction = PlayerDataManager.GetAttribute(AttributeIndex.BONUS_COST_REDUCTION);
         globalMultiplier *= 1 + bonusReduction;
 
@@ -100,7 +99,7 @@ public partial class CostReductionManager : Node, AttributeChangeListener, LoopL
 
             double costReductionMultiplier = 1.0;
             costReductionMultiplier *= (1 + (costReduction / 100.0));
-            // Unlike the others, the accumulated per-minute value is already a fraction, not a
+            // Like the sushi bonus, the accumulated per-minute value is already a fraction, not a
             // percent.
             costReductionMultiplier *= (1 + (costReductionPerMinute));
             // Golden doubles the multiplier, halving every cost.

@@ -30,7 +30,7 @@ public partial class TrialModeManager : Node, LoopListener
 
     int cooldownLeft;
     /// <summary>
-    /// Cooldown is counted in game ticks, so this is five minutes of game time: TPS ticks per
+    /// Cooldown is counted in game ticks, so this is five minutes of game time: FRAMES_PER_SECOND ticks per
     /// second times 300 seconds.
     /// </summary>
     const int COOLDOWN_DURATION = UpdateCoordinatorNode.FRAMES_PER_SECOND * 5 * 60;
