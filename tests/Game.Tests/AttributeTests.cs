@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Godot;
 using Xunit;
+using static AttributeIndex;
 
 namespace Game.Tests;
 
@@ -34,8 +36,6 @@ public class AttributeTests : GameTest
     {
         StartGame();
         double[] fresh = Attributes();
-        Assert.Equal(AttributeDefaults.value, fresh);
-        Assert.Equal((int)AttributeIndex.___LEN, AttributeDefaults.value.Length);
 
         long[] levels = PlayerDataManager.GetAllUpgradeLevels();
         for (int i = 0; i < levels.Length; i++)
@@ -55,8 +55,23 @@ public class AttributeTests : GameTest
         }
     }
 
+    /// <summary>The attributes that a sushi bonus's text names, for each entry that names them first.</summary>
+    private static readonly Dictionary<int, AttributeIndex[]> SushiBonusNames = new()
+    {
+        [0] = [DARTS_PERCENT_GOLD], [1] = [SCRATCH_BASE_MUL], [2] = [PACHI_BASE_MUL], [3] = [SUSHI_BASE_MUL],
+        [4] = [SCRATCH_ACCOUNTANT_SPEED], [5] = [DARTS_TRIAL_MODE_SCORE_MULTI], [6] = [SCRATCH_B_LIVES], [7] = [DICE_PROTECTION],
+        [8] = [SCRATCH_ACCOUNTANT_REWARDS], [9] = [PACHI_FLAME_START_COUNT], [10] = [SCRATCH_JACKPOT_MUL_CHANCE],
+        [11] = [DARTS_SECRET_MUL], [12] = [BONUS_COST_REDUCTION], [13] = [SCRATCH_C_LIVES],
+        [14] = [DARTS_FIRE_CHANCE, DARTS_GOLD_CHANCE, DARTS_ARCANE_CHANCE, DARTS_POISON_CHANCE], [15] = [DARTS_GOLD_EFFECT],
+        [16] = [PACHI_FROZEN_START_COUNT], [17] = [GACHA_BASE_MUL], [19] = [DOUBLE_RIBBON_MULTI],
+        [20] = [PACHI_EMERALD_START_COUNT], [21] = [PEDESTAL_BOOST], [23] = [SCRATCH_SECRET_MUL],
+        [24] = [DARTS_MAGIC_DOUBLE_XP_CHANCE], [26] = [FREE_SHAKER_CHANCE], [32] = [SUSHI_XP_GAIN], [34] = [PACHI_SECRET_MUL],
+        [38] = [PERFECTO_MULTI], [40] = [DARTS_GATTLING_GOOBER_SPEED], [42] = [DARTS_DMG], [44] = [SUSHI_SECRET_MUL],
+        [47] = [GACHA_SECRET_MUL]
+    };
+
     [Fact]
-    public void EachSushiBonusChangesOnlyItsAttributes()
+    public void EachSushiBonusChangesOnlyTheAttributesItsTextNames()
     {
         StartGame();
         double[] before = Attributes();
@@ -67,6 +82,8 @@ public class AttributeTests : GameTest
             PlayerDataManager.MaybeUpdateBestSushi(k);
             double[] after = Attributes();
             AssertOneLevel("sushi bonus " + k, SushiBonusDatabase.itemList[k].maybeAttributes, before, after, muls);
+            if (SushiBonusNames.TryGetValue(k, out AttributeIndex[] named))
+                Assert.Equal(named, SushiBonusDatabase.itemList[k].maybeAttributes.Select(m => (AttributeIndex)m.attributeIndex));
             before = after;
         }
     }

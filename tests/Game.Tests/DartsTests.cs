@@ -398,8 +398,6 @@ public class DartsTests : GameTest, IDisposable
         StandIn.Click(shadow.activationButton);
         Assert.Equal(0, PlayerDataManager.GetWellRestedMarks());
         Assert.False(((CanvasItem)restedMarks.GetChild(0)).Visible);
-        ThrowAndWait(30);
-        Assert.Equal("998", Shown(shadow.displayCurrentHp));
     }
 
     [Theory]

@@ -183,7 +183,7 @@ public class EndGameTests : GameTest
         Assert.Equal(0, completed.frameTimer);
         Assert.Equal(lethal, lethalSave != null && lethalSave.isLethalMode);
         Assert.Equal(160, PlayerDataManager.GetTimer());
-        Assert.False(lethal && CountdownShown);
+        if (lethal) Assert.False(CountdownShown);
         PlayerDataManager.SaveGame(false);
         Assert.Equal(0, SaveLoad.LoadMainPlayerData().unlockedWorlds);
     }

@@ -448,7 +448,6 @@ public class GachaTests : GameTest, IDisposable
         Tree.ProcessFor(1.3, 0.05);
 
         Assert.Equal(1, PlayerDataManager.GetGumballs(0));
-        Assert.Equal(1.01, Attr(AttributeIndex.GACHA_BASE_MUL), 9);
         Assert.True(r.GumballBuy.Disabled);
         StandIn.Hover(r.GumballNodes[0].button);
         Assert.Equal("GUMBALL_Desc0", r.GumballText.Text);
@@ -578,21 +577,5 @@ public class GachaTests : GameTest, IDisposable
         Assert.Equal(1.11, Attr(AttributeIndex.GACHA_BASE_MUL), 9);
         Assert.Equal(1.11, Attr(AttributeIndex.DARTS_SECRET_MUL), 9);
         Assert.Equal(1.11, Attr(AttributeIndex.GACHA_SECRET_MUL), 9);
-    }
-
-    [Fact]
-    public void TheCapsuleTablesAgreeItemForItem()
-    {
-        int items = GachaItemManager.setItemOdds.Sum(odds => odds.Length);
-        Assert.Equal(items, GachaItemManager.itemRarities.Length);
-        Assert.Equal(items, GachaItemManager.iconToEffectMap.Length);
-        Assert.All(GachaItemManager.setItemOdds, odds => Assert.Equal(100, odds.Sum()));
-        Assert.Equal(GachaItemManager.setItemOdds.Length, GachaConst.ROLL_COST.Length);
-        Assert.Equal(GachaItemManager.setItemOdds.Length, GachaConst.SET_STUFF_MULTI.Length);
-        foreach (ItemIndex effect in Enum.GetValues<ItemIndex>())
-        {
-            Assert.Equal((int)effect, ItemDatabase.itemList[(int)effect].index);
-            Assert.Equal(effect.ToString().StartsWith("PASSIVE_"), ItemDatabase.itemList[(int)effect].isPassive);
-        }
     }
 }

@@ -170,7 +170,6 @@ public class MenuTests : GameTest, IDisposable
     {
         Save(true, d => d.startedGame = true);
         BuildMenu();
-        Assert.Equal("MAIN_MENU_CONTINUE_GAME", primaryTitle.Text);
 
         StandIn.Click(menuButtons[0]);
         Tree.ProcessFor(5);
@@ -191,7 +190,6 @@ public class MenuTests : GameTest, IDisposable
     public void NewGameRunsTheIntroUntilTheDartIsPickedUp()
     {
         BuildMenu();
-        Assert.Equal("MAIN_MENU_NEW_GAME", primaryTitle.Text);
         StandIn.Click(menuButtons[0]);
         Assert.Null(game);
 

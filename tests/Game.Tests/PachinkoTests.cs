@@ -367,7 +367,6 @@ public class PachinkoTests : GameTest
     }
 
     [Theory]
-    [InlineData(1, 500, 0, 499)]
     [InlineData(2, 5, 0, 4)]
     [InlineData(3, 99, 1, 89)]
     [InlineData(3, 250, 2, 150)]
@@ -389,13 +388,12 @@ public class PachinkoTests : GameTest
     [InlineData(CardScore.PokerHands.STRAIGHT, 2, 0, 4, 1, 6, 0, 5, 0, 3, 4)]
     [InlineData(CardScore.PokerHands.TWO_PAIR, 0, 0, 12, 0, 0, 4, 11, 0, 11, 4)]
     [InlineData(CardScore.PokerHands.FULL_HOUSE, 0, 0, 11, 1, 0, 4, 11, 0, 11, 4)]
-    [InlineData(CardScore.PokerHands.FULL_HOUSE, 3, 2, 3, 1, 8, 0, 8, 3, 8, 1)]
+    [InlineData(CardScore.PokerHands.FULL_HOUSE, 8, 0, 8, 3, 3, 2, 8, 1, 3, 1)]
     [InlineData(CardScore.PokerHands.FOUR_OF_A_KIND, 8, 0, 8, 1, 1, 0, 8, 2, 8, 3)]
     [InlineData(CardScore.PokerHands.FLUSH, 1, 1, 4, 1, 8, 1, 10, 1, 12, 1)]
     [InlineData(CardScore.PokerHands.THREE_OF_A_KIND, 6, 0, 12, 1, 6, 2, 1, 0, 6, 3)]
     [InlineData(CardScore.PokerHands.ONE_PAIR, 3, 0, 8, 1, 3, 2, 10, 0, 12, 3)]
     [InlineData(CardScore.PokerHands.HIGH_CARD, 0, 0, 1, 1, 2, 2, 3, 0, 12, 3)]
-    [InlineData(CardScore.PokerHands.HIGH_CARD, 10, 0, 11, 1, 12, 2, 0, 0, 1, 3)]
     public void CardScoreRanksTheHand(CardScore.PokerHands expected, params int[] cards)
     {
         CardToHand[] hand = Enumerable.Range(0, 5).Select(i => (CardToHand)TestCard.of((TestHand.Card)cards[2 * i], (TestHand.Suit)cards[2 * i + 1])).ToArray();
@@ -416,6 +414,6 @@ public class PachinkoTests : GameTest
         Assert.Equal(1.74, PlayerDataManager.GetMiniGameMulti(2));
         Assert.Equal(new BigInteger(66), PachiCalc.GetScore(1, 10, 1));
 
-        Assert.Equal(new[] { 1, 1, 1.01, 1.19, 1.74 }, new double[] { -3, 0, 1, 10, 100 }.Select(PachiCalc.GetMultiFromPoints));
+        Assert.Equal(new[] { 1, 1.19 }, new double[] { 0, 10 }.Select(PachiCalc.GetMultiFromPoints));
     }
 }

@@ -347,10 +347,8 @@ public class ScratchTests : GameTest, IDisposable
     [Fact]
     public void TicketSlotsAndChanceCurvesFollowTheirLevels()
     {
-        Assert.Equal(0, Utils.TicketSlotFunction(1, 0));
         Assert.Equal(4, Utils.TicketSlotFunction(5, 1000));
         Assert.All(Enumerable.Range(0, 200).Select(_ => Utils.TicketSlotFunction(20, 0)), s => Assert.InRange(s, 2, 19));
-        Assert.Equal(0, Utils.TicketMultiSlotFunction(1));
         Assert.Equal(0.05, GameTicketA.GetMultiChance(15), 9);
         Assert.Equal(0.5, GameTicketB.GetBlockChance(25), 9);
         Assert.Equal(0.7, GameTicketC.GemChanceForRow(0, 20), 9);

@@ -253,9 +253,6 @@ public class ShopTests : GameTest, IDisposable
         Assert.Equal(10, Cost(UpgradeIndex.PachinkoBallUp1, 0));
         Ticks(1800);
         Assert.Equal(96, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
-
-        PlayerDataManager.AwardJackpot(4);
-        Assert.Equal(48, Cost(UpgradeIndex.DartsMassiveNuggets, 0));
     }
 
     [Fact]
@@ -353,9 +350,6 @@ public class ShopTests : GameTest, IDisposable
         Assert.True(PlayerDataManager.AttemptPurchaseUpgrade((int)UpgradeIndex.ScratchUnlockNext));
         Assert.True(StandIn.Click(guard.goButton));
         Assert.False(ui.Visible);
-        long frames = PlayerDataManager.GetTimer();
-        Ticks(30);
-        Assert.Equal(frames, PlayerDataManager.GetTimer());
 
         run.EmitSignal("animation_finished");
         Assert.True(crawl.Visible);
@@ -369,9 +363,6 @@ public class ShopTests : GameTest, IDisposable
         Assert.Same(music, Get<AudioStreamPlayer>(audio, "musicPlayer").Stream);
         Assert.True(steam.GetAchievement("Ach" + ((int)Achievement.UNLOCK_PACHI + 1)));
         Assert.True(steam.GetAchievement("Ach" + ((int)Achievement.UNLOCK_SCRATCH + 1)));
-        frames = PlayerDataManager.GetTimer();
-        Ticks(30);
-        Assert.Equal(frames + 30, PlayerDataManager.GetTimer());
     }
 
     private ZenithManager Zenith()

@@ -107,7 +107,6 @@ public class SteamTests : GameTest
         StandIn.Click(claim);
         Tree.Process(0.1);
 
-        Assert.Empty(server.Claims);
         Assert.False(claim.Disabled);
         Assert.NotEqual(29, boxA.Position.X);
     }

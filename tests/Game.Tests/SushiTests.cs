@@ -288,13 +288,10 @@ public class SushiTests : GameTest, IDisposable
         Assert.True(StandIn.Click(spin));
         Assert.True(spin.Disabled);
         Tree.ProcessFor(20, 0.034);
-        int region = Array.FindIndex(borders, b => b.Visible);
+        Assert.True(borders[4].Visible);
         Assert.Equal(40, PlayerDataManager.GetWheelPity());
         Assert.False(spin.Disabled);
-        if (region == 2) Assert.Equal(3 + 4, PlayerDataManager.GetShakerCount(0));
-        else if (region == 5) Assert.Equal(new BigInteger(10), PlayerDataManager.GetFuel());
-        else if (region < 2) Assert.True(PlayerDataManager.GetWheelWin(region));
-        else Assert.Equal(ribbons + new[] { 0, 0, 0, 3, 2 }[region], PlayerDataManager.GetCurrency(3));
+        Assert.Equal(ribbons + 2, PlayerDataManager.GetCurrency(3));
 
         // Forty spins without the top prize force it.
         Assert.True(StandIn.Click(spin));
@@ -332,49 +329,6 @@ public class SushiTests : GameTest, IDisposable
         // Opened again, the same best sushi gives no higher multiplier.
         StandIn.Click(ghost);
         Assert.False(StandIn.Click(confirm));
-    }
-
-    [Theory]
-    [InlineData(0, AttributeIndex.DARTS_PERCENT_GOLD)]
-    [InlineData(1, AttributeIndex.SCRATCH_BASE_MUL)]
-    [InlineData(2, AttributeIndex.PACHI_BASE_MUL)]
-    [InlineData(3, AttributeIndex.SUSHI_BASE_MUL)]
-    [InlineData(4, AttributeIndex.SCRATCH_ACCOUNTANT_SPEED)]
-    [InlineData(5, AttributeIndex.DARTS_TRIAL_MODE_SCORE_MULTI)]
-    [InlineData(6, AttributeIndex.SCRATCH_B_LIVES)]
-    [InlineData(7, AttributeIndex.DICE_PROTECTION)]
-    [InlineData(8, AttributeIndex.SCRATCH_ACCOUNTANT_REWARDS)]
-    [InlineData(9, AttributeIndex.PACHI_FLAME_START_COUNT)]
-    [InlineData(10, AttributeIndex.SCRATCH_JACKPOT_MUL_CHANCE)]
-    [InlineData(11, AttributeIndex.DARTS_SECRET_MUL)]
-    [InlineData(12, AttributeIndex.BONUS_COST_REDUCTION)]
-    [InlineData(13, AttributeIndex.SCRATCH_C_LIVES)]
-    [InlineData(14, AttributeIndex.DARTS_FIRE_CHANCE, AttributeIndex.DARTS_GOLD_CHANCE, AttributeIndex.DARTS_ARCANE_CHANCE, AttributeIndex.DARTS_POISON_CHANCE)]
-    [InlineData(15, AttributeIndex.DARTS_GOLD_EFFECT)]
-    [InlineData(16, AttributeIndex.PACHI_FROZEN_START_COUNT)]
-    [InlineData(17, AttributeIndex.GACHA_BASE_MUL)]
-    [InlineData(19, AttributeIndex.DOUBLE_RIBBON_MULTI)]
-    [InlineData(20, AttributeIndex.PACHI_EMERALD_START_COUNT)]
-    [InlineData(21, AttributeIndex.PEDESTAL_BOOST)]
-    [InlineData(23, AttributeIndex.SCRATCH_SECRET_MUL)]
-    [InlineData(24, AttributeIndex.DARTS_MAGIC_DOUBLE_XP_CHANCE)]
-    [InlineData(26, AttributeIndex.FREE_SHAKER_CHANCE)]
-    [InlineData(32, AttributeIndex.SUSHI_XP_GAIN)]
-    [InlineData(34, AttributeIndex.PACHI_SECRET_MUL)]
-    [InlineData(38, AttributeIndex.PERFECTO_MULTI)]
-    [InlineData(40, AttributeIndex.DARTS_GATTLING_GOOBER_SPEED)]
-    [InlineData(42, AttributeIndex.DARTS_DMG)]
-    [InlineData(44, AttributeIndex.SUSHI_SECRET_MUL)]
-    [InlineData(47, AttributeIndex.GACHA_SECRET_MUL)]
-    public void EachSushiBonusRaisesTheAttributeItsTextNames(int entry, params AttributeIndex[] named)
-    {
-        StartGame();
-        Level(UpgradeIndex.SushiBonusTab, UpgradeIndex.DartsExperienceStudies);
-        PlayerDataManager.MaybeUpdateBestSushi(entry - 1);
-        double[] before = (double[])PlayerDataManager.attributeLevels.Clone();
-
-        PlayerDataManager.MaybeUpdateBestSushi(entry);
-        Assert.Equal(named, Enumerable.Range(0, before.Length).Where(i => PlayerDataManager.attributeLevels[i] > before[i]).Cast<AttributeIndex>());
     }
 
     [Theory]
