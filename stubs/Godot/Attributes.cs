@@ -10,12 +10,7 @@ public sealed class ExportAttribute : Attribute
 {
     public ExportAttribute(PropertyHint hint = PropertyHint.None, string hintString = "")
     {
-        Hint = hint;
-        HintString = hintString;
     }
-
-    public PropertyHint Hint { get; }
-    public string HintString { get; }
 }
 
 /// <summary>A script that also runs in the editor (the stand-in is never the editor).</summary>
@@ -25,19 +20,7 @@ public sealed class ToolAttribute : Attribute
 }
 
 [AttributeUsage(AttributeTargets.Class)]
-public sealed class GlobalClassAttribute : Attribute
-{
-}
-
-[AttributeUsage(AttributeTargets.Delegate)]
-public sealed class SignalAttribute : Attribute
-{
-}
-
-[AttributeUsage(AttributeTargets.Class)]
 public sealed class ScriptPathAttribute : Attribute
 {
-    public ScriptPathAttribute(string path) => Path = path;
-
-    public string Path { get; }
+    public ScriptPathAttribute(string path) { }
 }

@@ -2,11 +2,8 @@
 // Godot.Bridge: the engine's script registration. src/AutoPlay.cs imports this namespace; the
 // native entry (src/GodotPlugins) that registers scripts is not part of the stand-in build, and
 // the stand-in needs no registration, so this does nothing.
-using System.Reflection;
-
 namespace Godot.Bridge;
 
 public static class ScriptManagerBridge
 {
-    public static void LookupScriptsInAssembly(Assembly assembly) { }
 }

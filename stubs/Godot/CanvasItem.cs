@@ -10,12 +10,6 @@ public partial class CanvasItem : Node
     {
         ParentNode = 0,
         Nearest = 1,
-        Linear = 2,
-        NearestWithMipmaps = 3,
-        LinearWithMipmaps = 4,
-        NearestWithMipmapsAnisotropic = 5,
-        LinearWithMipmapsAnisotropic = 6,
-        Max = 7,
     }
 
     internal CanvasItem() { }
@@ -83,8 +77,6 @@ public partial class CanvasItem : Node
 
     internal virtual Transform2D LocalTransform => Transform2D.Identity;
 
-    public Transform2D GetTransform() => LocalTransform;
-
     /// <summary>The transforms of this item and its CanvasItem parents, combined.</summary>
     public Transform2D GetGlobalTransform() => ParentTransform() * LocalTransform;
 
@@ -144,8 +136,6 @@ public partial class Polygon2D : Node2D
 public partial class GpuParticles2D : Node2D
 {
     public Texture2D Texture { get; set; }
-
-    public void Restart(bool keepSeed = false) { }
 
     public void Restart() { }
 }
@@ -235,13 +225,6 @@ public partial class AnimatedSprite2D : Node2D
     }
 
     public void Pause() => _playing = false;
-
-    public void Stop()
-    {
-        _playing = false;
-        _frame = 0;
-        _progress = 0;
-    }
 
     public bool IsPlaying() => _playing;
 

@@ -12,8 +12,6 @@ public sealed class Array : IList<Variant>, IReadOnlyList<Variant>, ICollection,
     private readonly List<Variant> _items;
 
     public Array() => _items = new List<Variant>();
-    public Array(IEnumerable<Variant> collection) => _items = new List<Variant>(collection);
-    public Array(Variant[] array) => _items = new List<Variant>(array);
 
     public Variant this[int index]
     {
@@ -35,7 +33,6 @@ public sealed class Array : IList<Variant>, IReadOnlyList<Variant>, ICollection,
     public void RemoveAt(int index) => _items.RemoveAt(index);
     public void CopyTo(Variant[] array, int arrayIndex) => _items.CopyTo(array, arrayIndex);
     void ICollection.CopyTo(System.Array array, int index) => ((ICollection)_items).CopyTo(array, index);
-    public Array Duplicate(bool deep = false) => new Array(_items);
     public IEnumerator<Variant> GetEnumerator() => _items.GetEnumerator();
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     public void Dispose() { }
@@ -46,9 +43,7 @@ public sealed class Array<T> : IList<T>, IReadOnlyList<T>, ICollection<T>, IEnum
 {
     private readonly List<T> _items;
 
-    public Array() => _items = new List<T>();
     public Array(IEnumerable<T> collection) => _items = new List<T>(collection);
-    public Array(T[] array) => _items = new List<T>(array);
 
     public T this[int index]
     {

@@ -9,7 +9,6 @@ namespace Godot;
 public partial class Control : CanvasItem
 {
     private Dictionary<string, int> _fontSizeOverrides;
-    private Dictionary<string, Font> _fontOverrides;
 
     public Vector2 Position { get; set; }
     public Vector2 Size { get; set; }
@@ -54,15 +53,11 @@ public partial class Control : CanvasItem
 
     public void RemoveThemeFontSizeOverride(StringName name) => _fontSizeOverrides?.Remove(name);
 
-    public void AddThemeFontOverride(StringName name, Font font) =>
-        (_fontOverrides ??= new Dictionary<string, Font>())[name] = font;
+    public void RemoveThemeFontOverride(StringName name) { }
 
-    public void RemoveThemeFontOverride(StringName name) => _fontOverrides?.Remove(name);
-
-    /// <summary>The override, else the nearest Theme's default font, else a plain font.</summary>
+    /// <summary>The nearest Theme's default font, else a plain font.</summary>
     public Font GetThemeFont(StringName name, StringName themeType = null)
     {
-        if (_fontOverrides != null && _fontOverrides.TryGetValue(name, out var font)) return font;
         return NearestTheme()?.DefaultFont ?? Font.Fallback;
     }
 

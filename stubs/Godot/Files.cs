@@ -18,17 +18,14 @@ public partial class FileAccess : RefCounted
         Read = 1,
         Write = 2,
         ReadWrite = 3,
-        WriteRead = 7,
     }
-
-    [ThreadStatic] private static Error _openError;
 
     private FileStream _stream;
     private bool _eofReached;
 
     private FileAccess(FileStream stream) => _stream = stream;
 
-    /// <summary>Opens a file; null (see GetOpenError) if it cannot be opened.</summary>
+    /// <summary>Opens a file; null if it cannot be opened.</summary>
     public static FileAccess Open(string path, ModeFlags flags)
     {
         string file = ProjectSettings.GlobalizePath(path);
@@ -41,38 +38,21 @@ public partial class FileAccess : RefCounted
                 ModeFlags.ReadWrite => new FileStream(file, FileMode.Open, System.IO.FileAccess.ReadWrite, FileShare.Read, 1),
                 _ => new FileStream(file, FileMode.Create, System.IO.FileAccess.ReadWrite, FileShare.Read, 1),
             };
-            _openError = Error.Ok;
             return new FileAccess(stream);
-        }
-        catch (FileNotFoundException)
-        {
-            _openError = Error.FileNotFound;
-        }
-        catch (DirectoryNotFoundException)
-        {
-            _openError = Error.FileBadPath;
         }
         catch (UnauthorizedAccessException)
         {
-            _openError = Error.FileNoPermission;
         }
         catch (IOException)
         {
-            _openError = Error.FileCantOpen;
         }
         return null;
     }
-
-    public static Error GetOpenError() => _openError;
 
     public static bool FileExists(string path) => File.Exists(ProjectSettings.GlobalizePath(path));
 
     /// <summary>True once a read went past the end of the file (that read gave zeros).</summary>
     public bool EofReached() => _eofReached;
-
-    public ulong GetLength() => (ulong)(_stream?.Length ?? 0);
-
-    public ulong GetPosition() => (ulong)(_stream?.Position ?? 0);
 
     private byte[] Read(int count)
     {
@@ -112,25 +92,6 @@ public partial class FileAccess : RefCounted
         return buffer;
     }
 
-    /// <summary>The whole file as UTF-8 text.</summary>
-    public string GetAsText(bool skipCr = false)
-    {
-        if (_stream == null) return "";
-        long position = _stream.Position;
-        _stream.Position = 0;
-        var bytes = new byte[_stream.Length];
-        int read = 0;
-        while (read < bytes.Length)
-        {
-            int n = _stream.Read(bytes, read, bytes.Length - read);
-            if (n <= 0) break;
-            read += n;
-        }
-        _stream.Position = position;
-        string text = Encoding.UTF8.GetString(bytes, 0, read);
-        return skipCr ? text.Replace("\r", "") : text;
-    }
-
     private bool Write(ReadOnlySpan<byte> bytes)
     {
         if (_stream == null || !_stream.CanWrite) return false;
@@ -162,8 +123,6 @@ public partial class FileAccess : RefCounted
     }
 
     public bool StoreBuffer(byte[] buffer) => Write(buffer ?? System.Array.Empty<byte>());
-
-    public bool StoreString(string @string) => Write(Encoding.UTF8.GetBytes(@string ?? ""));
 
     public void Close()
     {
@@ -199,15 +158,6 @@ public partial class ConfigFile : RefCounted
 
     public Variant GetValue(string section, string key, Variant @default = default) =>
         _sections.TryGetValue(section, out var values) && values.TryGetValue(key, out var value) ? value : @default;
-
-    public bool HasSection(string section) => _sections.ContainsKey(section);
-
-    public bool HasSectionKey(string section, string key) => _sections.TryGetValue(section, out var v) && v.ContainsKey(key);
-
-    public string[] GetSections() => _sections.Keys.ToArray();
-
-    public string[] GetSectionKeys(string section) =>
-        _sections.TryGetValue(section, out var values) ? values.Keys.ToArray() : System.Array.Empty<string>();
 
     public Error Save(string path)
     {

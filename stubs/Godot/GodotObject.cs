@@ -11,16 +11,13 @@ namespace Godot;
 
 public partial class GodotObject : IDisposable
 {
-    public const long NotificationPostinitialize = 0;
     public const long NotificationPredelete = 1;
 
     [Flags]
     public enum ConnectFlags : long
     {
         Deferred = 1,
-        Persist = 2,
         OneShot = 4,
-        ReferenceCounted = 8,
     }
 
     private static long _lastId;
@@ -45,8 +42,6 @@ public partial class GodotObject : IDisposable
     /// <summary>False once the object was freed (Free, or QueueFree at the end of a step).</summary>
     public static bool IsInstanceValid(GodotObject instance) => instance != null && !instance._freed;
 
-    public ulong GetInstanceId() => _instanceId;
-
     internal bool IsFreed => _freed;
 
     internal bool QueuedForDeletion { get; set; }
@@ -54,9 +49,6 @@ public partial class GodotObject : IDisposable
     public bool IsQueuedForDeletion() => QueuedForDeletion;
 
     public virtual void _Notification(int what) { }
-
-    /// <summary>Sends a notification to this object only (calls _Notification).</summary>
-    public void Notification(int what, bool reversed = false) => _Notification(what);
 
     public void Free() => Destroy();
 
@@ -78,8 +70,6 @@ public partial class GodotObject : IDisposable
     }
 
     internal void ClearConnections() => _connections = null;
-
-    public string Tr(StringName message, StringName context = null) => TranslationServer.Translate(message, context);
 
     public override string ToString() => $"<{GetType().Name}#{_instanceId}>";
 
@@ -131,8 +121,6 @@ public partial class GodotObject : IDisposable
     /// <summary>Declares a signal of this object by name (EmitSignal works with or without it).</summary>
     public void AddUserSignal(string signal, Collections.Array arguments = null) => (_userSignals ??= new HashSet<string>()).Add(signal);
 
-    public bool HasUserSignal(StringName signal) => _userSignals != null && signal != null && _userSignals.Contains(signal);
-
     public Error Connect(StringName signal, Callable callable, uint flags = 0)
     {
         var list = ConnectionList(signal, true);
@@ -140,19 +128,6 @@ public partial class GodotObject : IDisposable
             return Error.InvalidParameter;
         list.Add(new Connection { Callable = callable, Flags = flags });
         return Error.Ok;
-    }
-
-    public void Disconnect(StringName signal, Callable callable)
-    {
-        var list = ConnectionList(signal, false);
-        int i = list?.FindIndex(c => c.Raw == null && c.Callable.Equals(callable)) ?? -1;
-        if (i >= 0) list.RemoveAt(i);
-    }
-
-    public bool IsConnected(StringName signal, Callable callable)
-    {
-        var list = ConnectionList(signal, false);
-        return list != null && list.Exists(c => c.Raw == null && c.Callable.Equals(callable));
     }
 
     /// <summary>
@@ -263,13 +238,6 @@ public readonly struct Callable
     private readonly GodotObject _target;
     private readonly StringName _method;
 
-    public Callable(GodotObject target, StringName method)
-    {
-        _delegate = null;
-        _target = target;
-        _method = method;
-    }
-
     internal Callable(Delegate d)
     {
         _delegate = d;
@@ -278,16 +246,9 @@ public readonly struct Callable
     }
 
     public GodotObject Target => _target ?? (_delegate?.Target as GodotObject);
-    public StringName Method => _method ?? (StringName)_delegate?.Method.Name;
     public Delegate Delegate => _delegate;
 
-    public static Callable From(Action action) => new Callable(action);
     public static Callable From<T0>(Action<T0> action) => new Callable(action);
-    public static Callable From<T0, T1>(Action<T0, T1> action) => new Callable(action);
-    public static Callable From<T0, T1, T2>(Action<T0, T1, T2> action) => new Callable(action);
-    public static Callable From<TResult>(Func<TResult> func) => new Callable(func);
-    public static Callable From<T0, TResult>(Func<T0, TResult> func) => new Callable(func);
-    public static Callable From<T0, T1, TResult>(Func<T0, T1, TResult> func) => new Callable(func);
 
     public Variant Call(params Variant[] args)
     {
@@ -306,13 +267,6 @@ public readonly struct Callable
         return default;
     }
 
-    public void CallDeferred(params Variant[] args)
-    {
-        var self = this;
-        var copy = args == null ? System.Array.Empty<Variant>() : (Variant[])args.Clone();
-        SceneTree.EnqueueDeferred(Target, () => self.Call(copy));
-    }
-
     public bool Equals(Callable other)
     {
         if (_delegate != null || other._delegate != null) return Equals(_delegate, other._delegate);
@@ -329,13 +283,8 @@ public interface IAwaiter<out TResult> : INotifyCompletion
     TResult GetResult();
 }
 
-public interface IAwaitable<out TResult>
-{
-    IAwaiter<TResult> GetAwaiter();
-}
-
 /// <summary>What ToSignal returns: completes (once) when the source emits the signal.</summary>
-public class SignalAwaiter : IAwaiter<Variant[]>, IAwaitable<Variant[]>
+public class SignalAwaiter : IAwaiter<Variant[]>
 {
     private readonly GodotObject _target;
     private bool _completed;

@@ -1,6 +1,6 @@
 // Stand-in for the Godot engine (written from its callers in this project, not from Godot's source).
-// Input: events, the action map (read from project.godot's [input] mouse buttons, or built with
-// InputMap), and the pressed state that a host gives through Input.ParseInputEvent / ActionPress.
+// Input: events, the action map (read from project.godot's [input] mouse buttons), and the
+// pressed state that a host gives through Input.ParseInputEvent / ActionPress.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,16 +10,8 @@ namespace Godot;
 
 public enum MouseButton : long
 {
-    None = 0,
     Left = 1,
     Right = 2,
-    Middle = 3,
-    WheelUp = 4,
-    WheelDown = 5,
-    WheelLeft = 6,
-    WheelRight = 7,
-    Xbutton1 = 8,
-    Xbutton2 = 9,
 }
 
 public partial class InputEvent : Resource
@@ -30,13 +22,8 @@ public partial class InputEvent : Resource
 
     public bool IsPressed() => PressedState;
 
-    public bool IsAction(StringName action, bool exactMatch = false) => InputMap.EventMatches(this, action);
-
     public bool IsActionPressed(StringName action, bool allowEcho = false, bool exactMatch = false) =>
         PressedState && InputMap.EventMatches(this, action);
-
-    public bool IsActionReleased(StringName action, bool exactMatch = false) =>
-        !PressedState && InputMap.EventMatches(this, action);
 }
 
 public partial class InputEventFromWindow : InputEvent
@@ -79,30 +66,14 @@ public partial class InputEventAction : InputEvent
 
 /// <summary>
 /// The actions and the events that trigger them. At first use it reads the mouse-button events
-/// of the [input] section of res://project.godot; hosts may add more (AddAction, ActionAddEvent).
-/// An InputEventAction always matches the action it names.
+/// of the [input] section of res://project.godot. An InputEventAction always matches the action
+/// it names.
 /// </summary>
 public static class InputMap
 {
     private static Dictionary<string, List<InputEvent>> _actions;
 
     private static Dictionary<string, List<InputEvent>> Actions => _actions ??= LoadProjectActions();
-
-    public static bool HasAction(StringName action) => action != null && Actions.ContainsKey(action);
-
-    public static void AddAction(StringName action, float deadzone = 0.2f)
-    {
-        if (!Actions.ContainsKey(action)) Actions[action] = new List<InputEvent>();
-    }
-
-    public static void EraseAction(StringName action) => Actions.Remove(action);
-
-    public static void ActionAddEvent(StringName action, InputEvent @event)
-    {
-        if (@event == null) return;
-        AddAction(action);
-        Actions[action].Add(@event);
-    }
 
     internal static void Reload() => _actions = null;
 
@@ -158,23 +129,17 @@ public static class InputMap
 
 /// <summary>
 /// The pressed state of actions and mouse buttons. ParseInputEvent updates it and sends the
-/// event to the current tree; ActionPress / ActionRelease only change the state. An action is
-/// "just pressed" until the end of the SceneTree.Process step in which (or before which) it was
-/// pressed.
+/// event to the current tree; ActionPress / ActionRelease only change the state.
 /// </summary>
 public static class Input
 {
     private sealed class ActionState
     {
         public bool Pressed;
-        public long PressedFrame = -1;
-        public long ReleasedFrame = -1;
     }
 
     private static readonly Dictionary<string, ActionState> _actions = new();
     private static readonly HashSet<MouseButton> _buttons = new();
-
-    private static long Frame => SceneTree.CurrentOrNull?.GetFrame() ?? 0;
 
     internal static void Reset()
     {
@@ -186,17 +151,10 @@ public static class Input
     public static bool IsActionPressed(StringName action, bool exactMatch = false) =>
         action != null && _actions.TryGetValue(action, out var s) && s.Pressed;
 
-    public static bool IsActionJustPressed(StringName action, bool exactMatch = false) =>
-        action != null && _actions.TryGetValue(action, out var s) && s.Pressed && s.PressedFrame == Frame;
-
-    public static bool IsActionJustReleased(StringName action, bool exactMatch = false) =>
-        action != null && _actions.TryGetValue(action, out var s) && !s.Pressed && s.ReleasedFrame == Frame;
-
     public static void ActionPress(StringName action, float strength = 1f)
     {
         if (action == null) return;
         if (!_actions.TryGetValue(action, out var s)) _actions[action] = s = new ActionState();
-        if (!s.Pressed) s.PressedFrame = Frame;
         s.Pressed = true;
     }
 
@@ -204,7 +162,6 @@ public static class Input
     {
         if (action == null || !_actions.TryGetValue(action, out var s) || !s.Pressed) return;
         s.Pressed = false;
-        s.ReleasedFrame = Frame;
     }
 
     public static bool IsMouseButtonPressed(MouseButton button) => _buttons.Contains(button);

@@ -8,17 +8,13 @@ namespace Godot;
 public static class Mathf
 {
     public const float Pi = MathF.PI;
-    public const float Tau = MathF.PI * 2f;
 
     public static int Abs(int s) => Math.Abs(s);
     public static float Abs(float s) => MathF.Abs(s);
-    public static double Abs(double s) => Math.Abs(s);
 
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-    public static double Atan2(double y, double x) => Math.Atan2(y, x);
 
     public static float Ceil(float s) => MathF.Ceiling(s);
-    public static double Ceil(double s) => Math.Ceiling(s);
     public static int CeilToInt(float s) => (int)MathF.Ceiling(s);
     public static int CeilToInt(double s) => (int)Math.Ceiling(s);
 
@@ -28,47 +24,28 @@ public static class Mathf
     public static int FloorToInt(double s) => (int)Math.Floor(s);
 
     public static float Round(float s) => MathF.Round(s);
-    public static double Round(double s) => Math.Round(s);
     public static int RoundToInt(float s) => (int)MathF.Round(s);
     public static int RoundToInt(double s) => (int)Math.Round(s);
 
-    public static int Max(int a, int b) => a > b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static double Max(double a, double b) => a > b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Min(float a, float b) => a < b ? a : b;
-    public static double Min(double a, double b) => a < b ? a : b;
-
-    public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
-    public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-    public static double Clamp(double value, double min, double max) => value < min ? min : value > max ? max : value;
-
-    public static float Lerp(float from, float to, float weight) => from + (to - from) * weight;
-    public static double Lerp(double from, double to, double weight) => from + (to - from) * weight;
 
     public static float Pow(float x, float y) => MathF.Pow(x, y);
     public static double Pow(double x, double y) => Math.Pow(x, y);
 
-    public static int Sign(int s) => Math.Sign(s);
     public static int Sign(float s) => Math.Sign(s);
-    public static int Sign(double s) => Math.Sign(s);
 
     public static float Sin(float s) => MathF.Sin(s);
-    public static double Sin(double s) => Math.Sin(s);
     public static float Cos(float s) => MathF.Cos(s);
-    public static double Cos(double s) => Math.Cos(s);
     public static float Tan(float s) => MathF.Tan(s);
-    public static double Tan(double s) => Math.Tan(s);
     public static (float Sin, float Cos) SinCos(float s) => (MathF.Sin(s), MathF.Cos(s));
-    public static (double Sin, double Cos) SinCos(double s) => (Math.Sin(s), Math.Cos(s));
 
     public static float Sqrt(float s) => MathF.Sqrt(s);
-    public static double Sqrt(double s) => Math.Sqrt(s);
 
     public static float DegToRad(float deg) => deg * (Pi / 180f);
-    public static double DegToRad(double deg) => deg * (Math.PI / 180.0);
     public static float RadToDeg(float rad) => rad * (180f / Pi);
-    public static double RadToDeg(double rad) => rad * (180.0 / Math.PI);
 
     public static bool IsEqualApprox(float a, float b)
     {
@@ -100,7 +77,6 @@ public struct Vector2 : IEquatable<Vector2>
 
     public float Length() => MathF.Sqrt(X * X + Y * Y);
     public float LengthSquared() => X * X + Y * Y;
-    public float Dot(Vector2 with) => X * with.X + Y * with.Y;
     public float DistanceTo(Vector2 to) => (to - this).Length();
     public float DistanceSquaredTo(Vector2 to) => (to - this).LengthSquared();
 
@@ -125,7 +101,6 @@ public struct Vector2 : IEquatable<Vector2>
     public static Vector2 operator *(float scale, Vector2 vec) => new(vec.X * scale, vec.Y * scale);
     public static Vector2 operator *(Vector2 left, Vector2 right) => new(left.X * right.X, left.Y * right.Y);
     public static Vector2 operator /(Vector2 vec, float divisor) => new(vec.X / divisor, vec.Y / divisor);
-    public static Vector2 operator /(Vector2 vec, Vector2 divisorv) => new(vec.X / divisorv.X, vec.Y / divisorv.Y);
     public static bool operator ==(Vector2 left, Vector2 right) => left.Equals(right);
     public static bool operator !=(Vector2 left, Vector2 right) => !left.Equals(right);
 
@@ -154,11 +129,7 @@ public struct Vector2I : IEquatable<Vector2I>
 
     public static Vector2I operator +(Vector2I left, Vector2I right) => new(left.X + right.X, left.Y + right.Y);
     public static Vector2I operator -(Vector2I left, Vector2I right) => new(left.X - right.X, left.Y - right.Y);
-    public static Vector2I operator *(Vector2I vec, int scale) => new(vec.X * scale, vec.Y * scale);
     public static Vector2I operator /(Vector2I vec, int divisor) => new(vec.X / divisor, vec.Y / divisor);
-    public static Vector2I operator /(Vector2I vec, Vector2I divisorv) => new(vec.X / divisorv.X, vec.Y / divisorv.Y);
-    public static bool operator ==(Vector2I left, Vector2I right) => left.Equals(right);
-    public static bool operator !=(Vector2I left, Vector2I right) => !left.Equals(right);
     public static implicit operator Vector2(Vector2I value) => new(value.X, value.Y);
 
     public bool Equals(Vector2I other) => X == other.X && Y == other.Y;
@@ -217,10 +188,6 @@ public struct Color : IEquatable<Color>
         A + (to.A - A) * weight);
 
     public static Color operator *(Color color, float scale) => new(color.R * scale, color.G * scale, color.B * scale, color.A * scale);
-    public static Color operator *(float scale, Color color) => color * scale;
-    public static Color operator *(Color left, Color right) => new(left.R * right.R, left.G * right.G, left.B * right.B, left.A * right.A);
-    public static bool operator ==(Color left, Color right) => left.Equals(right);
-    public static bool operator !=(Color left, Color right) => !left.Equals(right);
 
     public bool Equals(Color other) => R == other.R && G == other.G && B == other.B && A == other.A;
     public override bool Equals(object obj) => obj is Color c && Equals(c);
@@ -231,8 +198,6 @@ public struct Color : IEquatable<Color>
 public static class Colors
 {
     public static Color White => new(1, 1, 1, 1);
-    public static Color Black => new(0, 0, 0, 1);
-    public static Color Transparent => new(1, 1, 1, 0);
 }
 
 public struct Rect2 : IEquatable<Rect2>
@@ -246,20 +211,16 @@ public struct Rect2 : IEquatable<Rect2>
         _size = size;
     }
 
-    public Rect2(Vector2 position, float width, float height) : this(position, new Vector2(width, height)) { }
     public Rect2(float x, float y, Vector2 size) : this(new Vector2(x, y), size) { }
     public Rect2(float x, float y, float width, float height) : this(new Vector2(x, y), new Vector2(width, height)) { }
 
     public Vector2 Position { get => _position; set => _position = value; }
     public Vector2 Size { get => _size; set => _size = value; }
-    public Vector2 End { get => _position + _size; set => _size = value - _position; }
 
     public bool HasPoint(Vector2 point) =>
         point.X >= _position.X && point.Y >= _position.Y &&
         point.X < _position.X + _size.X && point.Y < _position.Y + _size.Y;
 
-    public static bool operator ==(Rect2 left, Rect2 right) => left.Equals(right);
-    public static bool operator !=(Rect2 left, Rect2 right) => !left.Equals(right);
     public bool Equals(Rect2 other) => _position == other._position && _size == other._size;
     public override bool Equals(object obj) => obj is Rect2 r && Equals(r);
     public override int GetHashCode() => HashCode.Combine(_position, _size);
@@ -279,9 +240,6 @@ public struct Transform2D : IEquatable<Transform2D>
         Y = yAxis;
         Origin = originPos;
     }
-
-    public Transform2D(float xx, float xy, float yx, float yy, float ox, float oy)
-        : this(new Vector2(xx, xy), new Vector2(yx, yy), new Vector2(ox, oy)) { }
 
     public Transform2D(float rotation, Vector2 origin) : this(rotation, Vector2.One, 0f, origin) { }
 
@@ -313,8 +271,6 @@ public struct Transform2D : IEquatable<Transform2D>
 
     public static Vector2 operator *(Transform2D transform, Vector2 vector) => transform.BasisXform(vector) + transform.Origin;
 
-    public static bool operator ==(Transform2D left, Transform2D right) => left.Equals(right);
-    public static bool operator !=(Transform2D left, Transform2D right) => !left.Equals(right);
     public bool Equals(Transform2D other) => X == other.X && Y == other.Y && Origin == other.Origin;
     public override bool Equals(object obj) => obj is Transform2D t && Equals(t);
     public override int GetHashCode() => HashCode.Combine(X, Y, Origin);

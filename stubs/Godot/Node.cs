@@ -11,15 +11,12 @@ public partial class Node : GodotObject
     public const long NotificationEnterTree = 10;
     public const long NotificationExitTree = 11;
     public const long NotificationReady = 13;
-    public const long NotificationProcess = 17;
     public const long NotificationWMCloseRequest = 1006;
     public const long NotificationTranslationChanged = 2010;
 
     public enum InternalMode : long
     {
         Disabled = 0,
-        Front = 1,
-        Back = 2,
     }
 
     public enum ProcessModeEnum : long
@@ -51,7 +48,6 @@ public partial class Node : GodotObject
     public virtual void _ExitTree() { }
     public virtual void _Ready() { }
     public virtual void _Process(double delta) { }
-    public virtual void _PhysicsProcess(double delta) { }
     public virtual void _Input(InputEvent @event) { }
     public virtual void _UnhandledInput(InputEvent @event) { }
 
@@ -135,72 +131,11 @@ public partial class Node : GodotObject
 
     public T GetParent<T>() where T : class => (T)(object)_parent;
 
-    public int GetIndex(bool includeInternal = false) => _parent?._children.IndexOf(this) ?? -1;
-
-    // ---- paths -------------------------------------------------------------------------------
-
-    public NodePath GetPath()
-    {
-        if (_tree == null) return new NodePath("");
-        var names = new List<string>();
-        for (Node n = this; n != null; n = n._parent) names.Insert(0, n.Name);
-        return new NodePath("/" + string.Join("/", names));
-    }
-
-    public Node GetNodeOrNull(NodePath path)
-    {
-        string text = path?.ToString() ?? "";
-        Node current = this;
-        if (text.StartsWith('/'))
-        {
-            if (_tree == null) return null;
-            current = null;
-            foreach (var part in text.Split('/', StringSplitOptions.RemoveEmptyEntries))
-            {
-                if (current == null)
-                {
-                    if (part != _tree.Root.Name) return null;
-                    current = _tree.Root;
-                    continue;
-                }
-                current = Step(current, part);
-                if (current == null) return null;
-            }
-            return current;
-        }
-        foreach (var part in text.Split('/', StringSplitOptions.RemoveEmptyEntries))
-        {
-            current = Step(current, part);
-            if (current == null) return null;
-        }
-        return current;
-    }
-
-    private static Node Step(Node from, string part) => part switch
-    {
-        "." => from,
-        ".." => from._parent,
-        _ => from._children.Find(c => c.Name == part),
-    };
-
-    public Node GetNode(NodePath path)
-    {
-        var node = GetNodeOrNull(path);
-        if (node == null) GD.PrintErr($"Node not found: \"{path}\" (relative to \"{Name}\").");
-        return node;
-    }
-
-    public T GetNode<T>(NodePath path) where T : class => (T)(object)GetNode(path);
-
-    public T GetNodeOrNull<T>(NodePath path) where T : class => GetNodeOrNull(path) as T;
-
     // ---- tree --------------------------------------------------------------------------------
 
     public SceneTree GetTree() => _tree;
 
     public bool IsInsideTree() => _tree != null;
-
-    public bool IsNodeReady() => _readyNotified;
 
     public Viewport GetViewport()
     {
@@ -326,13 +261,9 @@ public partial class Viewport : Node
 
     internal virtual Vector2I VisibleSize => Vector2I.Zero;
 
-    public void SetInputAsHandled() => _inputHandled = true;
-
-    public bool IsInputHandled() => _inputHandled;
-
     /// <summary>
     /// Sends an input event through this viewport's nodes: _Input, then _UnhandledInput, each in
-    /// reverse tree order (last child first), until a node calls SetInputAsHandled.
+    /// reverse tree order (last child first).
     /// Mouse events also move this viewport's mouse position.
     /// </summary>
     public void PushInput(InputEvent @event, bool inLocalCoords = false)
@@ -370,8 +301,6 @@ public partial class SubViewport : Viewport
         Disabled = 0,
         Once = 1,
         WhenVisible = 2,
-        WhenParentVisible = 3,
-        Always = 4,
     }
 
     public Vector2I Size { get; set; } = new Vector2I(512, 512);

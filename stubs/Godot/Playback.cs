@@ -27,8 +27,6 @@ public partial class AnimationMixer : Node
         return Error.Ok;
     }
 
-    public bool HasAnimation(StringName name) => GetAnimation(name) != null;
-
     public Animation GetAnimation(StringName name)
     {
         string text = name ?? "";
@@ -61,19 +59,6 @@ public partial class AnimationPlayer : AnimationMixer
 
     public float SpeedScale { get; set; } = 1f;
 
-    /// <summary>The playing animation's name ("" when stopped); setting it plays that animation.</summary>
-    public string CurrentAnimation
-    {
-        get => _playing ? _assigned : "";
-        set
-        {
-            if (string.IsNullOrEmpty(value)) Stop();
-            else Play(value);
-        }
-    }
-
-    public bool IsPlaying() => _playing;
-
     public void Play(StringName name = null, double customBlend = -1, float customSpeed = 1f, bool fromEnd = false)
     {
         string target = name == null || name.IsEmpty ? _assigned : (string)name;
@@ -92,12 +77,6 @@ public partial class AnimationPlayer : AnimationMixer
         }
         _customSpeed = customSpeed;
         _playing = true;
-    }
-
-    public void Stop(bool keepState = false)
-    {
-        _playing = false;
-        _position = 0;
     }
 
     internal override void Step(double delta)
@@ -140,16 +119,6 @@ public partial class AudioStreamPlayer : Node
     public float VolumeLinear { get; set; } = 1f;
     public float PitchScale { get; set; } = 1f;
 
-    public bool Playing
-    {
-        get => _playing;
-        set
-        {
-            if (value) Play();
-            else Stop();
-        }
-    }
-
     public event Action Finished
     {
         add => AddSignalHandler("finished", value);
@@ -162,8 +131,6 @@ public partial class AudioStreamPlayer : Node
         _position = fromPosition;
         _playing = true;
     }
-
-    public void Stop() => _playing = false;
 
     internal override void InternalProcess(double delta)
     {

@@ -73,8 +73,6 @@ public partial class ViewportTexture : Texture2D
 {
     private readonly Viewport _viewport;
 
-    public ViewportTexture() { }
-
     internal ViewportTexture(Viewport viewport) => _viewport = viewport;
 
     public override int _GetWidth() => _viewport?.VisibleSize.X ?? 0;
@@ -86,8 +84,6 @@ public partial class Image : Resource
 {
     private readonly int _width, _height;
 
-    public Image() { }
-
     internal Image(int width, int height)
     {
         _width = width;
@@ -96,7 +92,6 @@ public partial class Image : Resource
 
     public int GetWidth() => _width;
     public int GetHeight() => _height;
-    public Vector2I GetSize() => new Vector2I(_width, _height);
 }
 
 /// <summary>Sound data; here only a length (0 unless a subclass gives one). Nothing is heard.</summary>
@@ -116,9 +111,6 @@ public partial class ShaderMaterial : Material
     private Dictionary<string, Variant> _parameters = new();
 
     public void SetShaderParameter(StringName param, Variant value) => _parameters[param] = value;
-
-    public Variant GetShaderParameter(StringName param) =>
-        _parameters.TryGetValue(param, out var value) ? value : default;
 
     internal override void CopyOwnedState() => _parameters = new Dictionary<string, Variant>(_parameters);
 }
@@ -146,7 +138,6 @@ public partial class MultiMesh : Resource
     public enum TransformFormatEnum : long
     {
         Transform2D = 0,
-        Transform3D = 1,
     }
 
     private Transform2D[] _transforms = System.Array.Empty<Transform2D>();
@@ -272,9 +263,6 @@ public partial class PackedScene : Resource
     public enum GenEditState : long
     {
         Disabled = 0,
-        Instance = 1,
-        Main = 2,
-        MainInherited = 3,
     }
 
     private Func<Node> _factory;
@@ -324,8 +312,6 @@ public partial class Animation : Resource
     public enum LoopModeEnum : long
     {
         None = 0,
-        Linear = 1,
-        Pingpong = 2,
     }
 
     public float Length { get; set; } = 1f;
@@ -342,8 +328,6 @@ public partial class AnimationLibrary : Resource
         _animations[name] = animation;
         return Error.Ok;
     }
-
-    public bool HasAnimation(StringName name) => name != null && _animations.ContainsKey(name);
 
     public Animation GetAnimation(StringName name) => name != null && _animations.TryGetValue(name, out var a) ? a : null;
 }

@@ -17,15 +17,12 @@ public partial class SceneTree : MainLoop
     private static readonly List<Node> _toFree = new();
     private static readonly object _freeLock = new();
 
-    private long _frame;
-
     /// <summary>
-    /// Makes a new tree with an empty, ready Root, and makes it the current one
-    /// (Engine.GetMainLoop() and SceneTree.Current return it). Like a new start of the engine, it
-    /// clears what the run before left: queued deferred calls and frees, the Input state and
-    /// InputMap additions, the hovered control, the RenderingServer's connections, the window
-    /// mode, the locale ("en"), added translations and OS.ShellOpenedUris. It keeps ResourceLoader
-    /// registrations and the user:// folder.
+    /// Makes a new tree with an empty, ready Root, and makes it the current one. Like a new start
+    /// of the engine, it clears what the run before left: queued deferred calls and frees, the
+    /// Input state, the hovered control, the RenderingServer's connections, the window mode, the
+    /// locale ("en") and added translations. It keeps ResourceLoader registrations and the user://
+    /// folder.
     /// </summary>
     public SceneTree()
     {
@@ -36,15 +33,11 @@ public partial class SceneTree : MainLoop
         RenderingServer.Singleton.ClearConnections();
         DisplayServer.Reset();
         TranslationServer.Reset();
-        OS.Reset();
         _current = this;
         Root = new Window { Name = "root" };
         Root.PropagateEnterTree(this);
         Root.PropagateReady();
     }
-
-    /// <summary>The current tree; one is made if there is none yet.</summary>
-    public static SceneTree Current => _current ?? new SceneTree();
 
     internal static SceneTree CurrentOrNull => _current;
 
@@ -57,22 +50,9 @@ public partial class SceneTree : MainLoop
     /// <summary>Stand-in: set once Quit was called (the process is not ended).</summary>
     public bool QuitRequested { get; private set; }
 
-    /// <summary>Stand-in: the exit code given to Quit.</summary>
-    public int ExitCode { get; private set; }
-
     public void Quit(int exitCode = 0)
     {
         QuitRequested = true;
-        ExitCode = exitCode;
-    }
-
-    /// <summary>The number of Process steps done so far.</summary>
-    public long GetFrame() => _frame;
-
-    public event Action ProcessFrame
-    {
-        add => AddSignalHandler("process_frame", value);
-        remove => RemoveSignalHandler("process_frame", value);
     }
 
     /// <summary>
@@ -97,7 +77,6 @@ public partial class SceneTree : MainLoop
         FlushDeferred();
         Draw();
         FlushFrees();
-        _frame++;
         RenderingServer.Singleton.EmitSignal("frame_post_draw");
     }
 
@@ -159,7 +138,4 @@ public partial class SceneTree : MainLoop
 public static class Engine
 {
     public static bool IsEditorHint() => false;
-
-    /// <summary>The current SceneTree (made if there is none).</summary>
-    public static MainLoop GetMainLoop() => SceneTree.Current;
 }

@@ -14,14 +14,6 @@ public static class GD
 
     public static float Randf() => (float)_random.NextDouble();
 
-    public static uint Randi() => (uint)_random.NextInt64(0, 1L << 32);
-
-    public static double RandRange(double from, double to) => from + _random.NextDouble() * (to - from);
-
-    /// <summary>A whole number from..to, both included.</summary>
-    public static int RandRange(int from, int to) =>
-        from <= to ? (int)_random.NextInt64(from, (long)to + 1) : (int)_random.NextInt64(to, (long)from + 1);
-
     public static void Randomize() => _random = new Random();
 
     public static void Seed(ulong seed) => _random = new Random((int)(seed ^ (seed >> 32)));
@@ -33,18 +25,6 @@ public static class GD
     public static void PrintErr(string what) => Console.Error.WriteLine(what);
 
     public static void PrintErr(params object[] what) => Console.Error.WriteLine(Join(what));
-
-    public static void PushError(string message) => Console.Error.WriteLine("ERROR: " + message);
-
-    public static void PushError(params object[] what) => PushError(Join(what));
-
-    public static void PushWarning(string message) => Console.Error.WriteLine("WARNING: " + message);
-
-    public static void PushWarning(params object[] what) => PushWarning(Join(what));
-
-    public static Resource Load(string path) => ResourceLoader.Load(path);
-
-    public static T Load<T>(string path) where T : class => ResourceLoader.Load<T>(path);
 
     private static string Join(object[] what) =>
         what == null ? "" : string.Concat(what.Select(o => o is IFormattable f
@@ -82,7 +62,6 @@ public static class ProjectSettings
 public static class OS
 {
     private static string _userDataDir;
-    private static readonly List<string> _shellOpened = new();
 
     /// <summary>The folder user:// stands for (made if missing).</summary>
     public static string GetUserDataDir()
@@ -97,27 +76,12 @@ public static class OS
     /// <summary>Stand-in: sets the folder user:// stands for (null goes back to the default).</summary>
     public static void SetUserDataDir(string path) => _userDataDir = path;
 
-    public static string GetLocaleLanguage() => "en";
+    public static string GetLocaleLanguage() => System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
 
-    internal static void Reset()
-    {
-        lock (_shellOpened) _shellOpened.Clear();
-    }
-
-    /// <summary>Nothing is opened; the address is kept in ShellOpenedUris.</summary>
+    /// <summary>Nothing is opened.</summary>
     public static Error ShellOpen(string uri)
     {
-        lock (_shellOpened) _shellOpened.Add(uri);
         return Error.Ok;
-    }
-
-    /// <summary>Stand-in: the addresses given to ShellOpen, oldest first.</summary>
-    public static IReadOnlyList<string> ShellOpenedUris
-    {
-        get
-        {
-            lock (_shellOpened) return _shellOpened.ToArray();
-        }
     }
 }
 
@@ -126,10 +90,7 @@ public static class DisplayServer
     public enum WindowMode : long
     {
         Windowed = 0,
-        Minimized = 1,
-        Maximized = 2,
         Fullscreen = 3,
-        ExclusiveFullscreen = 4,
     }
 
     private static readonly Dictionary<int, WindowMode> _modes = new();
@@ -145,12 +106,6 @@ public static class DisplayServer
 public partial class RenderingServerInstance : GodotObject
 {
     internal RenderingServerInstance() { }
-
-    public event Action FramePostDraw
-    {
-        add => AddSignalHandler("frame_post_draw", value);
-        remove => RemoveSignalHandler("frame_post_draw", value);
-    }
 }
 
 /// <summary>Draws nothing. Canvas items get fresh Rids; frame_post_draw fires after each step.</summary>
@@ -158,19 +113,11 @@ public static class RenderingServer
 {
     public enum CanvasItemTextureFilter : long
     {
-        Default = 0,
         Nearest = 1,
-        Linear = 2,
-        NearestWithMipmaps = 3,
-        LinearWithMipmaps = 4,
-        NearestWithMipmapsAnisotropic = 5,
-        LinearWithMipmapsAnisotropic = 6,
-        Max = 7,
     }
 
     public class SignalName
     {
-        public static readonly StringName FramePreDraw = "frame_pre_draw";
         public static readonly StringName FramePostDraw = "frame_post_draw";
     }
 
@@ -214,8 +161,6 @@ public static class TranslationServer
 
     public static void AddTranslation(Translation translation) => _translations.Add(translation);
 
-    public static void RemoveTranslation(Translation translation) => _translations.Remove(translation);
-
     public static string GetLocale() => _locale;
 
     internal static void Reset()
@@ -234,8 +179,8 @@ public static class TranslationServer
 
 /// <summary>
 /// Resources by path. A host registers what a path holds (Register); an unregistered image path
-/// gives a blank PlaceholderTexture2D, an audio path a blank AudioStream, and Load&lt;T&gt; of another
-/// resource type a new blank T; scenes (.tscn) must be registered (PackedScene.FromFactory).
+/// gives a blank PlaceholderTexture2D, an audio path a blank AudioStream; scenes (.tscn) must be
+/// registered (PackedScene.FromFactory).
 /// Threaded loads finish at once.
 /// </summary>
 public static class ResourceLoader
@@ -243,18 +188,13 @@ public static class ResourceLoader
     public enum ThreadLoadStatus : long
     {
         InvalidResource = 0,
-        InProgress = 1,
         Failed = 2,
         Loaded = 3,
     }
 
     public enum CacheMode : long
     {
-        Ignore = 0,
         Reuse = 1,
-        Replace = 2,
-        IgnoreDeep = 3,
-        ReplaceDeep = 4,
     }
 
     private static readonly Dictionary<string, Resource> _resources = new();
@@ -278,30 +218,11 @@ public static class ResourceLoader
         }
     }
 
-    /// <summary>Stand-in: forgets every registered or cached resource and threaded request.</summary>
-    public static void Clear()
-    {
-        lock (_lock)
-        {
-            _resources.Clear();
-            _threaded.Clear();
-        }
-    }
-
-    public static bool Exists(string path, string typeHint = "") => Resolve(path, null) != null;
-
     public static Resource Load(string path, string typeHint = "", CacheMode cacheMode = CacheMode.Reuse)
     {
         var resource = Resolve(path, null);
         if (resource == null) GD.PrintErr($"Resource not found: {path}");
         return resource;
-    }
-
-    public static T Load<T>(string path, string typeHint = null, CacheMode cacheMode = CacheMode.Reuse) where T : class
-    {
-        var resource = Resolve(path, typeof(T));
-        if (resource == null) GD.PrintErr($"Resource not found: {path}");
-        return resource as T;
     }
 
     public static Error LoadThreadedRequest(string path, string typeHint = "", bool useSubThreads = false, CacheMode cacheMode = CacheMode.Reuse)

@@ -33,9 +33,6 @@ public static class StandIn
         if (GodotObject.IsInstanceValid(previous)) previous.EmitSignal("mouse_exited");
     }
 
-    /// <summary>The control the mouse is over, or null.</summary>
-    public static Control Hovered => _hovered;
-
     /// <summary>
     /// A left click on the button, as a user would: nothing happens if it is disabled or not
     /// visible in the tree; else the mouse moves over it (Hover) and it emits pressed.

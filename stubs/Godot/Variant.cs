@@ -18,26 +18,13 @@ public readonly struct Variant : IEquatable<Variant>
     /// <summary>The value held, as a plain object (null for nil).</summary>
     public object Obj => _obj;
 
-    public static Variant From<T>(in T from) => FromObject(from);
-
     internal static Variant FromObject(object o) => o is Variant v ? v : new Variant(o);
 
     public T As<T>() => typeof(T) == typeof(Variant) ? (T)(object)this : (T)ConvertObject(_obj, typeof(T));
 
     internal object ConvertTo(Type type) => type == typeof(Variant) ? this : ConvertObject(_obj, type);
 
-    public bool AsBool() => As<bool>();
-    public int AsInt32() => As<int>();
-    public long AsInt64() => As<long>();
-    public float AsSingle() => As<float>();
-    public double AsDouble() => As<double>();
-    public string AsString() => As<string>();
-    public StringName AsStringName() => As<StringName>();
-    public Vector2 AsVector2() => As<Vector2>();
     public Vector2I AsVector2I() => As<Vector2I>();
-    public Color AsColor() => As<Color>();
-    public GodotObject AsGodotObject() => As<GodotObject>();
-    public GArray AsGodotArray() => As<GArray>();
 
     internal static object ConvertObject(object v, Type t)
     {
@@ -80,79 +67,21 @@ public readonly struct Variant : IEquatable<Variant>
     public override string ToString() => _obj is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : _obj?.ToString() ?? "<null>";
 
     public static implicit operator Variant(bool from) => new(from);
-    public static implicit operator Variant(char from) => new(from);
-    public static implicit operator Variant(sbyte from) => new(from);
-    public static implicit operator Variant(short from) => new(from);
     public static implicit operator Variant(int from) => new(from);
     public static implicit operator Variant(long from) => new(from);
     public static implicit operator Variant(byte from) => new(from);
-    public static implicit operator Variant(ushort from) => new(from);
-    public static implicit operator Variant(uint from) => new(from);
-    public static implicit operator Variant(ulong from) => new(from);
     public static implicit operator Variant(float from) => new(from);
     public static implicit operator Variant(double from) => new(from);
     public static implicit operator Variant(string from) => new(from);
     public static implicit operator Variant(Vector2 from) => new(from);
     public static implicit operator Variant(Vector2I from) => new(from);
-    public static implicit operator Variant(Rect2 from) => new(from);
-    public static implicit operator Variant(Transform2D from) => new(from);
-    public static implicit operator Variant(Aabb from) => new(from);
     public static implicit operator Variant(Color from) => new(from);
-    public static implicit operator Variant(Callable from) => new(from);
-    public static implicit operator Variant(byte[] from) => new(from);
-    public static implicit operator Variant(int[] from) => new(from);
-    public static implicit operator Variant(long[] from) => new(from);
-    public static implicit operator Variant(float[] from) => new(from);
-    public static implicit operator Variant(double[] from) => new(from);
-    public static implicit operator Variant(string[] from) => new(from);
-    public static implicit operator Variant(Vector2[] from) => new(from);
-    public static implicit operator Variant(Color[] from) => new(from);
-    public static implicit operator Variant(GodotObject[] from) => new(from);
-    public static implicit operator Variant(StringName[] from) => new(from);
-    public static implicit operator Variant(NodePath[] from) => new(from);
-    public static implicit operator Variant(Rid[] from) => new(from);
     public static implicit operator Variant(GodotObject from) => new(from);
     public static implicit operator Variant(StringName from) => new(from);
-    public static implicit operator Variant(NodePath from) => new(from);
-    public static implicit operator Variant(Rid from) => new(from);
     public static implicit operator Variant(GArray from) => new(from);
 
     public static explicit operator bool(Variant from) => from.As<bool>();
-    public static explicit operator char(Variant from) => from.As<char>();
-    public static explicit operator sbyte(Variant from) => from.As<sbyte>();
-    public static explicit operator short(Variant from) => from.As<short>();
     public static explicit operator int(Variant from) => from.As<int>();
-    public static explicit operator long(Variant from) => from.As<long>();
-    public static explicit operator byte(Variant from) => from.As<byte>();
-    public static explicit operator ushort(Variant from) => from.As<ushort>();
-    public static explicit operator uint(Variant from) => from.As<uint>();
-    public static explicit operator ulong(Variant from) => from.As<ulong>();
-    public static explicit operator float(Variant from) => from.As<float>();
-    public static explicit operator double(Variant from) => from.As<double>();
-    public static explicit operator string(Variant from) => from.As<string>();
-    public static explicit operator Vector2(Variant from) => from.As<Vector2>();
-    public static explicit operator Vector2I(Variant from) => from.As<Vector2I>();
-    public static explicit operator Rect2(Variant from) => from.As<Rect2>();
-    public static explicit operator Transform2D(Variant from) => from.As<Transform2D>();
-    public static explicit operator Aabb(Variant from) => from.As<Aabb>();
-    public static explicit operator Color(Variant from) => from.As<Color>();
-    public static explicit operator Callable(Variant from) => from.As<Callable>();
-    public static explicit operator byte[](Variant from) => from.As<byte[]>();
-    public static explicit operator int[](Variant from) => from.As<int[]>();
-    public static explicit operator long[](Variant from) => from.As<long[]>();
-    public static explicit operator float[](Variant from) => from.As<float[]>();
-    public static explicit operator double[](Variant from) => from.As<double[]>();
-    public static explicit operator string[](Variant from) => from.As<string[]>();
-    public static explicit operator Vector2[](Variant from) => from.As<Vector2[]>();
-    public static explicit operator Color[](Variant from) => from.As<Color[]>();
-    public static explicit operator StringName[](Variant from) => from.As<StringName[]>();
-    public static explicit operator NodePath[](Variant from) => from.As<NodePath[]>();
-    public static explicit operator Rid[](Variant from) => from.As<Rid[]>();
-    public static explicit operator GodotObject(Variant from) => from.As<GodotObject>();
-    public static explicit operator StringName(Variant from) => from.As<StringName>();
-    public static explicit operator NodePath(Variant from) => from.As<NodePath>();
-    public static explicit operator Rid(Variant from) => from.As<Rid>();
-    public static explicit operator GArray(Variant from) => from.As<GArray>();
 }
 
 /// <summary>An interned name; compares by its text.</summary>
@@ -182,17 +111,7 @@ public sealed class NodePath : IEquatable<NodePath>
 {
     private readonly string _path;
 
-    public NodePath() => _path = "";
     public NodePath(string path) => _path = path ?? "";
-
-    public bool IsEmpty => _path.Length == 0;
-    public bool IsAbsolute() => _path.StartsWith('/');
-
-    public static implicit operator NodePath(string from) => from == null ? null : new NodePath(from);
-    public static implicit operator string(NodePath from) => from?._path;
-
-    public static bool operator ==(NodePath left, NodePath right) => left is null ? right is null : left.Equals(right);
-    public static bool operator !=(NodePath left, NodePath right) => !(left == right);
 
     public bool Equals(NodePath other) => other is not null && other._path == _path;
     public override bool Equals(object obj) => obj is NodePath p && Equals(p);
@@ -210,13 +129,10 @@ public readonly struct Rid : IEquatable<Rid>
 
     internal static Rid New() => new Rid((ulong)Interlocked.Increment(ref _last));
 
-    public ulong Id => _id;
     public bool IsValid => _id != 0;
 
     public bool Equals(Rid other) => _id == other._id;
     public override bool Equals(object obj) => obj is Rid r && Equals(r);
     public override int GetHashCode() => _id.GetHashCode();
-    public static bool operator ==(Rid left, Rid right) => left._id == right._id;
-    public static bool operator !=(Rid left, Rid right) => left._id != right._id;
     public override string ToString() => $"RID({_id})";
 }
