@@ -7,7 +7,7 @@ using Vector2 = Godot.Vector2;
 
 namespace Game.Tests;
 
-public class DartsTests : GameTest, IDisposable
+public class DartsTests : GameTest
 {
     // The darts room as its scene holds it: the player at (537, 480) throws up and right at a
     // board whose face is the plane x = 837.5, 200 px high around y = 334.
@@ -25,20 +25,9 @@ public class DartsTests : GameTest, IDisposable
     Node2D room;
 
     static Texture2D Tex(float w = 16, float h = 16) => new PlaceholderTexture2D { Size = new Vector2(w, h) };
-    /// <summary>A node of the scene; only those that act or are clicked go into the tree (a parent given).</summary>
-    T N<T>(Node parent = null) where T : Node, new() => parent == null ? new T() : Add(new T(), parent);
-    T[] Ns<T>(int n, Node parent = null) where T : Node, new() => Enumerable.Range(0, n).Select(_ => N<T>(parent)).ToArray();
+    T[] Ns<T>(int n, Node parent = null) where T : Node, new() => Many(n, () => N<T>(parent));
 
-    static AnimatedSprite2D Anim(params string[] names)
-    {
-        var frames = new SpriteFrames();
-        foreach (string name in names.Append("default"))
-        {
-            frames.AddAnimation(name);
-            for (int i = 0; i < 4; i++) frames.AddFrame(name, Tex());
-        }
-        return new AnimatedSprite2D { SpriteFrames = frames };
-    }
+    static AnimatedSprite2D Anim(params string[] names) => new AnimatedSprite2D { SpriteFrames = Frames(names) };
 
     T Pool<T>(T pool, int textures) where T : Node
     {
@@ -230,12 +219,6 @@ public class DartsTests : GameTest, IDisposable
             Ticks(1);
         }
         Tree.Root.WarpMouse(Vector2.Zero);
-    }
-
-    void IDisposable.Dispose()
-    {
-        WorldController.CURRENT_WORLD = -1;
-        Dispose();
     }
 
     [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Godot;
 using Xunit;
 
@@ -8,7 +7,7 @@ namespace Game.Tests;
 
 public class EndGameTests : GameTest
 {
-    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    protected override int OwnLevels => 1;
 
     private readonly Node2D[] worlds = Enumerable.Range(0, 6).Select(_ => new Node2D()).ToArray();
     private readonly Control worldUi = new Control();
@@ -19,55 +18,8 @@ public class EndGameTests : GameTest
     private EndEnemy enemy;
     private PlayerController hero;
 
-    /// <summary>
-    /// Gives every [Export] field still unset a plain value, as the scene's plain parts: nodes become
-    /// its children, and the game's own node types are made one level deep.
-    /// </summary>
-    private static T Fill<T>(T node, bool ownTypes = true) where T : Node
-    {
-        for (Type type = node.GetType(); type.Assembly != typeof(Node).Assembly; type = type.BaseType)
-            foreach (FieldInfo field in type.GetFields(Fields))
-                if (field.IsDefined(typeof(ExportAttribute)) && field.GetValue(node) == null)
-                    field.SetValue(node, Make(field.FieldType, node, ownTypes));
-        return node;
-    }
-
-    private static object Make(Type type, Node owner, bool ownTypes)
-    {
-        if (type.IsArray)
-        {
-            Array array = Array.CreateInstance(type.GetElementType()!, 4);
-            for (int i = 0; i < 4; i++) array.SetValue(Make(type.GetElementType(), owner, ownTypes), i);
-            return array;
-        }
-        if (type == typeof(Texture2D)) return new PlaceholderTexture2D();
-        if (!typeof(GodotObject).IsAssignableFrom(type) || !ownTypes && type.Assembly != typeof(Node).Assembly) return null;
-        object made = Activator.CreateInstance(type);
-        if (made is Node node) owner.AddChild(Fill(node, false));
-        return made;
-    }
-
-    private static T With<T>(T node, params Node[] children) where T : Node
-    {
-        foreach (Node child in children) node.AddChild(child);
-        return node;
-    }
-
     private static T WithSprites<T>(T node, int count) where T : Node =>
         With(node, Enumerable.Range(0, count).Select(_ => (Node)new Sprite2D()).ToArray());
-
-    private static SpriteFrames Frames(params string[] names)
-    {
-        SpriteFrames frames = new SpriteFrames();
-        foreach (string name in names.Append("default"))
-        {
-            frames.AddAnimation(name);
-            frames.AddFrame(name, new PlaceholderTexture2D());
-            frames.SetAnimationLoop(name, false);
-            frames.SetAnimationSpeed(name, 2);
-        }
-        return frames;
-    }
 
     /// <summary>The nodes that outlive the main scene: sound and achievements.</summary>
     private SteamApiBridge steam;

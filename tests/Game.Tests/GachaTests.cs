@@ -6,42 +6,12 @@ using Xunit;
 
 namespace Game.Tests;
 
-public class GachaTests : GameTest, IDisposable
+public class GachaTests : GameTest
 {
-    public GachaTests() => ClearGachaState();
-
-    void IDisposable.Dispose()
-    {
-        Dispose();
-        ClearGachaState();
-    }
-
-    // The room's static state, which the game keeps across rooms and GameTest does not reset.
-    private static void ClearGachaState()
-    {
-        RollController.ROLL_IN_PROGRESS = false;
-        Array.Clear(GachaEquippedItems.foundItemEffectsToPowerMap);
-        Array.Clear(GachaOwnedIems.allFoundItems);
-        Array.Clear(GachaOwnedIems.allCompleteSets);
-        GachaOwnedIems.TotalCount = 0;
-        GachaEquippedItems.bagHasSpace = true;
-        GD.Randomize();
-    }
-
-    private static T Make<T>(Node parent, params (string Field, object Value)[] fields) where T : Node, new()
-    {
-        T node = new T();
-        foreach (var (field, value) in fields) Set(node, field, value);
-        parent?.AddChild(node);
-        return node;
-    }
-
-    private static T[] Many<T>(int count, Func<T> make) => Enumerable.Range(0, count).Select(_ => make()).ToArray();
-
     private static DraggableItemContainer Slot(Node parent, bool bag)
     {
         var icon = new Sprite2D();
-        var slot = Make<DraggableItemContainer>(parent, ("displayIcon", icon), ("isBagSlot", bag));
+        var slot = N<DraggableItemContainer>(parent, "displayIcon", icon, "isBagSlot", bag);
         slot.AddChild(icon);
         return slot;
     }
@@ -79,90 +49,90 @@ public class GachaTests : GameTest, IDisposable
     {
         var r = new Room();
         Node n = r.Node;
-        Make<AudioManager>(n);
-        Make<SpriteNumberManager>(n, ("fontTexArray", Textures(48)));
-        Make<SharedGameResources>(n, ("currencyIconList", Textures(6)), ("secretCurrencyIconList", Textures(6)));
-        r.Items = Make<GachaItemManager>(n, ("mysteryIcon", Textures(1)[0]), ("iconList", Textures(81)),
-            ("itemSetSizeList", new[] { 8, 14, 9, 12, 11, 10, 11, 6 }));
-        var info = Make<ItemInfoDisplay>(n, ("textureArray", Textures(6)));
-        Set(info, "titleControl", Make<Control>(info));
-        Set(info, "titleDisplay", Make<MaxLengthLabel>(info));
-        Set(info, "subtitleDisplay", Make<Label>(info));
-        Set(info, "descDisplay", Make<Label>(info));
-        Set(info, "bgDisplay", Make<TextureRect>(info));
-        Set(info, "activeNoteLabel", Make<Label>(info));
+        N<AudioManager>(n);
+        N<SpriteNumberManager>(n, "fontTexArray", Textures(48));
+        N<SharedGameResources>(n, "currencyIconList", Textures(6), "secretCurrencyIconList", Textures(6));
+        r.Items = N<GachaItemManager>(n, "mysteryIcon", Textures(1)[0], "iconList", Textures(81),
+            "itemSetSizeList", new[] { 8, 14, 9, 12, 11, 10, 11, 6 });
+        var info = N<ItemInfoDisplay>(n, "textureArray", Textures(6));
+        Set(info, "titleControl", N<Control>(info));
+        Set(info, "titleDisplay", N<MaxLengthLabel>(info));
+        Set(info, "subtitleDisplay", N<Label>(info));
+        Set(info, "descDisplay", N<Label>(info));
+        Set(info, "bgDisplay", N<TextureRect>(info));
+        Set(info, "activeNoteLabel", N<Label>(info));
 
-        var tokens = Make<TokenManager>(n);
-        Set(tokens, "tokenIcon", Make<Sprite2D>(tokens));
-        Set(tokens, "tokenCountDisplay", Make<SpriteNumberControlNode>(tokens));
-        Set(tokens, "progressBar", Make<Sprite2D>(tokens));
-        Set(tokens, "savedPopup", Make<FloatUpAndFadeControl>(tokens));
+        var tokens = N<TokenManager>(n);
+        Set(tokens, "tokenIcon", N<Sprite2D>(tokens));
+        Set(tokens, "tokenCountDisplay", N<SpriteNumberControlNode>(tokens));
+        Set(tokens, "progressBar", N<Sprite2D>(tokens));
+        Set(tokens, "savedPopup", N<FloatUpAndFadeControl>(tokens));
 
-        r.Drag = Make<DraggableItemManager>(n);
-        Set(r.Drag, "movingDisplay", Make<Sprite2D>(r.Drag));
-        var rack = Make<PedestalRack>(n, ("pedestalTextures", Textures(5)));
+        r.Drag = N<DraggableItemManager>(n);
+        Set(r.Drag, "movingDisplay", N<Sprite2D>(r.Drag));
+        var rack = N<PedestalRack>(n, "pedestalTextures", Textures(5));
         r.Pedestals = Many(5, () => Slot(rack, false));
         Set(rack, "pedestalObjectList", r.Pedestals);
-        Set(rack, "pedestalDisplayList", Many(5, () => Make<Sprite2D>(rack)));
-        var storage = Make<StorageExpansionManager>(n, ("inventorySlotScene", PackedScene.FromFactory(() => Slot(null, true))),
-            ("inventoryContainer", Make<Control>(n)), ("pedestalRackList", new[] { rack }), ("draggableItemManager", r.Drag));
+        Set(rack, "pedestalDisplayList", Many(5, () => N<Sprite2D>(rack)));
+        var storage = N<StorageExpansionManager>(n, "inventorySlotScene", PackedScene.FromFactory(() => Slot(null, true)),
+            "inventoryContainer", N<Control>(n), "pedestalRackList", new[] { rack }, "draggableItemManager", r.Drag);
 
-        r.OddsContainer = Make<Control>(n);
-        r.Odds = Many(12, () => Make<OddsItemGroup>(r.OddsContainer));
-        var extras = Many(2, () => Make<OddsItemGroup>(r.OddsContainer));
+        r.OddsContainer = N<Control>(n);
+        r.Odds = Many(12, () => N<OddsItemGroup>(r.OddsContainer));
+        var extras = Many(2, () => N<OddsItemGroup>(r.OddsContainer));
         foreach (var group in r.Odds.Concat(extras))
         {
-            group.label = Make<Label>(group);
-            group.icon = Make<TextureRect>(group);
+            group.label = N<Label>(group);
+            group.icon = N<TextureRect>(group);
         }
-        var odds = Make<OddsManager>(n, ("gridContainer", Make<GridContainer>(r.OddsContainer)), ("itemGroupArray", r.Odds),
-            ("extraItems", extras), ("extraItemShowElements", new[] { Make<Control>(r.OddsContainer) }),
-            ("oddsBg", Make<TextureRect>(r.OddsContainer)), ("oddsBackgroundTexArray", Textures(8)));
+        var odds = N<OddsManager>(n, "gridContainer", N<GridContainer>(r.OddsContainer), "itemGroupArray", r.Odds,
+            "extraItems", extras, "extraItemShowElements", new[] { N<Control>(r.OddsContainer) },
+            "oddsBg", N<TextureRect>(r.OddsContainer), "oddsBackgroundTexArray", Textures(8));
 
         r.Drawer = new DrawerMovement { DURATION = 0.4, Position = new Vector2(300, 0) };
-        r.Drawer.knob = Make<TextureButton>(r.Drawer);
-        r.Drawer.drawerTutorialPointer = Make<Node2D>(r.Drawer);
+        r.Drawer.knob = N<TextureButton>(r.Drawer);
+        r.Drawer.drawerTutorialPointer = N<Node2D>(r.Drawer);
         n.AddChild(r.Drawer);
 
-        r.Collection = Make<Control>(n);
+        r.Collection = N<Control>(n);
         r.Collection.Visible = false;
         r.Rows = Enumerable.Range(0, 8).Select(i =>
         {
-            var row = Make<SetCollectionRow>(r.Collection, ("setNum", i));
-            Set(row, "setDisplay", Make<Label>(row));
-            Set(row, "setCompleteDisplay", Make<TextureRect>(row));
-            Set(row, "button", Make<TextureButton>(row));
-            Set(row, "iconParent", Make<Control>(row));
+            var row = N<SetCollectionRow>(r.Collection, "setNum", i);
+            Set(row, "setDisplay", N<Label>(row));
+            Set(row, "setCompleteDisplay", N<TextureRect>(row));
+            Set(row, "button", N<TextureButton>(row));
+            Set(row, "iconParent", N<Control>(row));
             return row;
         }).ToArray();
-        var gooseBin = Make<Node2D>(n);
-        r.GooseBin = Make<TextureButton>(gooseBin);
-        r.BonusLabel = Make<Label>(n);
-        var collection = Make<SetCollectionManager>(n, ("trashGooseContainer", gooseBin), ("trashGooseButton", r.GooseBin),
-            ("setCollectionContainer", r.Collection), ("setCollectionRows", r.Rows), ("setBonusDescLabel", r.BonusLabel),
-            ("oddsContainer", r.OddsContainer), ("drawer", r.Drawer));
+        var gooseBin = N<Node2D>(n);
+        r.GooseBin = N<TextureButton>(gooseBin);
+        r.BonusLabel = N<Label>(n);
+        var collection = N<SetCollectionManager>(n, "trashGooseContainer", gooseBin, "trashGooseButton", r.GooseBin,
+            "setCollectionContainer", r.Collection, "setCollectionRows", r.Rows, "setBonusDescLabel", r.BonusLabel,
+            "oddsContainer", r.OddsContainer, "drawer", r.Drawer);
         r.Drawer.setCollectionManager = collection;
 
-        r.GumballContainer = Make<Control>(n);
+        r.GumballContainer = N<Control>(n);
         r.GumballContainer.Visible = false;
         r.GumballNodes = Many(8, () =>
         {
-            var g = Make<GumballNode>(r.GumballContainer);
-            g.button = Make<TextureButton>(g);
-            g.icon = Make<Sprite2D>(g);
-            g.countDisplay = Make<SpriteNumberControlNode>(g);
+            var g = N<GumballNode>(r.GumballContainer);
+            g.button = N<TextureButton>(g);
+            g.icon = N<Sprite2D>(g);
+            g.countDisplay = N<SpriteNumberControlNode>(g);
             return g;
         });
-        var descParent = Make<Control>(r.GumballContainer);
-        r.GumballBuy = Make<TextureButton>(r.GumballContainer);
-        Make<GumballManager>(n, ("gumballContainer", r.GumballContainer), ("gumballNodeList", r.GumballNodes),
-            ("descriptionBox", Make<TextureRect>(descParent)), ("descriptionLabel", r.GumballText = Make<Label>(descParent)),
-            ("purchaseButton", r.GumballBuy), ("emptyGumballTex", Textures(1)[0]), ("gumballTexArray", Textures(8)),
-            ("descriptionTexArray", Textures(8)), ("gumballStartPos", Make<Node2D>(r.GumballContainer)),
-            ("gumballMidpointPos", Make<Node2D>(r.GumballContainer)), ("setCollectionManager", collection),
-            ("oddsContainer", r.OddsContainer), ("drawer", r.Drawer), ("purchaseButtonUi", Make<Control>(r.GumballContainer)));
+        var descParent = N<Control>(r.GumballContainer);
+        r.GumballBuy = N<TextureButton>(r.GumballContainer);
+        N<GumballManager>(n, "gumballContainer", r.GumballContainer, "gumballNodeList", r.GumballNodes,
+            "descriptionBox", N<TextureRect>(descParent), "descriptionLabel", r.GumballText = N<Label>(descParent),
+            "purchaseButton", r.GumballBuy, "emptyGumballTex", Textures(1)[0], "gumballTexArray", Textures(8),
+            "descriptionTexArray", Textures(8), "gumballStartPos", N<Node2D>(r.GumballContainer),
+            "gumballMidpointPos", N<Node2D>(r.GumballContainer), "setCollectionManager", collection,
+            "oddsContainer", r.OddsContainer, "drawer", r.Drawer, "purchaseButtonUi", N<Control>(r.GumballContainer));
         r.Goose = new GumballGoose();
-        r.Goose.gumballGooseButton = Make<TextureButton>(r.Goose);
+        r.Goose.gumballGooseButton = N<TextureButton>(r.Goose);
         n.AddChild(r.Goose);
 
         var sets = new SetManager
@@ -171,22 +141,22 @@ public class GachaTests : GameTest, IDisposable
             machineSpinnerTexList = Textures(8), capsuleTexList = Textures(8), oddsManager = odds,
         };
         Node machine = sets;
-        sets.machineBase = r.MachineBase = Make<Sprite2D>(machine);
-        sets.machineGlass = Make<Sprite2D>(machine);
-        sets.machineCover = Make<Sprite2D>(machine);
-        sets.machineSpinner = Make<Sprite2D>(machine);
-        sets.capsuleContainer = Make<Node2D>(machine);
-        Make<DecorCapsule>(sets.capsuleContainer);
-        sets.combineSphereTop = Make<Sprite2D>(machine);
-        sets.combineSphereBot = Make<Sprite2D>(machine);
-        sets.leftButton = r.Left = Make<TextureButton>(machine);
-        sets.rightButton = r.Right = Make<TextureButton>(machine);
+        sets.machineBase = r.MachineBase = N<Sprite2D>(machine);
+        sets.machineGlass = N<Sprite2D>(machine);
+        sets.machineCover = N<Sprite2D>(machine);
+        sets.machineSpinner = N<Sprite2D>(machine);
+        sets.capsuleContainer = N<Node2D>(machine);
+        N<DecorCapsule>(sets.capsuleContainer);
+        sets.combineSphereTop = N<Sprite2D>(machine);
+        sets.combineSphereBot = N<Sprite2D>(machine);
+        sets.leftButton = r.Left = N<TextureButton>(machine);
+        sets.rightButton = r.Right = N<TextureButton>(machine);
         n.AddChild(sets);
 
-        var fx = Make<GachaAwardFxManager>(n);
-        Set(fx, "rootElement", Make<Node2D>(fx));
-        r.Gains = Make<Node2D>(n);
-        var anim = Make<AnimationPlayer>(n);
+        var fx = N<GachaAwardFxManager>(n);
+        Set(fx, "rootElement", N<Node2D>(fx));
+        r.Gains = N<Node2D>(n);
+        var anim = N<AnimationPlayer>(n);
         var library = new AnimationLibrary();
         library.AddAnimation("InsertCoin", new Animation { Length = 1f });
         library.AddAnimation("Award", new Animation { Length = 1f });
@@ -194,36 +164,36 @@ public class GachaTests : GameTest, IDisposable
         anim.AddAnimationLibrary("", library);
         r.Roll = new RollController
         {
-            rollButton = r.RollButton = Make<TextureButton>(n), inventoryFull = Make<Control>(n), animPlayer = anim,
-            awardIcon = Make<DecorAwardAnim>(n), awardIconAnim = Make<AnimatedSprite2D>(n),
-            awardNoAnimToggle = Make<Node2D>(n), awardAnimToggle = Make<Node2D>(n),
-            acceptButton = r.Accept = Make<TextureButton>(n), trashButton = r.Trash = Make<TextureButton>(n),
-            drawer = r.Drawer, transferIcon = Make<Sprite2D>(n), skipButton = Make<TextureButton>(n),
+            rollButton = r.RollButton = N<TextureButton>(n), inventoryFull = N<Control>(n), animPlayer = anim,
+            awardIcon = N<DecorAwardAnim>(n), awardIconAnim = N<AnimatedSprite2D>(n),
+            awardNoAnimToggle = N<Node2D>(n), awardAnimToggle = N<Node2D>(n),
+            acceptButton = r.Accept = N<TextureButton>(n), trashButton = r.Trash = N<TextureButton>(n),
+            drawer = r.Drawer, transferIcon = N<Sprite2D>(n), skipButton = N<TextureButton>(n),
             oddsManager = odds, setCollectionManager = collection, gachaAwardFxManager = fx,
         };
-        Set(r.Roll, "spinner", Make<Sprite2D>(n));
-        Set(r.Roll, "spinnerShine", Make<Sprite2D>(n));
-        Set(r.Roll, "spinnerPointer", Make<Node2D>(n));
+        Set(r.Roll, "spinner", N<Sprite2D>(n));
+        Set(r.Roll, "spinnerShine", N<Sprite2D>(n));
+        Set(r.Roll, "spinnerPointer", N<Node2D>(n));
         Set(r.Roll, "drawerTutorialPointer", r.Drawer.drawerTutorialPointer);
         Set(r.Roll, "gachaGainScene", PackedScene.FromFactory(GainAnim));
         Set(r.Roll, "gachaGainContainer", r.Gains);
         Set(r.Roll, "draggableItemManager", r.Drag);
         n.AddChild(r.Roll);
 
-        Make<GachaInitCoordinator>(n, ("draggableItemManager", r.Drag), ("storageExpansionManager", storage),
-            ("oddsManager", odds), ("pedestalRacks", new[] { rack }));
+        N<GachaInitCoordinator>(n, "draggableItemManager", r.Drag, "storageExpansionManager", storage,
+            "oddsManager", odds, "pedestalRacks", new[] { rack });
         Add(r.Node);
         return r;
     }
 
     private static Node GainAnim()
     {
-        var anim = Make<BigGachaAnim>(null, ("regularTexArray", Textures(5)), ("secretTexArray", Textures(5)));
-        Set(anim, "particleEmitters", new[] { Make<GpuParticles2D>(anim) });
-        Set(anim, "textPivot", Make<Node2D>(anim));
-        Set(anim, "plusDisplay", Make<TextureRect>(anim));
-        Set(anim, "textValue", Make<SpriteNumberControlNode>(anim));
-        Set(anim, "currencyDisplay", Make<TextureRect>(anim));
+        var anim = N<BigGachaAnim>(null, "regularTexArray", Textures(5), "secretTexArray", Textures(5));
+        Set(anim, "particleEmitters", new[] { N<GpuParticles2D>(anim) });
+        Set(anim, "textPivot", N<Node2D>(anim));
+        Set(anim, "plusDisplay", N<TextureRect>(anim));
+        Set(anim, "textValue", N<SpriteNumberControlNode>(anim));
+        Set(anim, "currencyDisplay", N<TextureRect>(anim));
         return anim;
     }
 
@@ -353,7 +323,7 @@ public class GachaTests : GameTest, IDisposable
         Assert.Equal(0, r.Pedestals[0].itemIconIndex);
         PlayerDataManager.SaveGame(false);
         r.Node.Free();
-        ClearGachaState();
+        ClearStatics();
         Add(new GameInitializer());
         PlayerDataManager.SetDataForGame(false);
         r = BuildRoom();

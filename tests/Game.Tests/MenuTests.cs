@@ -13,6 +13,8 @@ namespace Game.Tests;
 /// </summary>
 public class MenuTests : GameTest, IDisposable
 {
+    protected override int OwnLevels => 0;
+
     const string MainScenePath = "scenes/main.tscn";
 
     AudioManager audio;
@@ -31,11 +33,7 @@ public class MenuTests : GameTest, IDisposable
     Bodyguard guard;
     DartsIntroExitCoordinator coordinator;
 
-    public MenuTests()
-    {
-        ResetStatics();
-        ResourceLoader.Register(MainScenePath, PackedScene.FromFactory(BuildGame));
-    }
+    public MenuTests() => ResourceLoader.Register(MainScenePath, PackedScene.FromFactory(BuildGame));
 
     void IDisposable.Dispose()
     {
@@ -45,43 +43,7 @@ public class MenuTests : GameTest, IDisposable
             for (int i = 0; i < 3; i++) AudioManager.SetVolume(i, 1);
             if (audio.GetTree() != Tree) foreach (Node child in audio.GetTree().Root.GetChildren()) child.Free();
         }
-        ResetStatics();
         Dispose();
-    }
-
-    static void ResetStatics()
-    {
-        MainMenuManager.ON_MAIN_MENU = true;
-        MainMenuManager.ENTERING_GAME = false;
-        IntroManager.INTRO_MODE = false;
-        Field(typeof(SettingsManager), "currentMusic").SetValue(null, 0);
-    }
-
-    /// <summary>
-    /// Sets the named [Export] members, gives each other node member a plain engine node, and
-    /// holds as children the member nodes that have no parent yet, as the scene file would.
-    /// </summary>
-    static T Build<T>(T node, params object[] members) where T : Node
-    {
-        Set(node, members);
-        for (Type t = node.GetType(); t.Namespace != "Godot"; t = t.BaseType)
-        {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (!f.IsDefined(typeof(ExportAttribute))) continue;
-                if (f.GetValue(node) == null && f.FieldType.IsSubclassOf(typeof(Node)) && f.FieldType.Namespace == "Godot")
-                    f.SetValue(node, Activator.CreateInstance(f.FieldType, true));
-                foreach (Node n in f.GetValue(node) switch { Node one => new[] { one }, Node[] many => many, _ => new Node[0] })
-                    if (n.GetParent() == null) node.AddChild(n);
-            }
-        }
-        return node;
-    }
-
-    static T In<T>(Node parent, T child) where T : Node
-    {
-        parent.AddChild(child);
-        return child;
     }
 
     static void Save(bool regular, Action<PlayerData> change)
@@ -97,23 +59,23 @@ public class MenuTests : GameTest, IDisposable
         Add(new GameInitializer());
         Add(new UpdateCoordinatorNode());
         audio = Add(new AudioManager());
-        Add(Build(new AchievementManager(), "SteamApiBridge", new SteamApiBridge()));
+        Add(Fill(Scene(new AchievementManager(), "SteamApiBridge", new SteamApiBridge())));
         settings = Add(BuildSettings());
 
-        boss = Build(new BoilermanAnim(), "frontArm", new[] { new AnimatedSprite2D(), new AnimatedSprite2D() });
+        boss = Fill(Scene(new BoilermanAnim(), "frontArm", new[] { new AnimatedSprite2D(), new AnimatedSprite2D() }));
         menuWorld = new Node2D();
-        bigModePivot = In(menuWorld, new Node2D());
+        bigModePivot = Add(new Node2D(), menuWorld);
         bigModePivot.AddChild(boss);
-        Node2D menuRoot = In(bigModePivot, new Node2D());
+        Node2D menuRoot = Add(new Node2D(), bigModePivot);
         menuButtons = new BaseButton[3];
-        for (int i = 0; i < 3; i++) menuButtons[i] = In(In(menuRoot, new Sprite2D()), new BaseButton());
-        Add(Build(new MainMenuManager(), "boss", boss, "bigModePivot", bigModePivot, "menuWorld", menuWorld,
+        for (int i = 0; i < 3; i++) menuButtons[i] = Add(new BaseButton(), Add(new Sprite2D(), menuRoot));
+        Add(Fill(Scene(new MainMenuManager(), "boss", boss, "bigModePivot", bigModePivot, "menuWorld", menuWorld,
             "mainMenuButton", menuButtons, "primaryGameModeTitle", primaryTitle = new Label(), "lethalModeLock", lethalLock = new Control(),
             "boardTexArray", Textures(3), "boardLitTexArray", Textures(3), "titleCardTex", Textures(4),
-            "crossoverWindow", Build(new CrossoverManager()), "loadingSpinner", Build(new LoadingScreen()),
-            "chainController", Build(new ChainController(), "menuRootNode", menuRoot, "chainGroupArray", new ChainGroup[0],
-                "boardArray", new Sprite2D[0], "boardButtons", new BaseButton[0]),
-            "roomTransitionSegment", new Sprite2D { Material = new ShaderMaterial() }));
+            "crossoverWindow", Fill(new CrossoverManager()), "loadingSpinner", Fill(new LoadingScreen()),
+            "chainController", Fill(Scene(new ChainController(), "menuRootNode", menuRoot, "chainGroupArray", new ChainGroup[0],
+                "boardArray", new Sprite2D[0], "boardButtons", new BaseButton[0])),
+            "roomTransitionSegment", new Sprite2D { Material = new ShaderMaterial() })));
         Tree.ProcessFor(3.7);
     }
 
@@ -123,14 +85,14 @@ public class MenuTests : GameTest, IDisposable
         var confirmGroup = new Control();
         clearSmallUi = new Node2D();
         var clearBigUi = new Node2D();
-        return Build(new SettingsManager(),
-            "exitButtonGroup", exitGroup, "mainMenuButton", toMenuButton = In(exitGroup, new BaseButton()),
-            "quitButton", quitButton = In(exitGroup, new BaseButton()),
-            "confirmButtonGroup", confirmGroup, "yesButton", yesButton = In(confirmGroup, new BaseButton()),
-            "noButton", In(confirmGroup, new BaseButton()),
-            "clearDataSmallUi", clearSmallUi, "clearDataMiniButton", clearMini = In(clearSmallUi, new BaseButton()),
-            "clearDataBigUi", clearBigUi, "clearDataConfirmButton", clearConfirm = In(clearBigUi, new BaseButton()),
-            "clearDataCancelButton", In(clearBigUi, new BaseButton()),
+        return Fill(Scene(new SettingsManager(),
+            "exitButtonGroup", exitGroup, "mainMenuButton", toMenuButton = Add(new BaseButton(), exitGroup),
+            "quitButton", quitButton = Add(new BaseButton(), exitGroup),
+            "confirmButtonGroup", confirmGroup, "yesButton", yesButton = Add(new BaseButton(), confirmGroup),
+            "noButton", Add(new BaseButton(), confirmGroup),
+            "clearDataSmallUi", clearSmallUi, "clearDataMiniButton", clearMini = Add(new BaseButton(), clearSmallUi),
+            "clearDataBigUi", clearBigUi, "clearDataConfirmButton", clearConfirm = Add(new BaseButton(), clearBigUi),
+            "clearDataCancelButton", Add(new BaseButton(), clearBigUi),
             "audioSliderArray", sliders = new[] { new HSlider(), new HSlider(), new HSlider() },
             "languageThemeArray", new[] { new Theme(), new Theme(), new Theme(), new Theme() },
             "languageButtonScene", PackedScene.FromFactory(() =>
@@ -138,23 +100,23 @@ public class MenuTests : GameTest, IDisposable
                 var button = new BaseButton();
                 button.AddChild(new Label());
                 return button;
-            }));
+            })));
     }
 
     /// <summary>The main game scene, as far as the start and the darts room's intro need it.</summary>
     Node BuildGame()
     {
         game = new Node2D();
-        game.AddChild(Build(new SharedGameResources(), "currencyIconList", Textures(5)));
-        game.AddChild(Build(new SpriteNumberManager(), "fontTexArray", Textures(30)));
-        GameTimer timer = In(game, new GameTimer());
-        playerDarts = Build(new PlayerDarts());
-        game.AddChild(Build(new IntroManager(), "playerDarts", playerDarts, "gameTimer", timer));
+        game.AddChild(Fill(Scene(new SharedGameResources(), "currencyIconList", Textures(5))));
+        game.AddChild(Fill(Scene(new SpriteNumberManager(), "fontTexArray", Textures(30))));
+        GameTimer timer = Add(new GameTimer(), game);
+        playerDarts = Fill(new PlayerDarts());
+        game.AddChild(Fill(Scene(new IntroManager(), "playerDarts", playerDarts, "gameTimer", timer)));
         var guardPivot = new Node2D();
         guardPivot.AddChild(new AnimatedSprite2D());
-        guard = Build(new Bodyguard(), "pivot", guardPivot, "resultTex", Textures(2),
-            "costValue", new SpriteNumberControlNode(), "millionDisplay", new SpriteNumberControlNode());
-        game.AddChild(coordinator = Build(new DartsIntroExitCoordinator(), "BodyguardAndGoButton", guard));
+        guard = Fill(Scene(new Bodyguard(), "pivot", guardPivot, "resultTex", Textures(2),
+            "costValue", new SpriteNumberControlNode(), "millionDisplay", new SpriteNumberControlNode()));
+        game.AddChild(coordinator = Fill(Scene(new DartsIntroExitCoordinator(), "BodyguardAndGoButton", guard)));
         return game;
     }
 
@@ -289,7 +251,7 @@ public class MenuTests : GameTest, IDisposable
 
         if (fromTheEndRoom)
         {
-            EndManager end = Build(new EndManager(), "particlesArray", new GpuParticles2D[0]);
+            EndManager end = Fill(Scene(new EndManager(), "particlesArray", new GpuParticles2D[0]));
             game.AddChild(end);
             end.EnemyDestroyed(null);
             Assert.True(StandIn.Click(Get<TextureButton>(end, "returnToMenu")));
@@ -382,7 +344,7 @@ public class MenuTests : GameTest, IDisposable
 
         // The next start: a new engine run with a new settings panel.
         foreach (Node child in Tree.Root.GetChildren()) child.Free();
-        ResetStatics();
+        ClearStatics();
         SceneTree next = new SceneTree();
         next.Root.AddChild(audio = new AudioManager());
         next.Root.AddChild(settings = BuildSettings());

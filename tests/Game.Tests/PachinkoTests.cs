@@ -10,14 +10,6 @@ namespace Game.Tests;
 
 public class PachinkoTests : GameTest
 {
-    /// <summary>A node of the scene with its [Export] members, under its parent.</summary>
-    private static T N<T>(Node parent, params object[] exports) where T : Node, new()
-    {
-        var node = Set(new T(), exports);
-        parent?.AddChild(node);
-        return node;
-    }
-
     private static Texture2D Tex(int size = 16) => new PlaceholderTexture2D { Size = new Vector2(size, size) };
 
     private static int InPool(BallPoolNode pool, int type = 0) => Get<ObjectPool[]>(pool, "poolDataArray")[type].count;

@@ -2,60 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
-using System.Reflection;
 using Godot;
 using Xunit;
 using Vector2 = Godot.Vector2;
 
 namespace Game.Tests;
 
-public class ScratchTests : GameTest, IDisposable
+public class ScratchTests : GameTest
 {
     private ScratchWorld world;
     private Node2D ticketContainer;
     private BaseButton[] ticketButtons;
     private ScratchTicketButtonDisplay[] displays;
     private ScratchController controller;
-
-    public new void Dispose()
-    {
-        Array.Fill(CostReductionManager.costReductionArray, 1.0);
-        GD.Randomize();
-        base.Dispose();
-    }
-
-    /// <summary>Sets the given [Export] fields, then gives every other unset one a plain value or node.</summary>
-    private static T Fill<T>(T node, params object[] pairs) where T : Node => Wire(node, pairs, 0);
-
-    private static T Wire<T>(T node, object[] pairs, int depth) where T : Node
-    {
-        Set(node, pairs);
-        for (Type t = node.GetType(); depth < 4 && t != typeof(Node); t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (f.IsDefined(typeof(ExportAttribute)) && f.GetValue(node) == null) f.SetValue(node, Make(f.FieldType, node, depth));
-        return node;
-    }
-
-    private static object Make(Type t, Node parent, int depth)
-    {
-        if (t.IsArray)
-        {
-            Type e = t.GetElementType();
-            Array array = Array.CreateInstance(e, typeof(Node).IsAssignableFrom(e) ? 5 : 40);
-            for (int i = 0; i < array.Length; i++) array.SetValue(Make(e, parent, depth), i);
-            return array;
-        }
-        if (t == typeof(Texture2D)) return new PlaceholderTexture2D { Size = new Vector2(60, 60) };
-        if (t.IsAbstract || t == typeof(PackedScene) || !typeof(GodotObject).IsAssignableFrom(t)) return null;
-        if (t == typeof(Material)) return new ShaderMaterial();
-        object made = Activator.CreateInstance(t, true);
-        if (made is Node node)
-        {
-            parent.AddChild(node);
-            Wire(node, [], depth + 1);
-        }
-        return made;
-    }
 
     private static PackedScene Scene(Func<Node> make) => PackedScene.FromFactory(make);
 

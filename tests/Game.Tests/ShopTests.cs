@@ -6,53 +6,11 @@ using Xunit;
 
 namespace Game.Tests;
 
-public class ShopTests : GameTest, IDisposable
+public class ShopTests : GameTest
 {
-    public ShopTests() => ClearStatics();
-
-    public new void Dispose()
-    {
-        base.Dispose();
-        ClearStatics();
-    }
-
-    private static void ClearStatics()
-    {
-        WorldController.CURRENT_WORLD = -1;
-        WorldController.worldChangeListenerList.Clear();
-        IntroManager.INTRO_MODE = false;
-        Array.Fill(CostReductionManager.costReductionArray, 1.0);
-        Array.Clear(GachaEquippedItems.foundItemEffectsToPowerMap);
-        Field(typeof(SettingsManager), "instance").SetValue(null, null);
-        Input.ParseInputEvent(new InputEventMouseButton { ButtonIndex = MouseButton.Left, Pressed = false });
-    }
-
-    /// <summary>
-    /// Sets the node's exported members from name/value pairs and adds the nodes among the values
-    /// that have no parent yet as its children, as its scene holds them.
-    /// </summary>
-    private static T Scene<T>(T node, params object[] pairs) where T : Node
-    {
-        for (int i = 0; i < pairs.Length; i += 2)
-        {
-            Set(node, (string)pairs[i], pairs[i + 1]);
-            foreach (Node child in pairs[i + 1] is Node[] many ? many : new[] { pairs[i + 1] as Node })
-                if (child != null && child.GetParent() == null) node.AddChild(child);
-        }
-        return node;
-    }
-
     private static string Shown(SpriteNumberControlNode number) => Get<string>(number, "currentString");
 
     private static SpriteNumberControlNode Num() => new SpriteNumberControlNode();
-
-    private static T[] Many<T>(int count, Func<T> make) => Enumerable.Range(0, count).Select(_ => make()).ToArray();
-
-    private static T With<T>(T parent, params Node[] children) where T : Node
-    {
-        foreach (Node child in children) parent.AddChild(child);
-        return parent;
-    }
 
     private static TextureButton SpriteButton(int sprites) => With(new TextureButton(), Many(sprites, () => new Sprite2D()));
 

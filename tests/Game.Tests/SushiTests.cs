@@ -8,7 +8,7 @@ using Vector2 = Godot.Vector2;
 
 namespace Game.Tests;
 
-public class SushiTests : GameTest, IDisposable
+public class SushiTests : GameTest
 {
     private GridContainer cells;
     private TextureButton useFuel, changeTier, spin, ghost, confirm;
@@ -148,12 +148,6 @@ public class SushiTests : GameTest, IDisposable
     {
         int end = UpdateCoordinatorNode.instance.frame + ticks;
         while (UpdateCoordinatorNode.instance.frame < end) Tree.Process(8 * 0.033 + 0.001);
-    }
-
-    void IDisposable.Dispose()
-    {
-        WorldController.CURRENT_WORLD = -1;
-        Dispose();
     }
 
     [Fact]
