@@ -181,8 +181,11 @@ public class PlayerDataManager {
         // The "higher bonuses" of the items and the secret shop are summed first, so every item
         // that they raise sees them, whatever its place in the list.
         double[] bonusLevels = (double[])attributeLevels.Clone();
+        double[] bonusMultipliers = new double[multipliers.Length];
         for (int i = 0; i < ItemDatabase.itemList.Length; i++) {
-            ItemDatabase.itemList[i].applyAttributes(GachaEquippedItems.foundItemEffectsToPowerMap[i], 1, bonusLevels, new double[multipliers.Length]);
+            if (GachaEquippedItems.foundItemEffectsToPowerMap[i] > 0) {
+                ItemDatabase.itemList[i].applyAttributes(GachaEquippedItems.foundItemEffectsToPowerMap[i], 1, bonusLevels, bonusMultipliers);
+            }
         }
 
         for (int i = 0; i < ItemDatabase.itemList.Length; i++) {
