@@ -75,7 +75,6 @@ public partial class Bodyguard : Node2D, LevelUpListener
 	float distanceY;
 	bool readyForShopToClose;
 	bool skipLevelUpCheckForUnlocked;
-	bool hasPurchasedUpgrade;
 	bool hasPlayedSfxAfter;
 
 	const float speechBubbleReveal = 3.0f; // scaleUp + move + wait
@@ -461,7 +460,6 @@ public partial class Bodyguard : Node2D, LevelUpListener
 		if (upgradeLevels[checkID] > 0)
 		{
 			skipLevelUpCheckForUnlocked = true;
-			hasPurchasedUpgrade = true;
 			// The shop is closed from _Process at the halfway point of the guard intro, not here.
 			readyForShopToClose = true;
 			// Bought while no rise runs: nothing else would show go.
