@@ -275,7 +275,7 @@ public partial class BoilermanAnim : Node2D
                 hasStarted = true;
                 rightArm.Hide();
                 rightArmStartA.Show();
-                rightArmStartA.Play();
+                rightArmStartA.Play(DEFAULT);
             }
         }
 
@@ -459,6 +459,7 @@ public partial class BoilermanAnim : Node2D
         rightArm.Show();
         head.Show();
         fowardArmPhoneSprite.Show();
+        crateStill.Show();
         frontArm[0].Hide();
         crateSpill.Hide();
         crateCollect.Hide();
