@@ -64,6 +64,10 @@ public class FixedObjectPool
             }
         }
 
+        for (int k = 0; k < MAXIMUM_SIZE; k++)
+        {
+            aliveArray[k] = k < keepList.Count;
+        }
         drawApi.ReduceAndCompact(keepList);
         count = keepList.Count;
     }
@@ -117,6 +121,7 @@ public class FixedObjectPool
         // Cancels any pending compaction, since nothing is left to pack.
         compactFrameTimer = -1;
         drawApi.HideAll(count);
+        System.Array.Clear(aliveArray, 0, aliveArray.Length);
         count = 0;
     }
 }
