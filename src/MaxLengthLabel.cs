@@ -61,9 +61,9 @@ public partial class MaxLengthLabel : Label
 			if(size.X > maxWidth)
 			{
 				int newFontSize = fontSize;
-				// Steps down one point at a time until the text fits; a few text never fits; an
+				// Steps down one point at a time until the text fits or the size reaches 1; an
 				// empty text measures zero and skips this loop.
-				while(size.X > maxWidth)
+				while(size.X > maxWidth && newFontSize > 1)
 				{
 					newFontSize -= 1;
 					size = GetThemeFont("font").GetStringSize(text, HorizontalAlignment.Left, -1.0f, newFontSize);
