@@ -57,9 +57,9 @@ public partial class PachinkoSetup : Node
             // Distance of bucket i from the board centre; with 5 buckets the indices run
             // 2,1,0,1,2.
             int bucketIndex = Mathf.FloorToInt(Mathf.Abs(-boardSize / 2f + 0.5f + i));
-            // With an even count the left half would start one lower than the right, so it is
-            // raised to match: 4 buckets give 2,1,1,2.
-            if (boardSize % 2 == 0 && i < boardSize / 2)
+            // With an even count no bucket sits on the centre, so every index is raised by one:
+            // 4 buckets give 2,1,1,2.
+            if (boardSize % 2 == 0)
             {
                 bucketIndex += 1;
             }
