@@ -88,6 +88,8 @@ public partial class PlayerController : AnimatedSprite2D, LoopListener
 			{
 				targetPortal = true;
 
+				StopTargetEnemy();
+
 				pointerSelect.Position = endManager.GetPortalSelectPosition();
                 // hasTargetPosition is not set here. _Process sets it every frame while
                 // targetPortal is true.
@@ -350,6 +352,7 @@ public partial class PlayerController : AnimatedSprite2D, LoopListener
 	{
 		pointerSelect.Visible = false;
 		targetEnemy = null;
+		isWaiting = false;
 	}
 
 	public void OnUpdate(long frame, float[] input)

@@ -290,4 +290,21 @@ public class EndGameTests : GameTest
         second.TakeDamage(20);
         Assert.True(Get<Node2D>(end, "activePortal").Visible);
     }
+
+    [Fact]
+    public void ClickingTheGroundWhileTheHeroWaitsToStrikeAgainDropsTheFight()
+    {
+        StartGame();
+        Autoloads();
+        Add(EndScene());
+        Set(enemy, "hp", 1000);
+        ClickAt(enemy.Position);
+        for (int i = 0; i < 60 * 30 && !hero.isWaiting; i++) Tree.Process(1.0 / 60);
+        Assert.True(hero.isWaiting);
+
+        ClickAt(new Vector2(300, 400));
+        Tree.Process(1.0 / 60);
+        Assert.False(hero.isWaiting);
+        Assert.True(hero.hasTargetPosition);
+    }
 }
