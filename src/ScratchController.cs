@@ -88,7 +88,7 @@ public partial class ScratchController : Node2D
 		} else if (inputEvent is InputEventMouseMotion inputEventMouseMotion){
 			tempNewMousePosition = inputEventMouseMotion.Position - GlobalPosition;
 		} else {
-			tempNewMousePosition = new Vector2(0, 0);
+			tempNewMousePosition = GetViewport().GetMousePosition() - GlobalPosition;
 		}
 		processInput(Input.IsActionPressed("DartThrow"), tempNewMousePosition);
 	}
