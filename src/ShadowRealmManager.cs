@@ -246,8 +246,9 @@ public partial class ShadowRealmManager : Node, LoopListener
 		levelDisplay.Text = title;
 
 		// Max HP is 1000 * 5^skeletons, so it grows fivefold per defeated boss: 0 skeletons gives
-		// 1000, 2 gives 25000. The long cast overflows once the power passes the long range.
-		maxSkullHp = (long)Math.Floor(1000 * Math.Pow(5, currentSkeles));
+		// 1000, 2 gives 25000. Once the power passes the long range it is held at long.MaxValue.
+		double rawMaxHp = Math.Floor(1000 * Math.Pow(5, currentSkeles));
+		maxSkullHp = rawMaxHp >= long.MaxValue ? long.MaxValue : (long)rawMaxHp;
 		skullHp = maxSkullHp;
 		SetHpBarPercent(1);
 
