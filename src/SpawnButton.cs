@@ -28,7 +28,7 @@ public partial class SpawnButton : Node2D
         // frame 0 here to restart it.
         bool animationChanged = buttonDisplay.Animation != "press";
         buttonDisplay.Play("press", 1, false);
-        buttonDisplay.Frame = animationChanged ? 1 : 0;
+        if (!animationChanged) buttonDisplay.Frame = 0;
         pressed = true;
         AudioManager.PlayAudio(Sfx.PACHI_BUTTON_PRESS);
     }
