@@ -708,6 +708,7 @@ public partial class SushiGridManager : Node, LevelUpListener, LoopListener
 			}
 		}
 		CheckBoardForSushiGain();
+		UpdateSpaceAvailable();
 		SaveSushiGrid();
 	}
 

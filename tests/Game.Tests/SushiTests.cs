@@ -325,6 +325,23 @@ public class SushiTests : GameTest
         Assert.False(StandIn.Click(confirm));
     }
 
+    [Fact]
+    public void AFullBoardHasRoomAgainOnceTheJanitorHasCleared()
+    {
+        StartRoom(() =>
+        {
+            Level(UpgradeIndex.SushiJanitorUnlock);
+            PlayerDataManager.MaybeUpdateBestSushi(9);
+            SaveBoard((0, 0, 9), (1, 0, 5));
+        });
+        Assert.True(useFuel.Disabled);
+
+        Assert.True(StandIn.Click(ghost));
+        Assert.True(StandIn.Click(confirm));
+        Run(1830);
+        Assert.True(StandIn.Click(useFuel));
+    }
+
     [Theory]
     [InlineData(new[] { -1, 0, 8 }, 0)]
     [InlineData(new[] { 9, 13 }, 1)]
