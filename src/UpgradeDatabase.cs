@@ -1624,7 +1624,7 @@ new UpgradeContainer(189, "Million Stuffing Bribe", "Pay off Executor the Doomdu
     false, 228, false,
     new AttributeModifier[]
     {
-    	new AttributeModifier(114, 0, 1, 0.6, 0),
+    	new AttributeModifier(114, 0, 1, 0.06, 0),
     }
 ),
 
