@@ -175,13 +175,13 @@ public partial class MagicManager : Node2D
 			if (GD.Randf() < doubleChance) 
 				xpToNotify *= 2;
 
-		FloatUpAndFadeControl gtfuafc = magicXpDisplayScene.Instantiate<FloatUpAndFadeControl>();
-		gtfuafc.Position = new Vector2(0, 0);
-		gtfuafc.Init();
-		gtfuafc.Start(0, 1.2f);
-		magicNotifContainer.AddChild(gtfuafc);
-		gtfuafc.GetChild<SpriteNumberControlNode>(1).UpdateValue(CurrencyManager.GetBigIntForDisplay(xpToNotify));
-		gtfuafc.freeOnEnd = true;
+		FloatUpAndFadeControl xpPopup = magicXpDisplayScene.Instantiate<FloatUpAndFadeControl>();
+		xpPopup.Position = new Vector2(0, 0);
+		xpPopup.Init();
+		xpPopup.Start(0, 1.2f);
+		magicNotifContainer.AddChild(xpPopup);
+		xpPopup.GetChild<SpriteNumberControlNode>(1).UpdateValue(CurrencyManager.GetBigIntForDisplay(xpToNotify));
+		xpPopup.freeOnEnd = true;
 
 		// Rank, points and slots are refreshed only when adding XP reports a rank up.
 		if (PlayerDataManager.AddMagicXp(xpToNotify))
