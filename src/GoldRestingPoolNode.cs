@@ -86,12 +86,12 @@ public partial class GoldRestingPoolNode : ObjectPoolArrayNode<DrawImplRendering
         {
             int ctr = poolDataArray[i].count;
             List<float> pd = poolDataArray[i].GetData();
-            // Counts down from a count read once, so DeleteInstance(daj) can run mid-loop while
-            // the lower indices still wait to be checked.
-            for (int daj = ctr - 1; daj >= 0; daj--)
+            // Counts down from a count read once, so DeleteInstance(pieceIndex) can run mid-loop
+            // while the lower indices still wait to be checked.
+            for (int pieceIndex = ctr - 1; pieceIndex >= 0; pieceIndex--)
             {
-                float deltaX = pd[DATA_STRIDE * daj] - mousePos.X;
-                float deltaY = pd[DATA_STRIDE * daj + 1] - mousePos.Y;
+                float deltaX = pd[DATA_STRIDE * pieceIndex] - mousePos.X;
+                float deltaY = pd[DATA_STRIDE * pieceIndex + 1] - mousePos.Y;
                 // Pickup radius is 30 px around the pointer, compared squared (900) to avoid a
                 // square root.
                 if (deltaX * deltaX + deltaY * deltaY < (15 + 15) * (15 + 15))
@@ -99,17 +99,17 @@ public partial class GoldRestingPoolNode : ObjectPoolArrayNode<DrawImplRendering
                     //award the bigInteger
                     if (i == poolDataArray.Length - 1)
                     {
-                        BigInteger anumber = DartCalc.GetPlat(pd[DATA_STRIDE*daj+3]);
+                        BigInteger anumber = DartCalc.GetPlat(pd[DATA_STRIDE*pieceIndex+3]);
                         PlayerDataManager.AddSecretCurrency(0, anumber);
                         // The number spawns between 45 and 9 px above the piece, because
                         // GD.Randf() gives 0 to 1 and 36 of jitter is added to -45.
-                        numberPoolNodePlat.CreateInstance(new Vector2(pd[DATA_STRIDE * daj], pd[DATA_STRIDE * daj + 1]-45+GD.Randf()*36), frame, SpriteNumberManager.StringToIndexArray(CurrencyManager.GetBigIntForDisplay(anumber) + "i"));
+                        numberPoolNodePlat.CreateInstance(new Vector2(pd[DATA_STRIDE * pieceIndex], pd[DATA_STRIDE * pieceIndex + 1]-45+GD.Randf()*36), frame, SpriteNumberManager.StringToIndexArray(CurrencyManager.GetBigIntForDisplay(anumber) + "i"));
                     }
                     else
                     {
-                        BigInteger anumber = DartCalc.GetScore(pd[DATA_STRIDE*daj+3]);
+                        BigInteger anumber = DartCalc.GetScore(pd[DATA_STRIDE*pieceIndex+3]);
                         PlayerDataManager.AddCurrency(0, anumber);
-                        numberPoolNode.CreateInstance(new Vector2(pd[DATA_STRIDE * daj], pd[DATA_STRIDE * daj + 1]-45+GD.Randf()*36), frame, SpriteNumberManager.StringToIndexArray(CurrencyManager.GetBigIntForDisplay(anumber)+"i"));
+                        numberPoolNode.CreateInstance(new Vector2(pd[DATA_STRIDE * pieceIndex], pd[DATA_STRIDE * pieceIndex + 1]-45+GD.Randf()*36), frame, SpriteNumberManager.StringToIndexArray(CurrencyManager.GetBigIntForDisplay(anumber)+"i"));
                     }
                     //we will almost always need an audio cue that depends on our list we hit
                     if (WorldController.CURRENT_WORLD == 0)
@@ -118,7 +118,7 @@ public partial class GoldRestingPoolNode : ObjectPoolArrayNode<DrawImplRendering
                         // texture array. It holds seven.
                         AudioManager.PlayAudio(sfxToUse[i], 1.0f, 1.0f);
                     }
-                    poolDataArray[i].DeleteInstance(daj);
+                    poolDataArray[i].DeleteInstance(pieceIndex);
                 }
             }
         }
